@@ -1,0 +1,30 @@
+using System;
+using UnityEngine;
+
+public class IdleStateMachineBehaviour : StateMachineBehaviour
+{
+	public override void OnStateMachineEnter(Animator animator, int stateMachinePathHash)
+	{
+		// Holding the ball takes priority over the goalkeeper check, and both take priority over a
+		// random idle.
+		Stick component = animator.GetComponent<Stick>();
+		if (component != null && component.holdingBall)
+		{
+			animator.SetInteger(this.parameterName, 8);
+		}
+		else if (component != null && component.role == Game.Role.Goal && component.IsConcentrated())
+		{
+			animator.SetInteger(this.parameterName, 9);
+		}
+		else
+		{
+			// Range with int arguments excludes the upper bound, giving 0..states.Length-1; an
+			// empty array gives 0.
+			animator.SetInteger(this.parameterName, UnityEngine.Random.Range(0, this.states.Length));
+		}
+	}
+
+	public string parameterName;
+
+	public int[] states;
+}
