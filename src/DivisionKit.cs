@@ -1,4 +1,3 @@
-using FullSerializer;
 using System.Collections.Generic;
 using UnityEngine;
 

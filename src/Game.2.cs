@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Rewired;
-using Stores;
 
 public partial class Game : MonoBehaviour
 {
@@ -968,9 +967,9 @@ public partial class Game : MonoBehaviour
                 if (GameEngineMath.GetRandomBool(90))
                 {
                     int whistleLength = audioClipWhistle.Length;
-                    // 90% of the time a random clip from index 1 up to Length-2 is played, since
-                    // Range excludes the upper bound. The last clip is therefore never chosen.
-                    whistleIndex = UnityEngine.Random.Range(1, whistleLength - 1);
+                    // 90% of the time a random clip from index 1 up to the last one is played;
+                    // Range excludes its upper bound.
+                    whistleIndex = UnityEngine.Random.Range(1, whistleLength);
                 }
                 PlayRecordableAudioClip(audioClipWhistle[whistleIndex], point, volume);
                 break;
@@ -1155,7 +1154,7 @@ public partial class Game : MonoBehaviour
             }
             else
             {
-                hud.ShowPlayerInfo(stick[st]);
+                hud.ShowPlayerInfo(stick[st], null);
             }
 
             if (st == -1 || stick[st].team != Team.Team2)
@@ -1177,7 +1176,7 @@ public partial class Game : MonoBehaviour
             }
             else
             {
-                hud.ShowPlayerInfo(stick[hasCtrl[0]]);
+                hud.ShowPlayerInfo(stick[hasCtrl[0]], null);
             }
 
             if (!isMultiplayer)

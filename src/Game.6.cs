@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityEngine.Purchasing;
-using FyberPlugin;
 
 using Random = UnityEngine.Random;
 

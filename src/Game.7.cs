@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using FyberPlugin;
 using Rewired;
 using TMPro;
 using UnityEngine;
@@ -578,7 +577,7 @@ public partial class Game : MonoBehaviour
 
 	public void SwipeOverScreenBottomToTop(float time, Transform image)
 	{
-		StartCoroutine(SwipeOverScreenBottomToTopCoroutine(time, image));
+		StartCoroutine(ImageSlideDown(image, time));
 	}
 
 	/// <summary>
@@ -624,7 +623,7 @@ public partial class Game : MonoBehaviour
 		hasCtrl[player] = who;
 	}
 
-	private void SetCtrls(int[] list)
+	private void SetCtrls(params int[] list)
 	{
 		Team[] array = new Team[pp.playersTeam.Length];
 		pp.playersTeam.CopyTo(array, 0);
@@ -634,7 +633,7 @@ public partial class Game : MonoBehaviour
 					if (stick[num].team == array[j]) {
 						hasCtrl[j] = num;
 						array[j] = Team.NotSet;
-						j++;
+						break;
 					}
 				}
 			}

@@ -538,7 +538,7 @@ public partial class Game : MonoBehaviour
 		if (isOnline)
 		{
 			gameSynchronizer.syncAudioClips.Add(ball.audioClipBallKick.name, ball.audioClipBallKick);
-			gameSynchronizer.syncAudioClips.Add(ball.audioClipBallBounce.name, ball.audioClipBallKick);
+			gameSynchronizer.syncAudioClips.Add(ball.audioClipBallBounce.name, ball.audioClipBallBounce);
 			gameSynchronizer.syncAudioClips.Add(ball.audioClipBallPole.name, ball.audioClipBallPole);
 			gameSynchronizer.syncAudioClips.Add(ball.audioClipBallFence.name, ball.audioClipBallFence);
 			gameSynchronizer.syncAudioClips.Add(ball.audioClipBallStop.name, ball.audioClipBallStop);

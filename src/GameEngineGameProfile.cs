@@ -5,4 +5,13 @@ using UnityEngine;
 /// </summary>
 public abstract class GameEngineGameProfile<T> : GameEngineSingleton<T> where T : GameEngineGameProfile<T>
 {
+	[Header("Build")]
+	public bool isDebugBuild;
+	public bool presentationMode;
+	public bool simulateOfflineMode;
+
+	[Header("Analytics")]
+	public bool disableAnalytics;
+	public bool debugAnalytics;
+	public bool sendAnalyticsInEditorMode;
 }

@@ -195,7 +195,7 @@ public class MenuButton : MonoBehaviour
             return;
         }
 
-        if (!gameObject.GetActive())
+        if (!gameObject.activeSelf)
         {
             return;
         }

@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using System.Collections.Generic;
 using Rewired;
 using Facebook.Unity;
-using FyberPlugin;
 using TMPro;
 
 public class MenuHeader : MonoBehaviour

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Facebook.Unity;
 using Rewired;
-using Prime31;
 
 public class MenuOnlineMatch : Menu
 {

@@ -1,13 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using Prime31;
 
-#if UNITY_WEBGL && !UNITY_EDITOR
-	using WebGLPluginForWeb;
-#else
-	using WebGLPluginForMobile;
-#endif
 
 public class MenuOnlineTeamSelect : Menu, IGameEngineSnapScrollViewSelection
 {

@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Game;
 using Rewired;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using FyberPlugin;
 using Facebook.Unity;
 using UnityEngine.Purchasing;
 

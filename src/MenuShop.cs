@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Easy;
 
 /// <summary>
 /// Shop menu that hosts the item panel and answers its purchase and insufficient-funds callbacks.

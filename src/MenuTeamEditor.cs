@@ -74,7 +74,7 @@ public class MenuTeamEditor : Menu, GameEngineShopItemInterface, IGameEngineSnap
 
     public static MenuTeamEditor _Instance;
 
-    public void Awake()
+    public override void Awake()
     {
         base.Awake();
         _Instance = this;

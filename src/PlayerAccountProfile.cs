@@ -2,16 +2,12 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using Lean.Touch;
-using BA_TransparentShadows;
 
 using PlayFab;
 using PlayFab.Json;
 using PlayFab.ClientModels;
 using PlayFab.Internal;
-using Soomla.Store;
 using Facebook;
-using Facebook.MiniJSON;
 
 /// <summary>
 /// Most statistics are read from PlayFab player statistics on every access and default to 0 when

@@ -6,7 +6,6 @@ using UnityEngine.SceneManagement ;
 
 using Rewired ;
 
-using Com.LuisPedroFonseca.ProCamera2D ;
 using Facebook.Unity;
 
 public partial class Stick : MonoBehaviour {
@@ -246,7 +245,7 @@ public partial class Stick : MonoBehaviour {
 	/// binds tighter than ||, so global playback always stops everything.
 	/// </summary>
 	public void FixedUpdate () {
-		if (Game.playbackModeActive || game.syncPlaybackModeActive && role!=Game.Role.Ref && faint==0) {
+		if (Game.playbackModeActive || game.syncPlaybackModeActive && role!=Game.Role.Referee && faint==0) {
 			return;
 		}
 		if (poseMode) {
@@ -408,7 +407,7 @@ public partial class Stick : MonoBehaviour {
 		}
 
 		if (gameEngineAnimatedCharacter == null) {
-			if (role == Game.Role.Ref) {
+			if (role == Game.Role.Referee) {
 				gameEngineAnimatedCharacter = gameProfile.refereeDefinitions [Random.Range (0, gameProfile.refereeDefinitions.Count)];
 			} else if (role == Game.Role.Flitzer) {
 				gameEngineAnimatedCharacter = gameProfile.flitzerDefinition;
@@ -584,7 +583,7 @@ public partial class Stick : MonoBehaviour {
 	/// kickoff and the end.
 	/// </summary>
 	public void Player () {
-		if (role != Game.Role.Ref) {
+		if (role != Game.Role.Referee) {
 			if (Mathf.Abs(pos3d.z) < 4.65f) {
 				pos3d.x = Mathf.Clamp (pos3d.x, -(44+12), (44+12));
 				runTo.x = Mathf.Clamp (runTo.x, -(44+12), (44+12));	

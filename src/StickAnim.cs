@@ -4,7 +4,6 @@ using Rewired;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
-using Com.LuisPedroFonseca.ProCamera2D;
 
 public partial class Stick : MonoBehaviour
 {
@@ -463,7 +462,7 @@ public partial class Stick : MonoBehaviour
 					// do this only when the ball is more than 12 units away in x and within 12 in
 					// z.
 					backwards = game.hasBall != KI && !isSprinting && game.end == 0 && game.isGameRunningCached && Mathf.Abs(runDir.x) > 0.9f && !(Mathf.Sign(runDir.x) == Mathf.Sign (ball.x - pos3d.x));
-					if (role != Game.Role.Ref) {
+					if (role != Game.Role.Referee) {
 						backwards &= Mathf.Abs(ball.x - pos3d.x) > 12 && Mathf.Abs(ball.z - pos3d.z) < 12;
 					}
 					

@@ -3,16 +3,12 @@ using System.Security.Cryptography;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using Lean.Touch;
-using BA_TransparentShadows;
 
 using PlayFab;
 using PlayFab.Json;
 using PlayFab.ClientModels;
 using PlayFab.Internal;
-using Soomla.Store;
 using Facebook;
-using Facebook.MiniJSON;
 
 public class PanelEventNode : MonoBehaviour {
 	[HideInInspector]

@@ -3,12 +3,8 @@ using System.Security.Cryptography;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using Lean.Touch;
-using BA_TransparentShadows;
 using Facebook.Unity;
 using Facebook;
-using Facebook.MiniJSON;
-using Soomla.Store;
 
 using PlayFab;
 using PlayFab.Json;

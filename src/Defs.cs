@@ -1,0 +1,23 @@
+/// <summary>
+/// The game's fixed values.
+/// </summary>
+public static class Defs
+{
+	// Added to every player's speed by difficulty, unless the server's game configuration says
+	// otherwise.
+	public const float kDefaultGameSpeedEasy = -0.1f;
+	public const float kDefaultGameSpeedMedium = 0f;
+	public const float kDefaultGameSpeedHard = 0.05f;
+	public const float kDefaultGameSpeedPro = 0.1f;
+
+	public const string kEnergyNamePlural = "Energy";
+
+	// Each side's clock in an online match, in seconds.
+	public const float kOnlineMatchTime = 90f;
+
+	public const float kVolumeBallKick = 0.8f;
+	public const float kVolumeBallStop = 0.5f;
+
+	// How much of the match a goal replay shows.
+	public const float replayTimeInSeconds = 5f;
+}
