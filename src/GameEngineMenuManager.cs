@@ -45,6 +45,15 @@ public class GameEngineMenuManager : MonoBehaviour
 		menuManager = this;
 	}
 
+	/// <summary>The menu scene opens on the main menu; its opening starts the login.</summary>
+	public virtual void Start()
+	{
+		if (menuMain != null && CurrentMenu == null)
+		{
+			ShowMenu(menuMain);
+		}
+	}
+
 	public static void AddMenuLocationData(Dictionary<string, object> arguments)
 	{
 		if (arguments == null)

@@ -31,8 +31,8 @@ public class GameEngineOutOfCoinsPopup : Menu, GameEngineShopItemInterface
     }
 
     /// <summary>
-    /// The amount is the sum the player needs. The currency code "CA" selects the Cash store; any
-    /// other code uses the Coins store.
+    /// The amount is the sum the player needs. The currency code "CA" selects the Cash store, "EN"
+    /// the Energy store; any other code uses the Coins store.
     /// </summary>
     public void Show(string _currency, int amount, System.Action _onShowShop)
     {
@@ -51,9 +51,9 @@ public class GameEngineOutOfCoinsPopup : Menu, GameEngineShopItemInterface
         }
         else
         {
-            this.labelTitle.text = "金币不足";
+            this.labelTitle.text = currency == "EN" ? "体力不足" : "金币不足";
             this.labelHeader.text = "";
-            virtualCurrencyStore = GameEngineSingleton<PlayerAccount>.Instance.GetStore("Coins");
+            virtualCurrencyStore = GameEngineSingleton<PlayerAccount>.Instance.GetStore(currency == "EN" ? "Energy" : "Coins");
         }
 
         // Items are copied into a local list before the loop, so the loop walks over a snapshot
@@ -68,10 +68,9 @@ public class GameEngineOutOfCoinsPopup : Menu, GameEngineShopItemInterface
             // Only visible items that have a node prefab and pass the filter rules are candidates.
             if (item.itemDefinition.prefabNodeItem != null && !item.itemDefinition.DisabledByFilterRules() && item.visible)
             {
-                if (item.IsPurchasableWithRealCurrency() && item.itemDefinition.bundledVirtualCurrencies.Count > 0)
+                if (item.IsPurchasableWithRealCurrency() && item.itemDefinition.bundledVirtualCurrencies != null && item.itemDefinition.bundledVirtualCurrencies.ContainsKey(currency))
                 {
-                    // The index throws if a bundle lacks this currency key. Packs that grant zero
-                    // of it are skipped below.
+                    // Packs that lack this currency or grant zero of it are skipped.
                     int itemCurrencyVal = (int)item.itemDefinition.bundledVirtualCurrencies[currency];
                     if (itemCurrencyVal > 0)
                     {

@@ -381,6 +381,11 @@ public abstract class GameEnginePlayerAccount<T> : GameEngineSingleton<T> where 
 
         HandleError(error);
 
+        if (_error.Error == PlayFabErrorCode.InvalidSessionTicket)
+        {
+            invalidSession = true;
+        }
+
         return error;
     }
 
@@ -390,11 +395,6 @@ public abstract class GameEnginePlayerAccount<T> : GameEngineSingleton<T> where 
         error.errorMessage = errorMessage;
 
         HandleError(error);
-
-        if (error.playFabError != null && error.playFabError.Error == PlayFabErrorCode.InvalidSessionTicket)
-        {
-            invalidSession = true;
-        }
 
         return error;
     }
@@ -1386,7 +1386,7 @@ public abstract class GameEnginePlayerAccount<T> : GameEngineSingleton<T> where 
         else
         {
             Debug.Log("lumo--购买3");
-            PerformPurchaseCallbackFailed(FormatError(new GameEnginePlayerAccountErrorPurchase(), "Item is not purchasable"));
+            PerformPurchaseCallbackFailed((GameEnginePlayerAccountErrorPurchase)FormatError(new GameEnginePlayerAccountErrorPurchase(), "Item is not purchasable"));
         }
     }
 
@@ -1410,7 +1410,7 @@ public abstract class GameEnginePlayerAccount<T> : GameEngineSingleton<T> where 
         }
         else
         {
-            PerformPurchaseCallbackFailed(FormatError(new GameEnginePlayerAccountErrorPurchase(), "Item is not purchasable - no fit"));
+            PerformPurchaseCallbackFailed((GameEnginePlayerAccountErrorPurchase)FormatError(new GameEnginePlayerAccountErrorPurchase(), "Item is not purchasable - no fit"));
         }
     }
 
@@ -1439,7 +1439,7 @@ public abstract class GameEnginePlayerAccount<T> : GameEngineSingleton<T> where 
                     errorPurchase.insufficientFunds = true;
                 }
 
-                PerformPurchaseCallbackFailed(FormatError(errorPurchase, error));
+                PerformPurchaseCallbackFailed((GameEnginePlayerAccountErrorPurchase)FormatError(errorPurchase, error));
             }
         );
     }
@@ -1453,7 +1453,7 @@ public abstract class GameEnginePlayerAccount<T> : GameEngineSingleton<T> where 
             Debug.Log("lumo--购买结果1");
             GameEngineSingleton<GameEngineAnalytics>.Instance.PurchaseFailed(itemDefinition.itemID, "Session already expired");
 
-            PerformPurchaseCallbackFailed(FormatError(new GameEnginePlayerAccountErrorPurchase(), "Session expired"));
+            PerformPurchaseCallbackFailed((GameEnginePlayerAccountErrorPurchase)FormatError(new GameEnginePlayerAccountErrorPurchase(), "Session expired"));
             return;
         }
 
@@ -1478,7 +1478,7 @@ public abstract class GameEnginePlayerAccount<T> : GameEngineSingleton<T> where 
             Debug.Log("lumo--购买结果3");
             GameEngineSingleton<GameEngineAnalytics>.Instance.PurchaseFailed(itemDefinition.itemID, "Item is not purchasable: " + error);
 
-            PerformPurchaseCallbackFailed(FormatError(new GameEnginePlayerAccountErrorPurchase(), "Item is not purchasable: " + error));
+            PerformPurchaseCallbackFailed((GameEnginePlayerAccountErrorPurchase)FormatError(new GameEnginePlayerAccountErrorPurchase(), "Item is not purchasable: " + error));
         }
         else
         {
@@ -1567,7 +1567,7 @@ public abstract class GameEnginePlayerAccount<T> : GameEngineSingleton<T> where 
                     GameEngineSingleton<GameEngineInAppPurchase>.Instance.ConfirmPurchase(result.product, result.productId);
                 }
 
-                PerformPurchaseCallbackFailed(FormatError(new GameEnginePlayerAccountErrorPurchase(), error));
+                PerformPurchaseCallbackFailed((GameEnginePlayerAccountErrorPurchase)FormatError(new GameEnginePlayerAccountErrorPurchase(), error));
             }
         );
     }
@@ -1576,7 +1576,7 @@ public abstract class GameEnginePlayerAccount<T> : GameEngineSingleton<T> where 
     {
         WritePurchaseEvent(false, result.productId, "IAP Store item, " + (!string.IsNullOrEmpty(result.error) ? result.error : "Unknown error"));
 
-        PerformPurchaseCallbackFailed(FormatError(new GameEnginePlayerAccountErrorPurchase(), !string.IsNullOrEmpty(result.error) ? result.error : "Unknown error"));
+        PerformPurchaseCallbackFailed((GameEnginePlayerAccountErrorPurchase)FormatError(new GameEnginePlayerAccountErrorPurchase(), !string.IsNullOrEmpty(result.error) ? result.error : "Unknown error"));
     }
 
     /// <summary>
@@ -1584,7 +1584,7 @@ public abstract class GameEnginePlayerAccount<T> : GameEngineSingleton<T> where 
     /// </summary>
     public virtual void UpdateUserInventory()
     {
-        GameEngineSingleton<GameEnginePlayerAccountPlayFab>.Instance.UpdateUserInvectory();
+        GameEngineSingleton<GameEnginePlayerAccountPlayFab>.Instance.UpdateUserInvectory(null, null);
     }
 
     #endregion
@@ -1965,7 +1965,7 @@ public abstract class GameEnginePlayerAccount<T> : GameEngineSingleton<T> where 
                     foreach (var friend in result.Friends)
                     {
                         GameEnginePlayerAccountFriendsListEntry entry = new GameEnginePlayerAccountFriendsListEntry();
-                        entry.facebookID = friend.FacebookInfo.FacebookId;
+                        entry.facebookID = friend.FacebookInfo != null ? friend.FacebookInfo.FacebookId : null;
                         entry.playerID = friend.FriendPlayFabId;
                         entry.userDisplayName = friend.TitleDisplayName;
 

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 /// </summary>
 public class GameEngineShopItem : MonoBehaviour
 {
-	[HideInInspector]
+	[System.NonSerialized]
 	public GameEngineStoreItem storeItem;
 
 	public GameEngineShopItemInterface shopInterface;

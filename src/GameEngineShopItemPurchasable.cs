@@ -389,7 +389,7 @@ public class GameEngineShopItemPurchasable : GameEngineShopItem
                 Debug.Log("lordetec--现金数量：" + GameEngineSingleton<PlayerAccount>.Instance.userProfile.cash);
                 if (GameEngineSingleton<PlayerAccount>.Instance.userProfile.cash >= storeItem.prices.purchasePrice)
                 {
-                    GameEngineSingleton<PlayerAccount>.Instance.userProfile.cash -= storeItem.prices.purchasePrice;
+                    MyAdvertisementManager.AddMyCash(-storeItem.prices.purchasePrice);
                     SetStoreItem(storeItem);
                     shopInterface.ShopItemInterfaceOnItemPurchased(this);
                     if (MenuHeader._Instance)

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
@@ -13,9 +12,9 @@ public class GameEngineShopPanel : MonoBehaviour
 	public GameEngineScrollView scrollView;
 	public GameEngineSnapScrollView snapScrollView;
 
-	[HideInInspector]
+	[System.NonSerialized]
 	public GameEngineMenuManager menuManager;
-	[HideInInspector]
+	[System.NonSerialized]
 	public GameEngineShopItemInterface menuShopInterface;
 	public Action onItemsChanged;
 

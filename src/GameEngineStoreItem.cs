@@ -1,7 +1,5 @@
-using System;
 using System.Collections.Generic;
 using PlayFab.ClientModels;
-using UnityEngine;
 
 /// <summary>
 /// An item as a store sells it: its definition and the store's price (the catalog price when the

@@ -40,7 +40,7 @@ public class GameModeLeagueNode : MonoBehaviour
 		}
 		else
 		{
-			labelState.text = divisionDefinition.info.ToUpper();
+			labelState.text = (divisionDefinition.info ?? string.Empty).ToUpper();
 		}
 	}
 }

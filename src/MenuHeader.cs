@@ -528,7 +528,7 @@ public class MenuHeader : MonoBehaviour
             {
                 // The coin item is granted only from the completion callback, not when the button
                 // is pressed.
-                GameEngineSingleton<PlayerAccount>.Instance.GrantItem(itemFreeCoinsVideo, null);
+                GameEngineSingleton<PlayerAccount>.Instance.GrantItem(itemFreeCoinsVideo, null, null);
             });
         }
     }

@@ -354,7 +354,7 @@ public class MenuMatchResult : Menu
 		{
 			// Division analytics are sent once, when the division ends. IsDivisionEnd(true) is
 			// treated as the division having been won.
-			if (GameEngineSingleton<GameProfile>.Instance.selectedDivisionDefinition != null && GameEngineSingleton<GameProfile>.Instance.IsDivisionEnd())
+			if (GameEngineSingleton<GameProfile>.Instance.selectedDivisionDefinition != null && GameEngineSingleton<GameProfile>.Instance.IsDivisionEnd(false))
 			{
 				if (GameEngineSingleton<GameProfile>.Instance.IsDivisionEnd(true))
 				{

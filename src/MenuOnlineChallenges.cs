@@ -194,7 +194,7 @@ public class MenuOnlineChallenges : Menu
                     toggleOff = true;
             }
 
-            eventCollectionButton.Select();
+            eventCollectionButton.Select(true);
             selectedEventCollection = eventCollectionButton.eventCollection;
             selectedEventCollectionButton = eventCollectionButton;
 

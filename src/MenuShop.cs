@@ -92,7 +92,7 @@ public class MenuShop : Menu, GameEngineShopItemInterface
 				}
 				if (shopCategoryNode.itemsForAvailableSign != null)
 				{
-					GameEngineItemDefinition[] itemsForAvailableSign = shopCategoryNode.itemsForAvailableSign;
+					List<GameEngineItemDefinition> itemsForAvailableSign = shopCategoryNode.itemsForAvailableSign;
 					foreach (GameEngineItemDefinition gameEngineItemDefinition in itemsForAvailableSign)
 					{
 						if (gameEngineItemDefinition.availableInSeconds == 0)

@@ -1170,7 +1170,7 @@ public class ShopItemCharacter : ShopItemPurchasable {
         // 刷新统计属性
         if(MenuTeamEditor._Instance!=null)
         {
-            MenuTeamEditor._Instance.UpdateChangePlayerSelectedCharacterStat();
+            MenuTeamEditor._Instance.UpdateChangePlayerSelectedCharacterStat(null);
         }
 
     }

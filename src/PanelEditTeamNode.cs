@@ -41,7 +41,7 @@ public class PanelEditTeamNode : MonoBehaviour
 
 		foreach (Selectable selectable in selectables)
 		{
-			GameEngineFocusable focusable = selectable.GetComponent<GameEngineFocusable>();
+			GameEngineFocusable focusable = (selectable != null) ? selectable.GetComponent<GameEngineFocusable>() : null;
 
 			if (focusable != null)
 			{

@@ -4,13 +4,12 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The team list of the team editor's team tab; the team scrolled to is the selected one, and the
-/// edits of its node are passed on to the menu.
+/// The team list of the team editor's team tab (one node per team in the scroll view's content);
+/// the team scrolled to is the selected one, and the edits of its node are passed on to the menu.
 /// </summary>
 [RequireComponent(typeof(GameEngineFocusable))]
 public class PanelEditTeamSelect : MonoBehaviour
 {
-	public Transform nodes;
 	public PanelEditTeamNode prefabPanelEditTeamNode;
 	public GameEngineSnapScrollView scrollView;
 
@@ -25,7 +24,7 @@ public class PanelEditTeamSelect : MonoBehaviour
 	/// </summary>
 	public void SetTeams(List<TeamDefinition> teams, Selectable selectableUp, Selectable selectableDown)
 	{
-		GameEngineMisc.DestroyChildGameObjects(nodes, true, true, true);
+		GameEngineMisc.DestroyChildGameObjects(scrollView.content, true, true, true);
 
 		foreach (TeamDefinition team in teams)
 		{
@@ -36,7 +35,7 @@ public class PanelEditTeamSelect : MonoBehaviour
 			teamNode.onLogoClicked = OnTeamLogoEdit;
 			teamNode.onKitHomeClicked = OnDownloadKitHome;
 			teamNode.onKitAwayClicked = OnDownloadKitAway;
-			teamNode.transform.SetParent(nodes, false);
+			teamNode.transform.SetParent(scrollView.content, false);
 		}
 
 		// Removed first, so rebuilding the list never adds the handler twice.
@@ -55,12 +54,12 @@ public class PanelEditTeamSelect : MonoBehaviour
 
 	public PanelEditTeamNode GetFirstTeamNode()
 	{
-		if (nodes.childCount == 0)
+		if (scrollView.content.childCount == 0)
 		{
 			return null;
 		}
 
-		return nodes.GetChild(0).GetComponent<PanelEditTeamNode>();
+		return scrollView.content.GetChild(0).GetComponent<PanelEditTeamNode>();
 	}
 
 	public PanelEditTeamNode GetTeamNode(TeamDefinition teamDefinition)
@@ -70,7 +69,7 @@ public class PanelEditTeamSelect : MonoBehaviour
 			return null;
 		}
 
-		foreach (Transform t in nodes)
+		foreach (Transform t in scrollView.content)
 		{
 			PanelEditTeamNode node = t.GetComponent<PanelEditTeamNode>();
 

@@ -87,7 +87,7 @@ public class PanelPriceInfo : MonoBehaviour
     this.onPayoutFinished = onPayoutFinished_;
     if (showCoins)
     {
-      MyAdvertisementManager.AddMyCoins(this.price);
+      MyAdvertisementManager.AddMyCoins(-this.price);
       this.coinMover.Spawn(this.menuHeader.labelCoins.transform, this.labelPrice.transform);
     }
     this.priceLeft = (float) this.price;

@@ -176,7 +176,7 @@ public class PlayerAccount : GameEnginePlayerAccount<PlayerAccount>
       
         if (division != null && string.IsNullOrEmpty(division.itemID) == false)
         {
-            PlayerAccountTitleDataDivision divisionPrice = titleData.Divisions[division.itemID];
+            PlayerAccountTitleDataDivision divisionPrice; titleData.Divisions.TryGetValue(division.itemID, out divisionPrice);
             if (divisionPrice != null)
             {
                 return divisionPrice.Prize;
@@ -194,7 +194,7 @@ public class PlayerAccount : GameEnginePlayerAccount<PlayerAccount>
     {
         if (division != null && string.IsNullOrEmpty(division.itemID) == false)
         {
-            PlayerAccountTitleDataDivision divisionXP = titleData.Divisions[division.itemID];
+            PlayerAccountTitleDataDivision divisionXP; titleData.Divisions.TryGetValue(division.itemID, out divisionXP);
             if (divisionXP != null)
             {
                 return divisionXP.XP;
@@ -214,7 +214,7 @@ public class PlayerAccount : GameEnginePlayerAccount<PlayerAccount>
             Debug.Log("mira--PlayAccounnt--ID:"+division.itemID);
             if (titleData != null && titleData.Divisions != null)
             {
-                PlayerAccountTitleDataDivision divisionVLC = titleData.Divisions[division.itemID];
+                PlayerAccountTitleDataDivision divisionVLC; titleData.Divisions.TryGetValue(division.itemID, out divisionVLC);
                 if (divisionVLC != null)
                 {
                     Debug.Log("mira--PlayAccounnt:" + divisionVLC.VideoLockCount);
@@ -249,7 +249,7 @@ public class PlayerAccount : GameEnginePlayerAccount<PlayerAccount>
         if (division != null)
         {
             
-            PlayerAccountTitleDataDivision divisionVLCPer = titleData.Divisions[division.itemID];
+            PlayerAccountTitleDataDivision divisionVLCPer; titleData.Divisions.TryGetValue(division.itemID, out divisionVLCPer);
             if (divisionVLCPer != null)
             {
                 return divisionVLCPer.VideoLockCountPerTeam;
@@ -271,7 +271,7 @@ public class PlayerAccount : GameEnginePlayerAccount<PlayerAccount>
     {
         if (division != null && string.IsNullOrEmpty(division.itemID) == false)
         {            
-            PlayerAccountTitleDataDivision divisionVTD = titleData.Divisions[division.itemID];
+            PlayerAccountTitleDataDivision divisionVTD; titleData.Divisions.TryGetValue(division.itemID, out divisionVTD);
             if (divisionVTD != null)
             {
                 return divisionVTD.VTD;

@@ -9,6 +9,15 @@ public class PhotonPlayer
 	public string NickName = "";
 	public bool IsLocal => this == PhotonNetwork.player;
 	public bool IsMasterClient => IsLocal && PhotonNetwork.room != null;
+	public ExitGames.Client.Photon.Hashtable CustomProperties = new ExitGames.Client.Photon.Hashtable();
+
+	public void SetCustomProperties(ExitGames.Client.Photon.Hashtable properties)
+	{
+		foreach (var e in properties)
+		{
+			CustomProperties[e.Key] = e.Value;
+		}
+	}
 }
 
 public class Room
@@ -21,6 +30,13 @@ public class Room
 public class RoomOptions
 {
 	public byte MaxPlayers;
+	public ExitGames.Client.Photon.Hashtable CustomRoomProperties;
+	public string[] CustomRoomPropertiesForLobby;
+}
+
+/// <summary>The game's modified PUN networking peer; only the type of a field.</summary>
+public class NetworkingPeerModifiedByZendator
+{
 }
 
 public class TypedLobby

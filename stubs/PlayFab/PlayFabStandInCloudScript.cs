@@ -205,10 +205,11 @@ namespace PlayFab
 			return With(a, reply, "UserInventory");
 		}
 
-		/// <summary>Energy is spent unless the title data turns the system off or the player owns a NoAds or NoAdsEnergy pass.</summary>
+		/// <summary>Energy is spent unless the title data turns the system off, the player owns a NoAds or NoAdsEnergy pass, or a running item tagged "UnlimitedEnergy".</summary>
 		static bool UsesEnergy(Account a)
 		{
-			return !Bool(titleData.ContainsKey("GameConfiguration") ? titleData["GameConfiguration"] as JsonObject : null, "DisableEnergySystem") && !HasNoAds(a, true);
+			return !Bool(titleData.ContainsKey("GameConfiguration") ? titleData["GameConfiguration"] as JsonObject : null, "DisableEnergySystem") && !HasNoAds(a, true) &&
+				!Inventory(a).Any(i => CatalogItemFor(i.ItemId)?.Tags?.Contains("UnlimitedEnergy") == true);
 		}
 
 		static JsonObject StartMatch(Account a, JsonObject args, JsonObject reply)

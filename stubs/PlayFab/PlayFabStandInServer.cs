@@ -322,7 +322,7 @@ namespace PlayFab
 			{
 				instance = new ItemInstance { ItemId = itemId, ItemInstanceId = NewId(), ItemClass = item.ItemClass, CatalogVersion = item.CatalogVersion, DisplayName = item.DisplayName, PurchaseDate = Now, RemainingUses = uses };
 				if (item.Consumable != null && item.Consumable.UsagePeriod != null) instance.Expiration = Now.AddSeconds((double)item.Consumable.UsagePeriod);
-				bool onlyCurrencies = bundle != null && (bundle.BundledItems == null || bundle.BundledItems.Count == 0) && item.Consumable == null && item.Container == null;
+				bool onlyCurrencies = bundle != null && bundle.BundledVirtualCurrencies != null && bundle.BundledVirtualCurrencies.Count > 0 && (bundle.BundledItems == null || bundle.BundledItems.Count == 0) && item.Consumable == null && item.Container == null;
 				if (!onlyCurrencies) a.inventory.Add(instance);
 			}
 			instance.UnitCurrency = unitCurrency;

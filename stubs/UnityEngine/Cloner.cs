@@ -54,7 +54,7 @@ namespace UnityEngine
 
 		static GameObject CloneTree(GameObject src, Dictionary<object, object> map)
 		{
-			var go = new GameObject(src.name) { tag = src.tag, layer = src.layer, active = src.active };
+			var go = new GameObject(src.name) { tag = src.tag, layer = src.layer, isActive = src.isActive };
 			if (src.transform is RectTransform) go.ReplaceTransform(new RectTransform());
 			map[src] = go;
 			map[src.transform] = go.transform;

@@ -138,7 +138,7 @@ namespace UnityEngine
 					b.StopAllCoroutines();
 					if (b.isOn) { b.isOn = false; Call(b, "OnDisable", null); }
 				}
-			foreach (var t in go.transform.children.ToArray()) if (t.go.active) Deactivate(t.gameObject);
+			foreach (var t in go.transform.children.ToArray()) if (t.go.isActive) Deactivate(t.gameObject);
 		}
 
 		internal static void ActivityChanged(GameObject go, bool was)

@@ -8,7 +8,7 @@ namespace UnityEngine
 	public sealed class GameObject : Object
 	{
 		internal readonly List<Component> components = new List<Component>();
-		internal bool active = true, keep, prefab;
+		internal bool isActive = true, keep, prefab;
 		public Transform transform { get; private set; }
 		public string tag { get; set; } = "Untagged";
 		public int layer { get; set; }
@@ -22,16 +22,17 @@ namespace UnityEngine
 			EngineHost.objects.Add(this);
 		}
 
-		public bool activeSelf => active;
+		public bool activeSelf => isActive;
+		[Obsolete] public bool active { get => isActive; set => SetActive(value); }
 		public bool activeInHierarchy
 		{
-			get { for (var t = transform; t != null; t = t.par) if (!t.go.active || t.go.prefab) return false; return !destroyed; }
+			get { for (var t = transform; t != null; t = t.par) if (!t.go.isActive || t.go.prefab) return false; return !destroyed; }
 		}
 		public void SetActive(bool value)
 		{
-			if (active == value) return;
+			if (isActive == value) return;
 			bool was = activeInHierarchy;
-			active = value;
+			isActive = value;
 			EngineHost.ActivityChanged(this, was);
 		}
 		public bool CompareTag(string t) => tag == t;

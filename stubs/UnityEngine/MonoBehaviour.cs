@@ -10,6 +10,8 @@ namespace UnityEngine
 	{
 		internal bool awoken, started, isOn;
 
+		public static void print(object message) => Debug.Log(message);
+
 		/// <summary>Runs the routine at once up to its first yield, then each frame as its yields say.</summary>
 		public Coroutine StartCoroutine(IEnumerator routine) => EngineHost.StartRoutine(this, routine);
 		public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);

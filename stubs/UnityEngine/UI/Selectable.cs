@@ -16,7 +16,7 @@ namespace UnityEngine.UI
 		public Color normalColor, disabledColor;
 	}
 
-	/// <summary>A control that can be interactable and selected; explicit navigation only.</summary>
+	/// <summary>A control that can be interactable; its navigation is kept, not followed.</summary>
 	public class Selectable : UIBehaviour
 	{
 		public Navigation navigation = new Navigation { mode = Navigation.Mode.Automatic };
@@ -28,11 +28,6 @@ namespace UnityEngine.UI
 		public Image image { get => targetGraphic as Image; set => targetGraphic = value; }
 
 		public bool IsInteractable() => interactable && IsActive();
-		public virtual void Select() { if (EventSystem.current != null) EventSystem.current.SetSelectedGameObject(gameObject); }
-		public Selectable FindSelectableOnUp() => navigation.mode == Navigation.Mode.Explicit ? navigation.selectOnUp : null;
-		public Selectable FindSelectableOnDown() => navigation.mode == Navigation.Mode.Explicit ? navigation.selectOnDown : null;
-		public Selectable FindSelectableOnLeft() => navigation.mode == Navigation.Mode.Explicit ? navigation.selectOnLeft : null;
-		public Selectable FindSelectableOnRight() => navigation.mode == Navigation.Mode.Explicit ? navigation.selectOnRight : null;
 	}
 
 	/// <summary>A button: onClick runs its listeners; a submit event clicks it when interactable.</summary>
@@ -45,28 +40,23 @@ namespace UnityEngine.UI
 	/// <summary>A slider: setting value clamps it and sends onValueChanged when it changes.</summary>
 	public class Slider : Selectable
 	{
-		public float minValue, maxValue = 1f;
+		public float maxValue = 1f;
 		public UnityEvent<float> onValueChanged = new UnityEvent<float>();
 		float val;
-		public float value { get => val; set { float v = Mathf.Clamp(value, minValue, maxValue); if (v == val) return; val = v; onValueChanged.Invoke(v); } }
+		public float value { get => val; set { float v = Mathf.Clamp(value, 0f, maxValue); if (v == val) return; val = v; onValueChanged.Invoke(v); } }
 	}
 
 	/// <summary>A text entry field.</summary>
 	public class InputField : Selectable
 	{
 		public string text = "";
+		public bool readOnly;
 	}
 
-	/// <summary>A scroll view: positions are plain values (0..1, top is vertical 1), no layout or inertia.</summary>
+	/// <summary>A scroll view: positions are plain values (0..1; vertical 1 is the top), no layout.</summary>
 	public class ScrollRect : UIBehaviour
 	{
 		public RectTransform content, viewport;
-		public Vector2 velocity;
-		public UnityEvent<Vector2> onValueChanged = new UnityEvent<Vector2>();
-		Vector2 pos = new Vector2(0f, 1f);
-		public Vector2 normalizedPosition { get => pos; set { if (value == pos) return; pos = value; onValueChanged.Invoke(value); } }
-		public float horizontalNormalizedPosition { get => pos.x; set => normalizedPosition = new Vector2(value, pos.y); }
-		public float verticalNormalizedPosition { get => pos.y; set => normalizedPosition = new Vector2(pos.x, value); }
-		public void StopMovement() => velocity = Vector2.zero;
+		public float horizontalNormalizedPosition, verticalNormalizedPosition = 1f;
 	}
 }

@@ -1,0 +1,100 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// The two scenes of the game as the host builds them, and the prefabs that code loads from
+/// Resources. Only what reflection can't know is stated here.
+/// </summary>
+public static class Scenes
+{
+	/// <summary>Menus that belong to the level scene; Dialog is a prefab.</summary>
+	static readonly string[] levelMenus = { "MenuPause", "MenuRecord", "MenuSummary", "MenuSummaryMultiplayer" };
+	static readonly string[] prefabMenus = { "Dialog" };
+
+	static RuntimeAnimatorController menuController;
+
+	/// <summary>Idle, then Open and Closed states following the IsOpen bool, with the menu animation behaviours.</summary>
+	public static RuntimeAnimatorController MenuController()
+	{
+		if (menuController == null)
+		{
+			menuController = new RuntimeAnimatorController();
+			menuController.AddState("Idle")
+				.AddState("Open", 0.25f, false, ScriptableObject.CreateInstance<GameEngineMenuAnimationBehaviourOpen>())
+				.AddState("Closed", 0.25f, false, ScriptableObject.CreateInstance<GameEngineMenuAnimationBehaviourClose>())
+				.AddCurve("Open", typeof(CanvasGroup), "alpha", 0f, 1f)
+				.AddCurve("Closed", typeof(CanvasGroup), "alpha", 1f, 0f)
+				.AddTransition("Idle", "Open", "IsOpen", true)
+				.AddTransition("Closed", "Open", "IsOpen", true)
+				.AddTransition("Open", "Closed", "IsOpen", false)
+				.AddTransition("Closed", "Idle");
+			UnityEngine.Object.DontDestroyOnLoad(menuController);
+		}
+		return menuController;
+	}
+
+	public static void Register()
+	{
+		SceneBuilder.Prefab("ShopItemCurrency", typeof(ShopItemPurchasableCurrency));
+		SceneBuilder.Prefab("GameEnginePanelSpinner", typeof(GameEnginePanelSpinner));
+		LevelScene.RegisterPrefabs();
+		SceneManager.RegisterScene("Menu", BuildMenu);
+		SceneManager.RegisterScene("Level_Stadium1", BuildLevel);
+	}
+
+	static IEnumerable<Type> GameTypes()
+	{
+		return typeof(GameProfile).Assembly.GetTypes();
+	}
+
+	/// <summary>Makes the children along a path such as "a/b/c" that code finds by name.</summary>
+	public static Transform Path(Transform root, string path)
+	{
+		foreach (string name in path.Split('/'))
+		{
+			Transform child = root.Find(name);
+			if (child == null)
+			{
+				child = new GameObject(name).transform;
+				child.SetParent(root, false);
+			}
+			root = child;
+		}
+		return root;
+	}
+
+	static void BuildMenu()
+	{
+		if (Resources.Load("PlayerAccount") == null)
+		{
+			SceneBuilder.Prefab("PlayerAccount", typeof(PlayerAccount));
+		}
+		SceneBuilder b = new SceneBuilder();
+		b.Root("GameProfile", typeof(GameProfile));
+		b.Root("MenuManager", typeof(MenuManager));
+		b.Root("MenuHeader", typeof(MenuHeader));
+		foreach (Type t in GameTypes().Where(t => typeof(GameEngineMenu).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericType
+			&& !levelMenus.Contains(t.Name) && !prefabMenus.Contains(t.Name) && t.DeclaringType == null).OrderBy(t => t.Name))
+		{
+			b.Root(t.Name, t);
+		}
+		Path(b.Get("MenuOptions").transform, "Content/Content/Content/PanelOptions/Panel/GraphicsQuality");
+		b.Finish();
+	}
+
+	static void BuildLevel()
+	{
+		SceneBuilder b = new SceneBuilder();
+		LevelScene.Build(b);
+		b.Root("MenuManager", typeof(MenuManager));
+		foreach (string name in levelMenus)
+		{
+			b.Root(name, GameTypes().First(t => t.Name == name));
+		}
+		b.Finish();
+		LevelScene.Finished();
+	}
+}
