@@ -224,6 +224,12 @@ public class SceneBuilder
 			{
 				return null;
 			}
+			// A field named after a scene object (menuGameMode -> MenuGameMode) points at it.
+			GameObject named = Get(char.ToUpper(name[0]) + name.Substring(1));
+			if (named != null && ft != typeof(GameObject) && named.GetComponent(ft) != null)
+			{
+				return named.GetComponent(ft);
+			}
 			Component existing;
 			if (ft != typeof(Transform) && ft != typeof(RectTransform) && sceneComponents.TryGetValue(ft, out existing) && !name.StartsWith("prefab"))
 			{

@@ -36,8 +36,17 @@ public static class Scenes
 		return menuController;
 	}
 
+	/// <summary>An Animator with an idle state and one state that a trigger plays once.</summary>
+	static void Animated(GameObject go, string state, string trigger)
+	{
+		RuntimeAnimatorController controller = new RuntimeAnimatorController();
+		controller.AddState("Idle").AddState(state).AddTransition(null, state, trigger).AddTransition(state, "Idle");
+		go.AddComponent<Animator>().runtimeAnimatorController = controller;
+	}
+
 	public static void Register()
 	{
+		SceneBuilder.Prefab("GameEngineAnalytics", typeof(GameEngineAnalytics));
 		SceneBuilder.Prefab("ShopItemCurrency", typeof(ShopItemPurchasableCurrency));
 		SceneBuilder.Prefab("GameEnginePanelSpinner", typeof(GameEnginePanelSpinner));
 		LevelScene.RegisterPrefabs();
@@ -77,12 +86,16 @@ public static class Scenes
 		b.Root("MenuManager", typeof(MenuManager));
 		b.Root("MenuHeader", typeof(MenuHeader));
 		foreach (Type t in GameTypes().Where(t => typeof(GameEngineMenu).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericType
-			&& !levelMenus.Contains(t.Name) && !prefabMenus.Contains(t.Name) && t.DeclaringType == null).OrderBy(t => t.Name))
+			&& !levelMenus.Contains(t.Name) && !prefabMenus.Contains(t.Name) && !GameTypes().Any(o => o.BaseType == t)).OrderBy(t => t.Name))
 		{
 			b.Root(t.Name, t);
 		}
 		Path(b.Get("MenuOptions").transform, "Content/Content/Content/PanelOptions/Panel/GraphicsQuality");
 		b.Finish();
+		MenuHeader header = b.Get("MenuHeader").GetComponent<MenuHeader>();
+		Animated(header.flareImage.gameObject, "CoinFlareAnimation", "Flare");
+		Animated(header.spinImage.gameObject, "SpinAnimation", "Spin");
+		Animated(header.imageMessages.gameObject, "ScaleUpAnimation", "ScaleUp");
 	}
 
 	static void BuildLevel()

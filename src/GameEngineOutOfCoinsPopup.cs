@@ -57,9 +57,9 @@ public class GameEngineOutOfCoinsPopup : Menu, GameEngineShopItemInterface
         }
 
         // Items are copied into a local list before the loop, so the loop walks over a snapshot
-        // rather than the store's own collection.
+        // rather than the store's own collection; a store not loaded (offline) offers none.
         List<GameEngineStoreItem> tmpStoreItemCollection = new List<GameEngineStoreItem>();
-        foreach (GameEngineStoreItem item in virtualCurrencyStore.storeItems)
+        foreach (GameEngineStoreItem item in virtualCurrencyStore != null ? virtualCurrencyStore.storeItems : new List<GameEngineStoreItem>())
         {
             tmpStoreItemCollection.Add(item);
         }

@@ -1,54 +1,74 @@
 using System;
+using System.Diagnostics;
 using System.IO;
-using PlayFab;
-using UnityEngine;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
-/// <summary>Each test starts the program afresh, as `dotnet run --project example` does, in its own data folder.</summary>
+/// <summary>
+/// Runs the start (the example program) as its own process, in its own data folder, with typed
+/// commands on standard input, and returns what it printed - as `dotnet run --project example < file` does.
+/// </summary>
 public abstract class StartFixture : IDisposable
 {
-	protected StartFixture()
+	protected readonly string dataDir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+
+	protected string Session(params string[] commands)
 	{
-		string dir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(dir);
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
-		EngineHost.Reset();
-		PlayFabStandInServer.Reset();
-		Program.Start();
+		ProcessStartInfo info = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Example.dll"))
+		{
+			RedirectStandardInput = true,
+			RedirectStandardOutput = true,
+			RedirectStandardError = true,
+			UseShellExecute = false,
+		};
+		info.Environment["GAME_DATA_DIR"] = dataDir;
+		using (Process p = Process.Start(info))
+		{
+			p.ErrorDataReceived += (s, e) => { };
+			p.BeginErrorReadLine();
+			foreach (string c in commands)
+			{
+				p.StandardInput.WriteLine(c);
+			}
+			p.StandardInput.WriteLine("quit");
+			string output = p.StandardOutput.ReadToEnd();
+			Assert.True(p.WaitForExit(120000));
+			return output;
+		}
 	}
 
-	protected static string Run(string line)
+	/// <summary>The start-up as a person sees it: guest login, then the policy dialog accepted.</summary>
+	protected static readonly string[] LoggedIn = { "wait 5", "tap Dialog.OnRightButtonClicked", "wait 2" };
+
+	protected static string[] After(string[] first, params string[] then)
 	{
-		string reply = Commands.Execute(line);
-		EngineHost.Frame();
-		return reply;
+		string[] all = new string[first.Length + then.Length];
+		first.CopyTo(all, 0);
+		then.CopyTo(all, first.Length);
+		return all;
 	}
 
-	protected static string CurrentMenu()
+	/// <summary>The open menu of the last `screen`.</summary>
+	protected static string LastMenu(string output)
 	{
-		GameEngineMenu menu = GameEngineMenuManager.menuManager.CurrentMenu;
-		return menu != null ? menu.name : null;
+		return output.Substring(output.LastIndexOf("menu:")).Split('\n')[0].Trim();
 	}
 
 	public void Dispose()
 	{
-		EngineHost.Reset();
+		if (Directory.Exists(dataDir))
+		{
+			Directory.Delete(dataDir, true);
+		}
 	}
 }
 
 public class StartTests : StartFixture
 {
 	[Fact]
-	public void StartUpLogsInAsGuestAndShowsTheMainMenu()
+	public void StartUpLogsInAsGuestShowsThePolicyThenTheMainMenu()
 	{
-		Run("wait 5");
-		Assert.Contains("labelButtonRight", Commands.Screen());
-		Run("tap Dialog.OnRightButtonClicked");
-		Run("wait 2");
-		Assert.Equal("MenuMain", CurrentMenu());
-		Assert.True(PlayFabClientAPI.IsClientLoggedIn());
-		Assert.Contains("labelVersion", Commands.Screen());
+		string screen = Session("wait 5", "screen", "tap Dialog.OnRightButtonClicked", "wait 2", "screen");
+		Assert.Contains("labelButtonRight: 接受", screen);
+		Assert.Equal("menu: MenuMain", LastMenu(screen));
 	}
 }

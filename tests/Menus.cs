@@ -1,0 +1,18 @@
+using Xunit;
+
+public class MenuTests : StartFixture
+{
+	[Fact]
+	public void OptionsMuteIsKeptAcrossARestart()
+	{
+		Session(After(LoggedIn, "tap MenuHeader.OnMenuOptions", "wait 2", "tap MenuOptions.OnAudioChanged false", "wait 1"));
+		Assert.Contains("<key>MuteAllAudio</key>", System.IO.File.ReadAllText(System.IO.Path.Combine(dataDir, "storage.plist")));
+	}
+
+	[Fact]
+	public void HeaderButtonsOpenTheirMenus()
+	{
+		Assert.Equal("menu: MenuShop", LastMenu(Session(After(LoggedIn, "tap MenuHeader.OnShopClicked", "wait 2", "screen"))));
+		Assert.Equal("menu: MenuOptions", LastMenu(Session(After(LoggedIn, "tap MenuHeader.OnMenuOptions", "wait 2", "screen"))));
+	}
+}
