@@ -50,6 +50,7 @@ public static class Scenes
 		SceneBuilder.Prefab("ShopItemCurrency", typeof(ShopItemPurchasableCurrency));
 		SceneBuilder.Prefab("GameEnginePanelSpinner", typeof(GameEnginePanelSpinner));
 		LevelScene.RegisterPrefabs();
+		Facts("Prefabs", null);
 		SceneManager.RegisterScene("Menu", BuildMenu);
 		SceneManager.RegisterScene("Level_Stadium1", BuildLevel);
 	}
@@ -91,11 +92,29 @@ public static class Scenes
 			b.Root(t.Name, t);
 		}
 		Path(b.Get("MenuOptions").transform, "Content/Content/Content/PanelOptions/Panel/GraphicsQuality");
+		Facts("Menu", b);
 		b.Finish();
+		Facts("MenuFilled", b);
 		MenuHeader header = b.Get("MenuHeader").GetComponent<MenuHeader>();
 		Animated(header.flareImage.gameObject, "CoinFlareAnimation", "Flare");
 		Animated(header.spinImage.gameObject, "SpinAnimation", "Spin");
 		Animated(header.imageMessages.gameObject, "ScaleUpAnimation", "ScaleUp");
+	}
+
+	/// <summary>
+	/// The scene facts of each area live in example/Facts*.cs: static methods Prefabs(), Menu(b) (before
+	/// the Menu scene is filled) and MenuFilled(b) (after), each called when present.
+	/// </summary>
+	static void Facts(string step, SceneBuilder b)
+	{
+		foreach (Type t in typeof(Scenes).Assembly.GetTypes().Where(t => t.Name.StartsWith("Facts")).OrderBy(t => t.Name))
+		{
+			System.Reflection.MethodInfo m = t.GetMethod(step);
+			if (m != null)
+			{
+				m.Invoke(null, b == null ? new object[0] : new object[] { b });
+			}
+		}
 	}
 
 	static void BuildLevel()

@@ -10,6 +10,7 @@ using Xunit;
 public abstract class StartFixture : IDisposable
 {
 	protected readonly string dataDir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+	protected readonly System.Collections.Generic.Dictionary<string, string> environment = new System.Collections.Generic.Dictionary<string, string>();
 
 	protected string Session(params string[] commands)
 	{
@@ -21,6 +22,10 @@ public abstract class StartFixture : IDisposable
 			UseShellExecute = false,
 		};
 		info.Environment["GAME_DATA_DIR"] = dataDir;
+		foreach (var e in environment)
+		{
+			info.Environment[e.Key] = e.Value;
+		}
 		using (Process p = Process.Start(info))
 		{
 			p.ErrorDataReceived += (s, e) => { };
@@ -69,6 +74,15 @@ public class StartTests : StartFixture
 	{
 		string screen = Session("wait 5", "screen", "tap Dialog.OnRightButtonClicked", "wait 2", "screen");
 		Assert.Contains("labelButtonRight: 接受", screen);
+		Assert.Equal("menu: MenuMain", LastMenu(screen));
+	}
+
+	[Fact]
+	public void RefusedLoginOffersToPlayOfflineWhichReachesTheMainMenu()
+	{
+		environment["PLAYFAB_STANDIN_REFUSE_LOGINS"] = "1";
+		string screen = Session("wait 5", "screen", "tap Dialog.OnLeftButtonClicked", "wait 3", "screen");
+		Assert.Contains("labelButtonLeft: 离线玩", screen);
 		Assert.Equal("menu: MenuMain", LastMenu(screen));
 	}
 }

@@ -40,7 +40,7 @@ namespace PlayFab
 			public Fault(PlayFabError error) : base(error.ErrorMessage) { this.error = error; }
 		}
 
-		/// <summary>Test switch: every login is refused (ServiceUnavailable) while it is set.</summary>
+		/// <summary>Test switch: every login is refused (ServiceUnavailable) while it is set; a start begins with it set when PLAYFAB_STANDIN_REFUSE_LOGINS=1.</summary>
 		public static bool refuseLogins;
 		public static List<Account> accounts;
 		/// <summary>The account of the client's current session; null when logged out.</summary>
@@ -75,7 +75,7 @@ namespace PlayFab
 			}
 			accounts = new List<Account>();
 			session = null;
-			refuseLogins = false;
+			refuseLogins = Environment.GetEnvironmentVariable("PLAYFAB_STANDIN_REFUSE_LOGINS") == "1";
 			playerEvents = new List<JsonObject>();
 			recoveryMails = new List<string>();
 			usedReceipts = new HashSet<string>();
