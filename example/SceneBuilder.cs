@@ -12,7 +12,7 @@ using UnityEngine;
 /// </summary>
 public class SceneBuilder
 {
-	const int MaxDepth = 4;
+	const int MaxDepth = 6;
 
 	/// <summary>Array sizes the scene states, by "Type.field".</summary>
 	public static Dictionary<string, int> arraySizes = new Dictionary<string, int>();

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 
 /// <summary>
 /// The two scenes of the game as the host builds them, and the prefabs that code loads from
@@ -46,6 +47,10 @@ public static class Scenes
 
 	public static void Register()
 	{
+		// Controller navigation: scroll views and buttons carry a GameEngineFocusable, buttons an Image.
+		SceneBuilder.prefabComponents[typeof(GameEngineScrollView)] = new[] { typeof(GameEngineFocusable) };
+		SceneBuilder.prefabComponents[typeof(GameEngineSnapScrollView)] = new[] { typeof(GameEngineFocusable) };
+		SceneBuilder.prefabComponents[typeof(Button)] = new[] { typeof(GameEngineFocusable), typeof(Image) };
 		SceneBuilder.Prefab("GameEngineAnalytics", typeof(GameEngineAnalytics));
 		SceneBuilder.Prefab("ShopItemCurrency", typeof(ShopItemPurchasableCurrency));
 		SceneBuilder.Prefab("GameEnginePanelSpinner", typeof(GameEnginePanelSpinner));
@@ -92,6 +97,7 @@ public static class Scenes
 			b.Root(t.Name, t);
 		}
 		Path(b.Get("MenuOptions").transform, "Content/Content/Content/PanelOptions/Panel/GraphicsQuality");
+		AddMenuButtons(b);
 		Facts("Menu", b);
 		b.Finish();
 		Facts("MenuFilled", b);
@@ -99,6 +105,42 @@ public static class Scenes
 		Animated(header.flareImage.gameObject, "CoinFlareAnimation", "Flare");
 		Animated(header.spinImage.gameObject, "SpinAnimation", "Spin");
 		Animated(header.imageMessages.gameObject, "ScaleUpAnimation", "ScaleUp");
+	}
+
+	/// <summary>The game mode menu's buttons: node name, button class, the menu it opens, where it sits.</summary>
+	static readonly string[,] menuButtons =
+	{
+		{ "NodeTutorial", "MenuButtonTutorial", null, "Bottom" },
+		{ "NodeQuickGame", "MenuButtonQuickGame", "MenuQuickGame", "Bottom" },
+		{ "NodeOnline", "MenuButtonOnline", "MenuOnlineTeamSelect", "Bottom" },
+		{ "NodeTeamEditor", "MenuButtonTeamEditor", "MenuTeamEditor", "Bottom" },
+		{ "NodeShop", "MenuButtonShop", "MenuShop", "Bottom" },
+		{ "NodeRanking", "MenuButtonRanking", "MenuLeaderboard", "Bottom" },
+		{ "NodeHallOfFame", "MenuButtonHallOfFame", "MenuHallOfFame", "Bottom" },
+		{ "NodeFreeCoins", "MenuButtonFreeCoins", null, "Bottom" },
+		{ "NodeDailyGame", "MenuButtonDailyGame", "MenuOnlineChallenges", "Bottom" },
+		{ "NodeWorldcup", "MenuButtonWorldCup", "MenuSeasonSelect", "Top" },
+		{ "NodeSeasons", "MenuButtonSeasons", "MenuSeasonSelect", "Top" },
+		{ "NodeLeagues", "MenuButtonLeagues", "MenuSeasonSelect", "Top" },
+	};
+
+	static void AddMenuButtons(SceneBuilder b)
+	{
+		Transform gameMode = b.Get("MenuGameMode").transform;
+		for (int i = 0; i < menuButtons.GetLength(0); i++)
+		{
+			string parent = menuButtons[i, 3] == "Top" ? "Content/MaximumContentArea/Content/Vertical/Top/Panel/Top/Empty/Divisions" : "Content/MaximumContentArea/Content/Vertical/Bottom/Bottom";
+			GameObject node = Path(gameMode, parent + "/" + menuButtons[i, 0]).gameObject;
+			node.AddComponent<Button>();
+			node.AddComponent<CanvasGroup>();
+			Path(node.transform, "LabelNodeTitle").gameObject.AddComponent<Text>();
+			MenuButton button = (MenuButton)b.Add(node, GameTypes().First(t => t.Name == menuButtons[i, 1]));
+			if (menuButtons[i, 2] != null)
+			{
+				button.menuToOpen = b.Get(menuButtons[i, 2]).GetComponent<Menu>();
+			}
+		}
+		b.Get("MenuGameMode").GetComponentInChildren<MenuButtonLeagues>(true).gameMode = GameMode.League;
 	}
 
 	/// <summary>

@@ -15,4 +15,12 @@ public class MenuTests : StartFixture
 		Assert.Equal("menu: MenuShop", LastMenu(Session(After(LoggedIn, "tap MenuHeader.OnShopClicked", "wait 2", "screen"))));
 		Assert.Equal("menu: MenuOptions", LastMenu(Session(After(LoggedIn, "tap MenuHeader.OnMenuOptions", "wait 2", "screen"))));
 	}
+
+	[Fact]
+	public void GameModeMenuShowsTheActivityTicker()
+	{
+		string screen = Session(After(LoggedIn, "tap MenuMain.OnPlayClicked", "wait 2", "screen"));
+		Assert.Equal("menu: MenuGameMode", LastMenu(screen));
+		Assert.Matches("activityLabel/labelText: .*(just won|just scored|reached)", screen);
+	}
 }
