@@ -4,18 +4,40 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Scene facts of the team editor (jobs 8 and 9): its button in the game-mode menu and the parts of
-/// MenuTeamEditor that reflection can't know.
+/// Scene facts of the team editor (jobs 8 and 9): its button in the game-mode menu, the character
+/// tile prefab of the change-players shop, and the parts of MenuTeamEditor that reflection can't know.
 /// </summary>
 public static class FactsTeamEditor
 {
+	public static void Prefabs()
+	{
+		SceneBuilder.arraySizes["PanelTeachTouch.images"] = 1;
+		GameObject tile = SceneBuilder.Prefab("ShopItemCharacter", typeof(ShopItemCharacter));
+		WireButtons(tile.GetComponent<ShopItemCharacter>());
+	}
+
+	/// <summary>The purchase tile's buttons list holds its own three buttons.</summary>
+	static void WireButtons(GameEngineShopItemPurchasable item)
+	{
+		item.buttons = new[] { item.buttonPurchase, item.buttonConsumable, item.buttonOwn };
+	}
+
 	public static void Menu(SceneBuilder b)
 	{
 		GameObject node = new GameObject("NodeTeamEditor");
 		node.transform.SetParent(b.Get("MenuGameMode").transform, false);
 		b.Add(node, typeof(Button));
 		MenuButtonTeamEditor button = (MenuButtonTeamEditor)b.Add(node, typeof(MenuButtonTeamEditor));
-		button.menuToOpen = b.Get("MenuTeamEditor").GetComponent<MenuTeamEditor>();
+		MenuTeamEditor editor = b.Get("MenuTeamEditor").GetComponent<MenuTeamEditor>();
+		button.menuToOpen = editor;
+
+		SceneBuilder.arraySizes["MenuTeamEditor.playerNodes"] = 11;
+		editor.characterLeft = Character(b, editor.transform, "characterLeft");
+		editor.characterRight = Character(b, editor.transform, "characterRight");
+		editor.panelChangePlayers = (PanelChangePlayers)b.Add(Child(editor.transform, "panelChangePlayers"), typeof(PanelChangePlayers));
+		Teach(b, editor.panelChangePlayers.transform, typeof(PanelTeachSwipe));
+		editor.buttonDeployPlayer = (Button)b.Add(Child(editor.transform, "buttonDeployPlayer"), typeof(Button));
+		Teach(b, editor.buttonDeployPlayer.transform, typeof(PanelTeachTouch));
 	}
 
 	public static void MenuFilled(SceneBuilder b)
@@ -23,5 +45,54 @@ public static class FactsTeamEditor
 		MenuGameMode gameMode = b.Get("MenuGameMode").GetComponent<MenuGameMode>();
 		MenuButtonTeamEditor button = gameMode.GetComponentInChildren<MenuButtonTeamEditor>(true);
 		gameMode.menuButtons = gameMode.menuButtons.Concat(new MenuButton[] { button }).ToArray();
+
+		MenuTeamEditor editor = b.Get("MenuTeamEditor").GetComponent<MenuTeamEditor>();
+		foreach (PanelTeamLeagueSelectLeague leagues in new[] { editor.panelEditTeams.panelLeagueSelect, editor.panelEditLeagues.panelLeagueSelect })
+		{
+			leagues.nodes = leagues.scrollView.content;
+			leagues.gameObject.AddComponent<GameEngineFocusable>();
+		}
+		SpriteResource(editor.panelEditTeams.panelTeamSelect.prefabPanelEditTeamNode.imageLogo);
+		foreach (PlayerNodeSmall player in editor.playerNodes)
+		{
+			RuntimeAnimatorController controller = new RuntimeAnimatorController();
+			controller.AddState("Idle").AddState("PlayerDeploy", 0.5f).AddTransition("PlayerDeploy", "Idle");
+			player.gameObject.AddComponent<Animator>().runtimeAnimatorController = controller;
+		}
+	}
+
+	static GameObject Child(Transform parent, string name)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.SetParent(parent, false);
+		return go;
+	}
+
+	/// <summary>A menu preview character: a model with its pelvis bone (switched off while animated).</summary>
+	static GameEngineAnimatedCharacter Character(SceneBuilder b, Transform parent, string name)
+	{
+		GameObject go = Child(parent, name);
+		Transform pelvis = Child(go.transform, "Pelvis").transform;
+		GameEngineAnimatedCharacter character = (GameEngineAnimatedCharacter)b.Add(go, typeof(GameEngineAnimatedCharacter));
+		character.bonePelvis = pelvis;
+		return character;
+	}
+
+	/// <summary>A teaching hint (finger) child with the animator it plays.</summary>
+	static void Teach(SceneBuilder b, Transform parent, Type hint)
+	{
+		GameObject go = Child(parent, hint.Name);
+		RuntimeAnimatorController controller = new RuntimeAnimatorController();
+		controller.AddState("Idle").AddState("TeachFingerAnimation", 1f, true);
+		go.AddComponent<Animator>().runtimeAnimatorController = controller;
+		b.Add(go, hint);
+	}
+
+	static void SpriteResource(Image image)
+	{
+		if (image.GetComponent<GameEngineSpriteResource>() == null)
+		{
+			image.gameObject.AddComponent<GameEngineSpriteResource>().image = image;
+		}
 	}
 }

@@ -20,6 +20,9 @@ public class SceneBuilder
 	/// <summary>Which prefab type carries which extra components, by prefab type.</summary>
 	public static Dictionary<Type, Type[]> prefabComponents = new Dictionary<Type, Type[]>();
 
+	/// <summary>Extra components that the object of a field carries, by "Type.field".</summary>
+	public static Dictionary<string, Type[]> fieldComponents = new Dictionary<string, Type[]>();
+
 	/// <summary>Called for every object the builder makes, so a scene can add what reflection can't know.</summary>
 	public static Action<GameObject, Type> onObjectMade;
 
@@ -211,6 +214,15 @@ public class SceneBuilder
 			if (made != null)
 			{
 				f.SetValue(owner, made);
+				Type[] extra;
+				if (fieldComponents.TryGetValue(f.DeclaringType.Name + "." + f.Name, out extra))
+				{
+					GameObject go = made is Component ? ((Component)made).gameObject : (GameObject)made;
+					foreach (Type e in extra)
+					{
+						go.AddComponent(e);
+					}
+				}
 			}
 		}
 	}
@@ -231,6 +243,11 @@ public class SceneBuilder
 				return named.GetComponent(ft);
 			}
 			Component existing;
+			// Menus are the scene's own roots: a menu field points at one or stays empty.
+			if (typeof(GameEngineMenu).IsAssignableFrom(ft) && !name.StartsWith("prefab"))
+			{
+				return sceneComponents.TryGetValue(ft, out existing) ? existing : null;
+			}
 			if (ft != typeof(Transform) && ft != typeof(RectTransform) && sceneComponents.TryGetValue(ft, out existing) && !name.StartsWith("prefab"))
 			{
 				return existing;

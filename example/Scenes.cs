@@ -51,6 +51,12 @@ public static class Scenes
 		SceneBuilder.prefabComponents[typeof(GameEngineScrollView)] = new[] { typeof(GameEngineFocusable) };
 		SceneBuilder.prefabComponents[typeof(GameEngineSnapScrollView)] = new[] { typeof(GameEngineFocusable) };
 		SceneBuilder.prefabComponents[typeof(Button)] = new[] { typeof(GameEngineFocusable), typeof(Image) };
+		// The difficulty and match time choices are buttons; fading price labels carry a CanvasGroup.
+		foreach (string choice in new[] { "Easy", "Medium", "Hard", "Pro", "MatchTime2", "MatchTime4", "MatchTime6", "MatchTime8", "MatchTime16" })
+		{
+			SceneBuilder.fieldComponents["PanelOptions.image" + choice] = new[] { typeof(Button) };
+		}
+		SceneBuilder.fieldComponents["PanelPriceInfo.labelPrice"] = new[] { typeof(CanvasGroup) };
 		SceneBuilder.Prefab("GameEngineAnalytics", typeof(GameEngineAnalytics));
 		SceneBuilder.Prefab("ShopItemCurrency", typeof(ShopItemPurchasableCurrency));
 		SceneBuilder.Prefab("GameEnginePanelSpinner", typeof(GameEnginePanelSpinner));

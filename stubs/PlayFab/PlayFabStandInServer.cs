@@ -138,7 +138,8 @@ namespace PlayFab
 
 		static Fault Fail(PlayFabErrorCode code, string message, string detailKey = null)
 		{
-			var error = new PlayFabError { Error = code, ErrorMessage = message };
+			// As PlayFab answers a bad parameter: a general message, the specific one in the details.
+			var error = new PlayFabError { Error = code, ErrorMessage = detailKey != null ? "Invalid input parameters" : message };
 			if (detailKey != null) error.ErrorDetails = new Dictionary<string, List<string>> { { detailKey, new List<string> { message } } };
 			return new Fault(error);
 		}
