@@ -43,8 +43,11 @@ public static class FactsSeason
 				b.Add(node, typeof(PanelKnockoutNode));
 			}
 		}
-		b.Add(Scenes.Path(b.Get("MenuSeason").transform, "panelSeasonInfoComplete/LabelSeasonCompleteHeader").gameObject, typeof(Text));
-		b.Add(Scenes.Path(b.Get("MenuSeasonSelect").transform, "panelSeasonComplete/LabelSeasonCompleteHeader").gameObject, typeof(Text));
+		season.panelSeasonInfoComplete = (PanelSeasonInfoComplete)b.Add(Scenes.Path(season.transform, "panelSeasonInfoComplete").gameObject, typeof(PanelSeasonInfoComplete));
+		b.Add(Scenes.Path(season.panelSeasonInfoComplete.transform, "LabelSeasonCompleteHeader").gameObject, typeof(Text));
+		MenuSeasonSelect select = b.Get("MenuSeasonSelect").GetComponent<MenuSeasonSelect>();
+		select.panelSeasonComplete = (PanelSeasonInfoComplete)b.Add(Scenes.Path(select.transform, "panelSeasonComplete").gameObject, typeof(PanelSeasonInfoComplete));
+		b.Add(Scenes.Path(select.panelSeasonComplete.transform, "LabelSeasonCompleteHeader").gameObject, typeof(Text));
 	}
 
 	static MenuButton Button(SceneBuilder b, GameObject gameMode, string path, Type type)
@@ -67,6 +70,8 @@ public static class FactsSeason
 		// The lists of divisions and teams are the pages of their snap scroll views.
 		MenuSeasonSelect select = b.Get("MenuSeasonSelect").GetComponent<MenuSeasonSelect>();
 		select.panelSeasonSelectSeason.nodes = select.panelSeasonSelectSeason.scrollView.content;
+		select.panelSeasonStart.labelVideo.transform.SetParent(select.panelSeasonStart.panelVideo, false);
+		select.panelSeasonStart.labelStartInfo.transform.SetParent(select.panelSeasonStart.panelStart, false);
 		select.panelSeasonInfos = new RectTransform[] { Rect(select.panelSeasonStart), Rect(select.panelSeasonNextRound), Rect(select.panelSeasonComplete) };
 		MenuSeasonTeamSelect teamSelect = b.Get("MenuSeasonTeamSelect").GetComponent<MenuSeasonTeamSelect>();
 		teamSelect.panelSeasonSelectTeam.nodes = teamSelect.panelSeasonSelectTeam.scrollView.content;

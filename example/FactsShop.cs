@@ -1,5 +1,5 @@
-using System;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 
 /// <summary>
@@ -25,7 +25,6 @@ public static class FactsShop
 		SceneBuilder.prefabComponents[typeof(RewardButton)] = new[] { typeof(Button), typeof(GameEngineKeyHandler) };
 		SceneBuilder.prefabComponents[typeof(GameEngineRewardPopupNode)] = new[] { typeof(Animator) };
 		SceneBuilder.prefabComponents[typeof(GameEngineRewardPopupNodeCurrency)] = new[] { typeof(Animator) };
-		SceneBuilder.prefabComponents[typeof(RewardPopupDivision)] = new[] { typeof(Animator) };
 		ListButtons(SceneBuilder.Prefab("ShopItem", typeof(ShopItemPurchasable)));
 		ListButtons((GameObject)Resources.Load("ShopItemCurrency"));
 	}
@@ -33,6 +32,8 @@ public static class FactsShop
 	public static void Menu(SceneBuilder b)
 	{
 		SceneBuilder.arraySizes["ShopCategoryOverview.shopCategoryNodes"] = categories.Length;
+		SceneBuilder.arraySizes["WheelOfFortune.labelPies"] = 8;
+		SceneBuilder.arraySizes["WheelOfFortune.imagePies"] = 8;
 	}
 
 	public static void MenuFilled(SceneBuilder b)
@@ -48,19 +49,47 @@ public static class FactsShop
 			node.headerText = categories[i][3];
 			node.headerTextSmall = categories[i][4];
 			node.shopPanel = shop.showPanelItems;
+			Caption(node);
 		}
-		foreach (string root in new[] { "MenuShop", "MenuOutOfCoinsPopup" })
+		foreach (string root in new[] { "MenuShop", "MenuOutOfCoinsPopup", "MenuOfferPopup" })
 		{
 			ListButtons(b.Get(root));
 		}
+		MenuHallOfFame hall = b.Get("MenuHallOfFame").GetComponent<MenuHallOfFame>();
+		hall.nodePanel = hall.scrollView.content;
+		hall.nodeTrophyOverviewPanel = hall.scrollViewTrophyOverview.content;
+		TrophyOverviewNode overview = hall.trophyOverviewNodePrefab;
+		overview.gameObject.AddComponent<Button>().onClick.AddPersistentListener((UnityAction)overview.OnClicked);
+		MenuRewardPopup rewardPopup = b.Get("MenuRewardPopup").GetComponent<MenuRewardPopup>();
+		foreach (RewardButton button in new[] { rewardPopup.buttonDefault, rewardPopup.buttonPrefab })
+		{
+			button.GetComponent<Button>().onClick.AddPersistentListener((UnityAction)button.OnButtonClicked);
+		}
+		// A row's count label lies on its count badge.
+		foreach (GameEngineRewardPopupNode node in new[] { rewardPopup.prefabRewardsNode, rewardPopup.prefabRewardsNodeCurrency })
+		{
+			node.labelCount.transform.SetParent(node.panelCount, false);
+		}
 	}
 
-	/// <summary>A tile lists its purchase, uses and owned buttons.</summary>
+	/// <summary>A category button shows its header as its caption.</summary>
+	static void Caption(ShopCategoryNode node)
+	{
+		GameObject label = new GameObject("label");
+		label.transform.SetParent(node.transform, false);
+		label.AddComponent<Text>().text = node.headerText;
+	}
+
+	/// <summary>A tile lists its purchase, uses and owned buttons; its purchase button buys.</summary>
 	static void ListButtons(GameObject go)
 	{
 		foreach (GameEngineShopItemPurchasable tile in go.GetComponentsInChildren<GameEngineShopItemPurchasable>(true))
 		{
 			tile.buttons = new[] { tile.buttonPurchase, tile.buttonConsumable, tile.buttonOwn };
+			if (tile.buttonPurchase.GetComponent<Button>() == null)
+			{
+				tile.buttonPurchase.gameObject.AddComponent<Button>().onClick.AddPersistentListener((UnityAction)tile.OnPurchaseClicked);
+			}
 		}
 	}
 }

@@ -4,34 +4,25 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Scene facts of the team editor (jobs 8 and 9): its button in the game-mode menu, the character
-/// tile prefab of the change-players shop, and the parts of MenuTeamEditor that reflection can't know.
+/// Scene facts of the team editor (jobs 8 and 9): its button among the game-mode menu's buttons, the
+/// character tile prefab of the change-players shop, and the parts of MenuTeamEditor that reflection can't know.
 /// </summary>
 public static class FactsTeamEditor
 {
 	public static void Prefabs()
 	{
 		SceneBuilder.arraySizes["PanelTeachTouch.images"] = 1;
-		GameObject tile = SceneBuilder.Prefab("ShopItemCharacter", typeof(ShopItemCharacter));
-		WireButtons(tile.GetComponent<ShopItemCharacter>());
-	}
-
-	/// <summary>The purchase tile's buttons list holds its own three buttons.</summary>
-	static void WireButtons(GameEngineShopItemPurchasable item)
-	{
-		item.buttons = new[] { item.buttonPurchase, item.buttonConsumable, item.buttonOwn };
+		// A character tile lists its own three buttons; the owned count shows inside the owned area.
+		ShopItemCharacter tile = SceneBuilder.Prefab("ShopItemCharacter", typeof(ShopItemCharacter)).GetComponent<ShopItemCharacter>();
+		tile.buttons = new[] { tile.buttonPurchase, tile.buttonConsumable, tile.buttonOwn };
+		tile.labelOwnCount.transform.SetParent(tile.areaOwn, false);
 	}
 
 	public static void Menu(SceneBuilder b)
 	{
-		GameObject node = new GameObject("NodeTeamEditor");
-		node.transform.SetParent(b.Get("MenuGameMode").transform, false);
-		b.Add(node, typeof(Button));
-		MenuButtonTeamEditor button = (MenuButtonTeamEditor)b.Add(node, typeof(MenuButtonTeamEditor));
 		MenuTeamEditor editor = b.Get("MenuTeamEditor").GetComponent<MenuTeamEditor>();
-		button.menuToOpen = editor;
-
 		SceneBuilder.arraySizes["MenuTeamEditor.playerNodes"] = 11;
+		SceneBuilder.fieldComponents["PanelEditTeamNode.imageLogo"] = new[] { typeof(GameEngineSpriteResource) };
 		editor.characterLeft = Character(b, editor.transform, "characterLeft");
 		editor.characterRight = Character(b, editor.transform, "characterRight");
 		editor.panelChangePlayers = (PanelChangePlayers)b.Add(Child(editor.transform, "panelChangePlayers"), typeof(PanelChangePlayers));
@@ -44,15 +35,20 @@ public static class FactsTeamEditor
 	{
 		MenuGameMode gameMode = b.Get("MenuGameMode").GetComponent<MenuGameMode>();
 		MenuButtonTeamEditor button = gameMode.GetComponentInChildren<MenuButtonTeamEditor>(true);
-		gameMode.menuButtons = gameMode.menuButtons.Concat(new MenuButton[] { button }).ToArray();
+		if (!gameMode.menuButtons.Contains(button))
+		{
+			gameMode.menuButtons = gameMode.menuButtons.Concat(new MenuButton[] { button }).ToArray();
+		}
 
 		MenuTeamEditor editor = b.Get("MenuTeamEditor").GetComponent<MenuTeamEditor>();
 		foreach (PanelTeamLeagueSelectLeague leagues in new[] { editor.panelEditTeams.panelLeagueSelect, editor.panelEditLeagues.panelLeagueSelect })
 		{
 			leagues.nodes = leagues.scrollView.content;
-			leagues.gameObject.AddComponent<GameEngineFocusable>();
+			if (leagues.GetComponent<GameEngineFocusable>() == null)
+			{
+				leagues.gameObject.AddComponent<GameEngineFocusable>();
+			}
 		}
-		SpriteResource(editor.panelEditTeams.panelTeamSelect.prefabPanelEditTeamNode.imageLogo);
 		foreach (PlayerNodeSmall player in editor.playerNodes)
 		{
 			RuntimeAnimatorController controller = new RuntimeAnimatorController();
@@ -86,13 +82,5 @@ public static class FactsTeamEditor
 		controller.AddState("Idle").AddState("TeachFingerAnimation", 1f, true);
 		go.AddComponent<Animator>().runtimeAnimatorController = controller;
 		b.Add(go, hint);
-	}
-
-	static void SpriteResource(Image image)
-	{
-		if (image.GetComponent<GameEngineSpriteResource>() == null)
-		{
-			image.gameObject.AddComponent<GameEngineSpriteResource>().image = image;
-		}
 	}
 }

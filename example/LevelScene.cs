@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using TMPro;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.Playables;
 using UnityEngine.UI;
 
@@ -15,6 +16,7 @@ public static class LevelScene
 {
 	static RuntimeAnimatorController stickController;
 	static RuntimeAnimatorController overlayController;
+	static HUD hud;
 
 	// Fields a scene leaves empty (set by code at run time), cleared again once the builder has filled them.
 	static readonly List<KeyValuePair<object, string>> emptyInScene = new List<KeyValuePair<object, string>>();
@@ -39,6 +41,15 @@ public static class LevelScene
 		SceneBuilder.arraySizes["Stadium.hiddenParts"] = 2;
 		SceneBuilder.arraySizes["Tutorial.hintsTouch"] = 2;
 		SceneBuilder.arraySizes["Tutorial.hintsController"] = 2;
+		// The pause menu's match stats: one label per team.
+		foreach (string stat in new[] { "Goals", "BallPossession", "ShotsOnGoal", "Passes", "PassesCompleted", "Corners", "Penalties" })
+		{
+			SceneBuilder.arraySizes["MenuPause.labelStats" + stat] = 2;
+		}
+
+		// The project's gravity: the game's ball flights are tuned to it (a pass's lift and speed land it on its target;
+		// a ball stopped in the air drops instead of creeping down under Ball's jitter stop).
+		Physics.gravity = new Vector3(0f, -40f, 0f);
 
 		b.Root("Global", typeof(Global));
 		b.Root("GameSynchronizer", typeof(GameSynchronizer));
@@ -54,9 +65,16 @@ public static class LevelScene
 		BuildStands(b);
 	}
 
-	/// <summary>Clears the runtime references the builder filled; called after SceneBuilder.Finish.</summary>
+	/// <summary>
+	/// Wires what the scene wires by hand (the replay slider seeks the recording, a button label) and clears the runtime references the
+	/// builder filled; called after SceneBuilder.Finish.
+	/// </summary>
 	public static void Finished()
 	{
+		MenuRecord menuRecord = hud.menuRecord;
+		menuRecord.sliderPosition.onValueChanged.AddPersistentListener(new UnityAction<float>(menuRecord.PlaybackSeek));
+		// The pause menu's show/hide controls button has its label below it.
+		Child(hud.menuPause.buttonHide.transform, "Text", Vector3.zero).AddComponent<Text>();
 		foreach (KeyValuePair<object, string> e in emptyInScene)
 		{
 			FieldInfo f = e.Key.GetType().GetField(e.Value, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
@@ -104,7 +122,7 @@ public static class LevelScene
 	{
 		GameObject go = b.Root("HUD", typeof(HUD));
 		go.AddComponent<RectTransform>();
-		HUD hud = go.GetComponent<HUD>();
+		hud = go.GetComponent<HUD>();
 		hud.LogoLeft = Logo(go.transform, "LogoLeft");
 		hud.LogoRight = Logo(go.transform, "LogoRight");
 
@@ -383,7 +401,7 @@ public static class LevelScene
 	/// <summary>
 	/// A character model (unscaled, about 1.35 tall; Stick scales it by 1.45): a skinned mesh and a ragdoll skeleton of
 	/// 11 bodies (75 kg) whose pelvis is the root, hands and feet below the elbows and knees. Feet sit at 0.069 so they
-	/// end 0.1 above the ground; the head at 1.32 (1.91 scaled) decides which balls a player can take.
+	/// end 0.1 above the ground; the head bone at 1.17 (1.7 scaled) decides which balls a player can take.
 	/// </summary>
 	static GameObject Character(string name, string material)
 	{
@@ -400,7 +418,7 @@ public static class LevelScene
 		Rigidbody rightKnee = Bone(rightHips.transform, "RightKnee", new Vector3(0f, -0.27f, 0f), 4f, Shape.Capsule, new Vector3(0.05f, 0.26f, 0f), new Vector3(0f, -0.12f, 0f));
 		Transform rightFoot = Child(rightKnee.transform, "RightFoot", new Vector3(0f, -0.241f, 0f)).transform;
 		Rigidbody spine = Bone(pelvis.transform, "MiddleSpine", new Vector3(0f, 0.2f, 0f), 20f, Shape.Box, new Vector3(0.32f, 0.3f, 0.18f), new Vector3(0f, 0.12f, 0f));
-		Rigidbody head = Bone(spine.transform, "Head", new Vector3(0f, 0.5f, 0f), 6f, Shape.Sphere, new Vector3(0.11f, 0f, 0f), new Vector3(0f, 0.06f, 0f));
+		Rigidbody head = Bone(spine.transform, "Head", new Vector3(0f, 0.35f, 0f), 6f, Shape.Sphere, new Vector3(0.11f, 0f, 0f), new Vector3(0f, 0.1f, 0f));
 		Rigidbody leftArm = Bone(spine.transform, "LeftArm", new Vector3(-0.19f, 0.36f, 0f), 2.5f, Shape.Capsule, new Vector3(0.045f, 0.26f, 0f), new Vector3(0f, -0.12f, 0f));
 		Rigidbody leftElbow = Bone(leftArm.transform, "LeftElbow", new Vector3(0f, -0.25f, 0f), 1.5f, Shape.Capsule, new Vector3(0.04f, 0.24f, 0f), new Vector3(0f, -0.11f, 0f));
 		Transform leftHand = Child(leftElbow.transform, "LeftHand", new Vector3(0f, -0.23f, 0f)).transform;

@@ -106,6 +106,8 @@ public static class Scenes
 		AddMenuButtons(b);
 		Facts("Menu", b);
 		b.Finish();
+		// After a match the main menu hands over to the menu the game returns to.
+		b.Get("MenuMain").GetComponent<MenuMain>().backToMenus = new Menu[] { b.Get("MenuGameMode").GetComponent<Menu>(), b.Get("MenuMatchResult").GetComponent<Menu>() };
 		Facts("MenuFilled", b);
 		MenuHeader header = b.Get("MenuHeader").GetComponent<MenuHeader>();
 		Animated(header.flareImage.gameObject, "CoinFlareAnimation", "Flare");
@@ -151,7 +153,7 @@ public static class Scenes
 
 	/// <summary>
 	/// The scene facts of each area live in example/Facts*.cs: static methods Prefabs(), Menu(b) (before
-	/// the Menu scene is filled) and MenuFilled(b) (after), each called when present.
+	/// the Menu scene is filled), MenuFilled(b) (after) and Level(b) (before the level is filled), each called when present.
 	/// </summary>
 	static void Facts(string step, SceneBuilder b)
 	{
@@ -174,6 +176,7 @@ public static class Scenes
 		{
 			b.Root(name, GameTypes().First(t => t.Name == name));
 		}
+		Facts("Level", b);
 		b.Finish();
 		LevelScene.Finished();
 	}

@@ -465,7 +465,8 @@ public partial class Game : MonoBehaviour
 			badSlide = false;
 		}
 		}
-		if(badSlide == true)
+		// No foul once the ball is dead: the pending restart would take over the penalty or free kick.
+		if(badSlide == true && out_ == 0 && goal == 0)
 		{
 		foul = a;
 		foulStick = who;

@@ -204,7 +204,8 @@ public partial class Game : MonoBehaviour
 					stick.runTo.z = stick.pos3d.z;
 				}
 			}
-		} else {
+		} else if (shootout == 0) {
+			// A shootout starts with the penalty Start has already prepared, not with a kickoff.
 			PrepareKickoff();
 		}
 		GameObject.Find("Clouds").SetActive(false);

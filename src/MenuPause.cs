@@ -256,11 +256,11 @@ public class MenuPause : Menu
 		
 		if( show )
 		{
-			buttonHide.GetComponentInChildren<Text>().text = "隐藏控件";
+			buttonHide.GetComponentInChildren<Text>(true).text = "隐藏控件";
 		}
 		else
 		{
-			buttonHide.GetComponentInChildren<Text>().text = "显示控件";
+			buttonHide.GetComponentInChildren<Text>(true).text = "显示控件";
 		}
 
 		// The swap button only makes sense when controls are shown and the joypad shows buttons 2

@@ -399,7 +399,7 @@ public class MenuShop : Menu, GameEngineShopItemInterface
 
 		menuManager.PushMenu(menuOutOfCoinsPopup);
 		// Passes the shortfall: for a cost of 500 with 320 held, the popup is shown 180.
-		menuOutOfCoinsPopup.Show(currency, amount - GameEngineSingleton<PlayerAccount>.Instance.GetVirtualCurrencyBalance(currency), delegate
+		menuOutOfCoinsPopup.Show(currency, amount - GameEngineStoreItem.GetWalletBalance(currency), delegate
 		{
 			if (currency == "CN")
 			{

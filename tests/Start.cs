@@ -11,6 +11,8 @@ public abstract class StartFixture : IDisposable
 {
 	protected readonly string dataDir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 	protected readonly System.Collections.Generic.Dictionary<string, string> environment = new System.Collections.Generic.Dictionary<string, string>();
+	/// <summary>What the last Session wrote to standard error: the game's and the stand-ins' logs.</summary>
+	protected string errors = "";
 
 	protected string Session(params string[] commands)
 	{
@@ -28,7 +30,8 @@ public abstract class StartFixture : IDisposable
 		}
 		using (Process p = Process.Start(info))
 		{
-			p.ErrorDataReceived += (s, e) => { };
+			System.Text.StringBuilder err = new System.Text.StringBuilder();
+			p.ErrorDataReceived += (s, e) => { lock (err) { err.AppendLine(e.Data); } };
 			p.BeginErrorReadLine();
 			foreach (string c in commands)
 			{
@@ -37,6 +40,8 @@ public abstract class StartFixture : IDisposable
 			p.StandardInput.WriteLine("quit");
 			string output = p.StandardOutput.ReadToEnd();
 			Assert.True(p.WaitForExit(120000));
+			p.WaitForExit();
+			lock (err) { errors = err.ToString(); }
 			return output;
 		}
 	}

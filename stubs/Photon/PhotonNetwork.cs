@@ -1,4 +1,4 @@
-// Stand-in for Photon PUN classic: PhotonNetwork, its server settings and the callback pump (no opponent ever arrives).
+// Stand-in for Photon PUN classic: PhotonNetwork, its server settings and the callback pump (no opponent ever arrives; operations are logged).
 using System;
 using System.Collections.Generic;
 using ExitGames.Client.Photon;
@@ -47,6 +47,7 @@ public static class PhotonNetwork
 	public static void Disconnect()
 	{
 		if (!Live || (!isConnected && !connecting)) return;
+		Debug.Log("PhotonNetwork: Disconnect");
 		epoch++;
 		bool wasInRoom = room != null;
 		isConnected = connecting = busy = false;
@@ -70,6 +71,7 @@ public static class PhotonNetwork
 	public static bool JoinRandomRoom(Hashtable expectedCustomRoomProperties, byte expectedMaxPlayers, MatchmakingMode matchingType, TypedLobby typedLobby, string sqlLobbyFilter, string[] expectedUsers = null)
 	{
 		if (!connectedAndReady || room != null) return false;
+		Debug.Log("PhotonNetwork: JoinRandomRoom " + (typedLobby != null ? typedLobby.Name : "") + " [" + sqlLobbyFilter + "]");
 		Operation(() => SendMonoMessage("OnPhotonRandomJoinFailed", (short)ErrorCode.NoRandomMatchFound, "No match found"));
 		return true;
 	}
@@ -77,6 +79,7 @@ public static class PhotonNetwork
 	public static bool CreateRoom(string roomName, RoomOptions roomOptions, TypedLobby typedLobby)
 	{
 		if (!connectedAndReady || room != null) return false;
+		Debug.Log("PhotonNetwork: CreateRoom " + (typedLobby != null ? typedLobby.Name : "") + " for " + roomOptions.MaxPlayers);
 		Operation(() =>
 		{
 			currentRoom = new Room();
@@ -90,6 +93,7 @@ public static class PhotonNetwork
 	public static bool LeaveRoom()
 	{
 		if (room == null || !connectedAndReady) return false;
+		Debug.Log("PhotonNetwork: LeaveRoom");
 		int e = epoch;
 		Operation(() =>
 		{

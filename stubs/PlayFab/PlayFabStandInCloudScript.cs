@@ -191,7 +191,8 @@ namespace PlayFab
 
 		static JsonObject PrepareStartEvent(Account a, JsonObject args, JsonObject reply)
 		{
-			// The fee comes from the event's title data when the event is known there.
+			// The fee comes from the event's title data when the event is known there. Entering only checks the funds:
+			// the fee is charged once, by StartMatch when the event's match starts (the client sends it the fee).
 			JsonObject configuration = EventConfiguration(Str(args, "Event"));
 			int fee = Int(configuration, "Fee", Int(args, "Fee"));
 			string currency = Str(args, "Currency") ?? "CN";
@@ -200,7 +201,6 @@ namespace PlayFab
 				reply["InsufficientFunds"] = true;
 				return reply;
 			}
-			if (!Bool(args, "CheckFundsOnly")) AddCurrency(a, currency, -fee);
 			reply["DisableDisconnectRefunds"] = Bool(configuration, "DisableDisconnectRefunds");
 			return With(a, reply, "UserInventory");
 		}
@@ -265,8 +265,6 @@ namespace PlayFab
 					AddStat(a, Str(tournament.Value as JsonObject, "StatisticName"), xp);
 				}
 			}
-			JsonObject trophies = args.ContainsKey("Trophies") ? args["Trophies"] as JsonObject : null;
-			foreach (string trophy in (trophies ?? new JsonObject()).Keys) GrantTrophy(a, trophy);
 			string eventId = Str(args, "EventUniqueID");
 			if (eventId != null)
 			{
@@ -280,6 +278,13 @@ namespace PlayFab
 				history.Add(new JsonObject { { "Event", eventId }, { "Score1", score1 }, { "Score2", score2 }, { "Won", won }, { "Date", Now } });
 				if (history.Count > 50) history.RemoveAt(0);
 				SetData(a.readOnlyData, "EventHistory", history.ToString());
+			}
+			JsonObject trophies = args.ContainsKey("Trophies") ? args["Trophies"] as JsonObject : null;
+			// A trophy's unlock info names the totals it needs (Goals, Wins, WinsDaily); Master lacks no other trophy.
+			foreach (var trophy in trophies ?? new JsonObject())
+			{
+				JsonObject info = trophy.Value as JsonObject;
+				if (Int(info, "Goals") <= Stat(a, "Goals") && Int(info, "Wins") <= Stat(a, "Wins") && Int(info, "WinsDaily") <= Stat(a, "WonEvents") && Int(info, "Lack") <= 0) GrantTrophy(a, trophy.Key);
 			}
 			return With(a, reply, "UserStatistics", "UserInventory", "UserReadOnlyData");
 		}

@@ -67,6 +67,8 @@ namespace PlayFab
 			seed = (JsonObject)PlayFabSimpleJson.Parse(ReadSeed());
 			titleData = (JsonObject)seed["TitleData"];
 			catalog = PlayFabSimpleJson.DeserializeObject<List<CatalogItem>>(seed["Catalog"].ToString());
+			// The seed's offers run only when PLAYFAB_STANDIN_OFFERS is 1, so that their popup doesn't interrupt other sessions.
+			if (Environment.GetEnvironmentVariable("PLAYFAB_STANDIN_OFFERS") != "1") catalog.RemoveAll(i => i.ItemClass == "GameEngineOfferItem");
 			stores = PlayFabSimpleJson.DeserializeObject<Dictionary<string, List<StoreItem>>>(seed["Stores"].ToString());
 			news = new List<TitleNewsItem>();
 			foreach (JsonObject n in (JsonArray)seed["News"])
@@ -88,6 +90,7 @@ namespace PlayFab
 				a.id = Str(p, "Id");
 				a.displayName = Str(p, "DisplayName");
 				a.username = Str(p, "Username");
+				a.password = Str(p, "Password");
 				a.email = Str(p, "Email");
 				a.countryCode = Str(p, "Country") ?? a.countryCode;
 				foreach (var s in (JsonObject)p["Statistics"]) AddStat(a, s.Key, Convert.ToInt32(s.Value, Inv));
@@ -397,9 +400,23 @@ namespace PlayFab
 			if (string.IsNullOrEmpty(r.AndroidDeviceId)) throw Fail(PlayFabErrorCode.InvalidParams, "AndroidDeviceId is required", "AndroidDeviceId");
 			Account a = Find(x => x.deviceId == r.AndroidDeviceId);
 			bool created = a == null && r.CreateAccount == true;
-			if (created) { a = NewAccount(); a.deviceId = r.AndroidDeviceId; }
+			if (created) { a = NewAccount(); a.deviceId = r.AndroidDeviceId; NewPlayerXP(a); NewPlayerCoins(a); }
 			if (a == null) throw Fail(PlayFabErrorCode.AccountNotFound, "User not found");
 			return Login(a, created, r.InfoRequestParameters);
+		}
+
+		/// <summary>Test switch: a new device account starts with PLAYFAB_STANDIN_NEW_PLAYER_XP experience (a player who has ranked up).</summary>
+		static void NewPlayerXP(Account a)
+		{
+			int xp;
+			if (int.TryParse(Environment.GetEnvironmentVariable("PLAYFAB_STANDIN_NEW_PLAYER_XP"), out xp)) AddStat(a, "XP", xp);
+		}
+
+		/// <summary>Test switch: a new device account starts with PLAYFAB_STANDIN_NEW_PLAYER_CN coins instead of the seed's.</summary>
+		static void NewPlayerCoins(Account a)
+		{
+			int coins;
+			if (int.TryParse(Environment.GetEnvironmentVariable("PLAYFAB_STANDIN_NEW_PLAYER_CN"), out coins)) a.currency["CN"] = coins;
 		}
 
 		public static LoginResult LoginWithPlayFab(LoginWithPlayFabRequest r)

@@ -18,7 +18,9 @@ namespace StandIn
 		internal static bool Request(string productId)
 		{
 			requests.Add(productId);
-			return paid.Remove(productId);
+			bool answer = paid.Remove(productId);
+			UnityEngine.Debug.Log("Billing: " + productId + (answer ? " paid" : " unpaid"));
+			return answer;
 		}
 	}
 }
