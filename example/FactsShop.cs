@@ -65,10 +65,14 @@ public static class FactsShop
 		{
 			button.GetComponent<Button>().onClick.AddPersistentListener((UnityAction)button.OnButtonClicked);
 		}
-		// A row's count label lies on its count badge.
+		// A row's count label lies on its count badge; the row fades in with its UnlockNode animation.
+		RuntimeAnimatorController reveal = new RuntimeAnimatorController();
+		reveal.AddState("Idle").AddState("UnlockNode", 0.5f).AddCurve("UnlockNode", typeof(CanvasGroup), "alpha", 0f, 1f).AddEvent("UnlockNode", 1f, "AnimationDone");
 		foreach (GameEngineRewardPopupNode node in new[] { rewardPopup.prefabRewardsNode, rewardPopup.prefabRewardsNodeCurrency })
 		{
 			node.labelCount.transform.SetParent(node.panelCount, false);
+			node.panelContent = node.gameObject.AddComponent<CanvasGroup>();
+			node.GetComponent<Animator>().runtimeAnimatorController = reveal;
 		}
 	}
 

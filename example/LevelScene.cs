@@ -17,9 +17,7 @@ public static class LevelScene
 	static RuntimeAnimatorController stickController;
 	static RuntimeAnimatorController overlayController;
 	static HUD hud;
-
-	// Fields a scene leaves empty (set by code at run time), cleared again once the builder has filled them.
-	static readonly List<KeyValuePair<object, string>> emptyInScene = new List<KeyValuePair<object, string>>();
+	static CameraMove cameraMove;
 
 	/// <summary>The character models that GameProfile and CharacterDefinition refer to by name.</summary>
 	public static void RegisterPrefabs()
@@ -33,7 +31,6 @@ public static class LevelScene
 	/// <summary>Adds the level's roots; Global comes first, since Ball and Stick read it in their Awake.</summary>
 	public static void Build(SceneBuilder b)
 	{
-		emptyInScene.Clear();
 		SceneBuilder.arraySizes["Game.audioClipWhistle"] = 3;
 		SceneBuilder.arraySizes["Game.audioClipCrowdWhistle"] = 2;
 		SceneBuilder.arraySizes["HUD.hudPenaltiesResult1"] = 6;
@@ -66,27 +63,18 @@ public static class LevelScene
 	}
 
 	/// <summary>
-	/// Wires what the scene wires by hand (the replay slider seeks the recording, a button label) and clears the runtime references the
-	/// builder filled; called after SceneBuilder.Finish.
+	/// Called after SceneBuilder.Finish: wires what the scene wires by hand (the replay slider seeks the recording, the
+	/// hide-controls button's label) and empties the camera's follow targets, which only code sets.
 	/// </summary>
 	public static void Finished()
 	{
 		MenuRecord menuRecord = hud.menuRecord;
 		menuRecord.sliderPosition.onValueChanged.AddPersistentListener(new UnityAction<float>(menuRecord.PlaybackSeek));
-		// The pause menu's show/hide controls button has its label below it.
 		Child(hud.menuPause.buttonHide.transform, "Text", Vector3.zero).AddComponent<Text>();
-		foreach (KeyValuePair<object, string> e in emptyInScene)
-		{
-			FieldInfo f = e.Key.GetType().GetField(e.Value, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-			object child = f.GetValue(e.Key);
-			f.SetValue(e.Key, null);
-			GameObject made = child as GameObject ?? (child as Component != null ? ((Component)child).gameObject : null);
-			if (made != null && e.Key is Component && made.transform.parent == ((Component)e.Key).transform)
-			{
-				UnityEngine.Object.Destroy(made);
-			}
-		}
-		emptyInScene.Clear();
+		UnityEngine.Object.Destroy(cameraMove.follow);
+		UnityEngine.Object.Destroy(cameraMove.transformTo.gameObject);
+		cameraMove.follow = null;
+		cameraMove.transformTo = null;
 	}
 
 	static Game BuildGame(SceneBuilder b)
@@ -94,14 +82,6 @@ public static class LevelScene
 		GameObject go = b.Root("Game", typeof(Game), typeof(AudioListener));
 		Game game = go.GetComponent<Game>();
 		game.networkManager = GameEngineSingleton<NetworkManager>.Instance;
-		emptyInScene.Add(new KeyValuePair<object, string>(game, "referee"));
-		emptyInScene.Add(new KeyValuePair<object, string>(game, "flitzer"));
-
-		// Cards shown by the referee; the game puts them into his right hand.
-		game.yellowCard = Child(go.transform, "YellowCard", Vector3.zero).transform;
-		game.yellowCard.gameObject.AddComponent<MeshRenderer>().sharedMaterial = new Material { name = "CardYellow" };
-		game.redCard = Child(go.transform, "RedCard", Vector3.zero).transform;
-		game.redCard.gameObject.AddComponent<MeshRenderer>().sharedMaterial = new Material { name = "CardRed" };
 
 		// Three atmospheres weighted 3, 1, 1.
 		game.stadiumAtmospheres = new StadiumAtmosphere[3];
@@ -150,8 +130,7 @@ public static class LevelScene
 		ground.size = new Vector3(220f, 1f, 160f);
 		ground.sharedMaterial = new PhysicMaterial("Lawn") { bounciness = 0.65f };
 
-		GameObject stadium = b.Root("Stadium", typeof(Stadium));
-		stadium.AddComponent<MeshRenderer>().sharedMaterial = new Material { name = "Stadium" };
+		b.Root("Stadium", typeof(Stadium));
 
 		PhysicMaterial pole = new PhysicMaterial("Pole") { bounciness = 0.65f };
 		PhysicMaterial net = new PhysicMaterial("Net");
@@ -161,7 +140,7 @@ public static class LevelScene
 			GameObject go = b.Root("Goal" + position, typeof(Goal));
 			go.transform.position = new Vector3(54f * sign, 0f, 0f);
 			go.GetComponent<Goal>().position = position;
-			go.AddComponent<MeshRenderer>().sharedMaterial = new Material { name = "Goal", shader = new Shader { name = "Standard" } };
+			go.AddComponent<MeshRenderer>();
 			// Posts stand just outside |z| 4.65 and the bar just above 3.6, so a ball inside them counts.
 			Box(go.transform, "PoleLeft", new Vector3(0f, 2.03f, -5.1f), new Vector3(0.24f, 4.06f, 0.24f), pole, false);
 			Box(go.transform, "PoleRight", new Vector3(0f, 2.03f, 5.1f), new Vector3(0.24f, 4.06f, 0.24f), pole, false);
@@ -188,20 +167,10 @@ public static class LevelScene
 		SphereCollider sphere = go.GetComponent<SphereCollider>();
 		sphere.radius = Game.BALL_R;
 		sphere.sharedMaterial = new PhysicMaterial("Ball") { bounciness = 0.65f };
-		go.GetComponent<TrailRenderer>().sharedMaterial = new Material { name = "BallTrail" };
-
+		// Shadow and grass particles are placed in world space by the ball, not carried by it.
 		Ball ball = go.GetComponent<Ball>();
 		ball.shadow1 = b.Root("BallShadow").transform;
-		ball.shadow1.gameObject.AddComponent<SpriteRenderer>();
 		ball.grasParticle = b.Root("GrasParticle").AddComponent<ParticleSystem>();
-		ball.ballMaterial = new Material { name = "Ball" };
-		ball.ballDefaultTexture = new Texture2D(256, 256) { name = "BallDefault" };
-		ball.audioClipBallKick = Clip("BallKick", 0.3f);
-		ball.audioClipBallBounce = Clip("BallBounce", 0.3f);
-		ball.audioClipBallPole = Clip("BallPole", 0.5f);
-		ball.audioClipBallFence = Clip("BallFence", 0.4f);
-		ball.audioClipBallStop = Clip("BallStop", 0.3f);
-		ball.audioClipBallNet = Clip("BallNet", 0.6f);
 	}
 
 	/// <summary>The template player the game copies for all 22, the referee and the pitch invader.</summary>
@@ -215,9 +184,7 @@ public static class LevelScene
 
 		Stick stick = go.GetComponent<Stick>();
 		stick.visualParts = Child(go.transform, "VisualParts", Vector3.zero).transform;
-		stick.shadow1 = Child(stick.visualParts, "Shadow", new Vector3(0f, 0f, 0f)).transform;
-		stick.shadow1.gameObject.AddComponent<SpriteRenderer>();
-		stick.shadow1.localRotation = Quaternion.Euler(90f, 0f, 0f);
+		stick.shadow1 = Child(stick.visualParts, "Shadow", Vector3.zero).transform;
 		stick.control = Child(stick.visualParts, "Control", new Vector3(0f, 0.01f, 0f)).transform;
 		stick.control.gameObject.AddComponent<SpriteRenderer>();
 		stick.control.localRotation = Quaternion.Euler(90f, 0f, 0f);
@@ -225,15 +192,6 @@ public static class LevelScene
 		stick.arrow = Child(stick.visualParts, "Arrow", new Vector3(0f, 0.02f, 0f)).transform;
 		stick.arrow.gameObject.AddComponent<SpriteRenderer>();
 		stick.arrow.localScale = new Vector3(4f, 4f, 1f);
-
-		stick.audioClipGrunt1 = Clip("Grunt1", 0.5f);
-		stick.audioClipGrunt2 = Clip("Grunt2", 0.5f);
-		stick.audioClipGrunt3 = Clip("Grunt3", 0.5f);
-		stick.audioClipPain = Clip("Pain", 0.8f);
-		stick.audioClipGrunt1girl = Clip("Grunt1Girl", 0.5f);
-		stick.audioClipGrunt2girl = Clip("Grunt2Girl", 0.5f);
-		stick.audioClipGrunt3girl = Clip("Grunt3Girl", 0.5f);
-		stick.audioClipPaingirl = Clip("PainGirl", 0.8f);
 	}
 
 	/// <summary>The match camera and the fixed cameras; settings 1-5 of Game.ActivateCameraSetting move the main one.</summary>
@@ -244,13 +202,12 @@ public static class LevelScene
 		main.transform.rotation = Quaternion.Euler(35f, 0f, 0f);
 		main.GetComponent<Camera>().fieldOfView = 30f;
 		game.mainCamera = main.GetComponent<Camera>();
-		CameraMove move = main.GetComponent<CameraMove>();
-		move.maxLeft = b.Root("CameraMaxLeft");
-		move.maxLeft.transform.position = new Vector3(-66f, 0f, 0f);
-		move.maxRight = b.Root("CameraMaxRight");
-		move.maxRight.transform.position = new Vector3(66f, 0f, 0f);
-		emptyInScene.Add(new KeyValuePair<object, string>(move, "follow"));
-		emptyInScene.Add(new KeyValuePair<object, string>(move, "transformTo"));
+		// Markers at the pitch's ends that stop the camera's sideways travel.
+		cameraMove = main.GetComponent<CameraMove>();
+		cameraMove.maxLeft = b.Root("CameraMaxLeft");
+		cameraMove.maxLeft.transform.position = new Vector3(-66f, 0f, 0f);
+		cameraMove.maxRight = b.Root("CameraMaxRight");
+		cameraMove.maxRight.transform.position = new Vector3(66f, 0f, 0f);
 
 		game.cameraCloseUp = Cam(b, "CameraCloseUp", new Vector3(0f, 2.5f, -6f), new Vector3(0f, 1.5f, 0f), 40f);
 		game.cameraGoalLeft = Cam(b, "CameraGoalLeft", new Vector3(-40f, 8f, -22f), new Vector3(-54f, 1f, 0f), 40f);
@@ -278,8 +235,8 @@ public static class LevelScene
 	/// <summary>Crowds, flags, clouds and the intro's top-player cards.</summary>
 	static void BuildStands(SceneBuilder b)
 	{
-		b.Root("SpectatorsTop").AddComponent<MeshRenderer>();
-		b.Root("SpectatorsBottom").AddComponent<MeshRenderer>();
+		b.Root("SpectatorsTop");
+		b.Root("SpectatorsBottom");
 		b.Root("SpectatorsStart").transform.position = new Vector3(0f, 0f, -44f);
 		foreach (string name in new[] { "FlagsParticlesTop", "FlagsParticlesBottom" })
 		{
@@ -291,9 +248,9 @@ public static class LevelScene
 		{
 			GameObject flag = b.Root(name);
 			flag.transform.position = new Vector3(name.EndsWith("Left") ? -20f : 20f, 0f, -20f);
-			flag.AddComponent<SkinnedMeshRenderer>().sharedMaterial = new Material { name = name };
+			flag.AddComponent<SkinnedMeshRenderer>();
 		}
-		b.Root("Clouds").AddComponent<ParticleSystem>();
+		b.Root("Clouds");
 
 		GameObject top = b.Root("TopPlayers");
 		for (int i = 1; i <= 3; i++)
@@ -301,7 +258,7 @@ public static class LevelScene
 			Card(top.transform, "CardLeft" + i, new Vector3(-6f * i, 2f, 0f));
 			Card(top.transform, "CardRight" + i, new Vector3(6f * i, 2f, 0f));
 		}
-		Child(top.transform, "TitleBack", new Vector3(0f, 8f, 2f)).AddComponent<SpriteRenderer>();
+		Child(top.transform, "TitleBack", new Vector3(0f, 8f, 2f));
 	}
 
 	// --- the stickman's animator ---

@@ -12,8 +12,8 @@ public static class Defs
 
 	public const string kEnergyNamePlural = "Energy";
 
-	// Each side's clock in an online match, in seconds.
-	public const float kOnlineMatchTime = 90f;
+	// Each side's clock in an online match: 90 seconds, in the 60ths of a second the clocks count.
+	public const float kOnlineMatchTime = 90f * 60f;
 
 	public const float kVolumeBallKick = 0.8f;
 	public const float kVolumeBallStop = 0.5f;

@@ -49,8 +49,28 @@ public class ZzOnlineExperiment
 			game.gameSynchronizer.OnNetworkRPC("GameSyncReady", null);
 			Run("wait 10");
 			System.Console.Error.WriteLine("turn " + nm.localPlayer.hasTurn + " running " + game.gameSynchronizer.isMatchRunning + " timer " + nm.localPlayer.timer + " opp timer " + nm.opponentPlayer.timer);
-			for (int i = 0; i < 30; i++) Run("press Button1", "wait 0.1", "press Button1 0", "wait 2");
-			System.Console.Error.WriteLine("turn " + nm.localPlayer.hasTurn + " running " + game.gameSynchronizer.isMatchRunning + " timer " + nm.localPlayer.timer + " opp timer " + nm.opponentPlayer.timer + " syncEnd " + game.gameSynchronizer.syncEndSent);
+			GameSynchronizer gs = game.gameSynchronizer;
+			for (int i = 0; i < 60 && nm.localPlayer.hasTurn; i++) Run("press Button1", "wait 0.1", "press Button1 0", "wait 1");
+			System.Console.Error.WriteLine("turn " + nm.localPlayer.hasTurn + " oppturn " + nm.opponentPlayer.hasTurn + " timer " + nm.localPlayer.timer + " opp timer " + nm.opponentPlayer.timer + " syncEnd " + gs.syncEndSent + " score " + GameEngineSingleton<GameProfile>.Instance.matchResults.score[1]);
+			// the opponent's turn: 3 seconds of frames then end by a goal
+			int n = game.sticks * 4 + 7;
+			for (int f = 1; f <= 180; f++)
+			{
+				float[] v = new float[n];
+				for (int k = 0; k < game.sticks; k++) { v[k * 4] = k; v[k * 4 + 2] = f * 0.01f; }
+				v[n - 1] = 1f;
+				gs.OnNetworkRPC("GameSyncData", new object[] { f / 60f, v, new int[game.sticks], "", 1f });
+				if (f % 60 == 0) Run("wait 1");
+			}
+			nm.opponentPlayer.score.Value = 1;
+			gs.OnNetworkRPC("GameSyncEnd", new object[] { 3f, 42 });
+			Run("wait 3");
+			System.Console.Error.WriteLine("after opp turn: turn " + nm.localPlayer.hasTurn + " oppturn " + nm.opponentPlayer.hasTurn + " timer " + nm.localPlayer.timer + " opp timer " + nm.opponentPlayer.timer + " data " + gs.syncData.Count);
+			gs.OnNetworkRPC("GameSyncTimeOver", null);
+			gs.OnNetworkRPC("GameSyncFinalScore", new int[] { 1, 2, 3, 2, 0 });
+			for (int i = 0; i < 120 && game && game.endMatch == 0; i++) Run("press Button1", "wait 0.1", "press Button1 0", "wait 1");
+			System.Console.Error.WriteLine("end " + (game ? game.endMatch.ToString() : "gone") + " local timer " + nm.localPlayer.timer + " result " + GameEngineSingleton<GameProfile>.Instance.matchResults.score[1] + ":" + GameEngineSingleton<GameProfile>.Instance.matchResults.score[2] + " mp " + (GameEngineSingleton<GameProfile>.Instance.multiplayerResult != null));
+			System.Console.Error.WriteLine(Run("wait 15", "screen"));
 		}
 		System.Console.Error.WriteLine("COINS " + PlayFab.PlayFabStandInServer.session.currency["CN"]);
 		System.Environment.SetEnvironmentVariable("PLAYFAB_STANDIN_NEW_PLAYER_XP", null);
