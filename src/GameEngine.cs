@@ -64,6 +64,8 @@ public class GameEngine : GameEngineSingleton<GameEngine>
 		GameEngineSingleton<GameEngineQuality>.Initialize();
 		GameEngineSingleton<GameEngineInput>.Initialize();
 		GameEngineSingleton<GameEngineAudio>.Initialize();
+		// The news feed takes its feeds from the app config, so it listens before that arrives.
+		GameEngineSingleton<GameEngineNewsfeed>.Initialize();
 		GameEngineSingleton<GameEngineAppConfig>.Initialize();
 	}
 

@@ -204,7 +204,8 @@ public class GameEngineMenuManager : MonoBehaviour
 
 	/// <summary>
 	/// Loads a level. Unless immediately is set, the scene loads once the menu it is started from
-	/// has closed.
+	/// has faded out. The menus go with the menu scene: they fade out but are not left one by one,
+	/// so what a menu does when it is left (the online match menu disconnects) doesn't happen.
 	/// </summary>
 	public void StartGame(GameEngineMenu fromMenu, string sceneName, bool immediately)
 	{
@@ -216,9 +217,14 @@ public class GameEngineMenuManager : MonoBehaviour
 		}
 		if (fromMenu != null && !menuStack.Contains(fromMenu))
 		{
-			Close(fromMenu);
+			menuStack.Add(fromMenu);
 		}
-		ShowMenu(null, true, -1f);
+		foreach (GameEngineMenu menu in menuStack)
+		{
+			menu.IsClosing = true;
+			menu.IsOpen = false;
+		}
+		menuStack.Clear();
 		if (!waitForClose)
 		{
 			SceneManager.LoadScene(sceneName);

@@ -48,14 +48,9 @@ public class OnlineTests : StartFixture
 	}
 }
 
-[CollectionDefinition("Online in-process", DisableParallelization = true)]
-public class OnlineInProcess
-{
-}
-
-/// <summary>The bet's rules, in-process (the engine is one static world, so these run alone).</summary>
-[Collection("Online in-process")]
-public class OnlineBetTests
+/// <summary>The bet's rules, and what follows a found opponent, in-process (the opponent played by the test).</summary>
+[Collection("In-process start")]
+public class OnlineInProcessTests : InProcessFixture
 {
 	[Fact]
 	public void TheBetDefaultsToTheLastPossibleBetStepsWithinThemAndATypedBetOnlyCountsWhereAllowed()
@@ -88,5 +83,64 @@ public class OnlineBetTests
 		GameEngineSingleton<GameProfile>.Instance.selectedBet = 400;
 		panel.SetDefaultBet();
 		Assert.Equal(100, panel.bet);
+	}
+
+	[Fact]
+	public void AnOpponentJoiningTheHostedRoomIsChargedForAndPlayedInTurnsToTheResult()
+	{
+		System.Environment.SetEnvironmentVariable("PLAYFAB_STANDIN_NEW_PLAYER_XP", "300");
+		Start();
+		Run("wait 5");
+		System.Environment.SetEnvironmentVariable("PLAYFAB_STANDIN_NEW_PLAYER_XP", null);
+		// After 10 s of searching the second rule hosts a room; a rank 4 player with Germany joins it.
+		Run("tap Dialog.OnRightButtonClicked", "wait 2", "tap MenuMain.OnPlayClicked", "wait 2", "tap MenuButtonOnline.OnClicked", "wait 2",
+			"tap GameEngineSnapScrollView.ScrollNext", "tap GameEngineSnapScrollView.ScrollNext", "tap MenuOnlineTeamSelect.OnNextClicked", "wait 2",
+			"tap MenuOnlineMatch.OnNextClicked", "wait 12");
+		Assert.NotNull(PhotonNetwork.room);
+		PhotonPlayer opponent = new PhotonPlayer { ID = 2, NickName = "Samba10" };
+		opponent.CustomProperties["Rank"] = 4;
+		opponent.CustomProperties["Bet"] = 100;
+		opponent.CustomProperties["Team"] = "GER";
+		NetworkManager network = GameEngineSingleton<NetworkManager>.Instance;
+		network.OnPhotonPlayerConnected(opponent);
+		string screen = Run("wait 0.5", "screen");
+		Assert.Contains("playerNodeOpponent/labelPlayerName: Samba10", screen);
+		Assert.Contains("playerNodeOpponent/labelTeamName: Germany", screen);
+
+		// The fee is paid and the level starts; the master client (the host) has the first turn.
+		Run("wait 6");
+		Assert.Equal(900, PlayFab.PlayFabStandInServer.session.currency["CN"]);
+		Game game = Global.global.game;
+		GameSynchronizer sync = game.gameSynchronizer;
+		Assert.True(game.isOnline && network.localPlayer.hasTurn && !sync.isMatchRunning);
+		sync.OnNetworkRPC("GameSyncReady", null);
+		for (int i = 0; i < 60 && network.localPlayer.hasTurn; i++)
+		{
+			Run("press Button1", "wait 0.1", "press Button1 0", "wait 1");
+		}
+		Assert.True(sync.isMatchRunning && sync.syncEndSent && network.opponentPlayer.hasTurn && network.localPlayer.timer < Defs.kOnlineMatchTime);
+
+		// The opponent's turn comes as a stream of steps ending in a goal; once played back the turn is this side's again.
+		float[] values = new float[game.sticks * 4 + 7];
+		values[values.Length - 1] = 1f;
+		for (int frame = 1; frame <= 120; frame++)
+		{
+			sync.OnNetworkRPC("GameSyncData", new object[] { frame / 60f, values, new int[game.sticks], "", 1f });
+		}
+		opponent.CustomProperties["Score"] = 1;
+		sync.OnNetworkRPC("GameSyncEnd", new object[] { 2f, (int)Game.Out.OnlineGoal });
+		Run("wait 4");
+		Assert.True(network.localPlayer.hasTurn && sync.syncData.Count == 0);
+
+		// The opponent's time is over; this side plays its time out and the result is the opponent's 1:0.
+		sync.OnNetworkRPC("GameSyncTimeOver", null);
+		sync.OnNetworkRPC("GameSyncFinalScore", new[] { 1, 2, 3, 2, 0 });
+		for (int i = 0; i < 150 && game.endMatch == 0; i++)
+		{
+			Run("press Button1", "wait 0.1", "press Button1 0", "wait 1");
+		}
+		MatchResult result = GameEngineSingleton<GameProfile>.Instance.matchResults;
+		Assert.True(game.endMatch != 0 && result.score[1] == 0 && result.score[2] == 1);
+		Assert.NotNull(GameEngineSingleton<GameProfile>.Instance.multiplayerResult);
 	}
 }

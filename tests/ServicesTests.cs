@@ -8,15 +8,23 @@ using Xunit;
 public class ServicesTests : StartFixture
 {
 	[Fact]
-	public void WithNoServerACachedPatchNamingANewerVersionBlocksLoginWithTheUpdateDialog()
+	public void WithNoServerTheCachedAppConfigsNewsFeedIsTriedAndACachedPatchNamingANewerVersionBlocksLogin()
 	{
 		GameEnginePropertyList patch = new GameEnginePropertyList();
 		patch.setString("Global/LatestVersion_Android", "1.2");
 		patch.SaveToFile(Path.Combine(dataDir, "patch_v1.plist"), "PATCH_CACHE_KEY_PLACEHOLDER");
+		GameEnginePropertyList appConfig = new GameEnginePropertyList();
+		string image = new System.Uri(Path.Combine(dataDir, "missing", "cup.png")).AbsoluteUri;
+		appConfig.LoadFromString("<plist><dict><key>Newsfeed</key><dict><key>Enabled</key><true/><key>ShowLocations</key><string>All</string>"
+			+ "<key>Feeds</key><array><dict><key>Enabled</key><true/><key>Name</key><string>Cup</string><key>Link</key><string>https://example.com/cup</string>"
+			+ "<key>ImageLocalFileNameLandscape</key><string>cup.png</string><key>ImageURLLandscape</key><string>" + image + "</string></dict></array></dict></dict></plist>");
+		appConfig.SaveToFile(Path.Combine(dataDir, "appconfig_v1.plist"), "APPCONFIG_CACHE_KEY");
 
 		string screen = Session("wait 5", "tap Dialog.OnRightButtonClicked", "wait 5", "screen");
 		Assert.Contains("Patch: Failed to download patch", errors);
 		Assert.Contains("AppConfig: Failed to download app config", errors);
+		Assert.Contains("GameEngineNewsfeed: Downloading landscape newsfeed image " + image, errors);
+		Assert.Contains("GameAnalytics: design:Newsfeed:Error:ImageFetchFailed:", errors);
 		Assert.Contains("labelTitle: 请下载新版本 '1.2' 从商店", screen);
 		// UPDATE leaves the dialog up and no login is tried: no policy, no player.
 		Assert.Equal("menu: prefabDialog(Clone)", LastMenu(screen));
@@ -25,25 +33,19 @@ public class ServicesTests : StartFixture
 	}
 }
 
-[CollectionDefinition("Services in-process", DisableParallelization = true)]
-public class ServicesInProcess
+/// <summary>In-process tests share the engine's one static world, so they run alone, one at a time.</summary>
+[CollectionDefinition("In-process start", DisableParallelization = true)]
+public class InProcessStart
 {
 }
 
-/// <summary>
-/// The start run in this process, for what a session can't set or see: a debug build, and what the
-/// ad and analytics stand-ins were asked (the engine is one static world, so these run alone).
-/// </summary>
-[Collection("Services in-process")]
-public class ServicesInProcessTests : System.IDisposable
+/// <summary>The start run in this process, in its own data folder.</summary>
+public abstract class InProcessFixture : System.IDisposable
 {
 	readonly string dataDir = Path.Combine(Path.GetTempPath(), "game-tests-" + System.Guid.NewGuid().ToString("N"));
 	readonly string previousDataDir = System.Environment.GetEnvironmentVariable("GAME_DATA_DIR");
 
-	static readonly string[] ToQuickGame = { "wait 5", "tap Dialog.OnRightButtonClicked", "wait 2", "tap MenuMain.OnPlayClicked", "wait 2",
-		"tap MenuButtonQuickGame.OnClicked", "wait 2", "tap MenuQuickGame.OnNextClicked", "wait 2", "tap MenuGameSettings.OnNextClicked", "wait 5" };
-
-	void Start()
+	protected void Start()
 	{
 		System.Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
 		UnityEngine.EngineHost.Reset();
@@ -53,7 +55,8 @@ public class ServicesInProcessTests : System.IDisposable
 		Program.Start();
 	}
 
-	static string Run(params string[] commands)
+	/// <summary>Typed commands as the start runs them, a frame after each; what they print.</summary>
+	protected static string Run(params string[] commands)
 	{
 		System.Text.StringBuilder output = new System.Text.StringBuilder();
 		foreach (string c in commands)
@@ -67,6 +70,23 @@ public class ServicesInProcessTests : System.IDisposable
 		}
 		return output.ToString();
 	}
+
+	public void Dispose()
+	{
+		System.Environment.SetEnvironmentVariable("GAME_DATA_DIR", previousDataDir);
+		if (Directory.Exists(dataDir))
+		{
+			Directory.Delete(dataDir, true);
+		}
+	}
+}
+
+/// <summary>What a session can't set or see: a debug build, and what the ad and analytics stand-ins were asked.</summary>
+[Collection("In-process start")]
+public class ServicesInProcessTests : InProcessFixture
+{
+	static readonly string[] ToQuickGame = { "wait 5", "tap Dialog.OnRightButtonClicked", "wait 2", "tap MenuMain.OnPlayClicked", "wait 2",
+		"tap MenuButtonQuickGame.OnClicked", "wait 2", "tap MenuQuickGame.OnNextClicked", "wait 2", "tap MenuGameSettings.OnNextClicked", "wait 5" };
 
 	/// <summary>Plays on, pressing the button at every stoppage as a player would, until the interstitial tag changes.</summary>
 	static string PlayUntilInterstitialAsked(Game game)
@@ -136,14 +156,5 @@ public class ServicesInProcessTests : System.IDisposable
 		Run("gui Sim Loose", "wait 10");
 		Assert.NotEqual(0, game.endMatch);
 		Assert.True(profile.matchResults.score[1] < profile.matchResults.score[2]);
-	}
-
-	public void Dispose()
-	{
-		System.Environment.SetEnvironmentVariable("GAME_DATA_DIR", previousDataDir);
-		if (Directory.Exists(dataDir))
-		{
-			Directory.Delete(dataDir, true);
-		}
 	}
 }

@@ -7,7 +7,7 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
-	/// <summary>Runs frames: Start, fixed steps, Update, Invoke, coroutines, animators, LateUpdate, OnGUI, destroys, scene loads.</summary>
+	/// <summary>Runs frames: Start, fixed steps, Update, Invoke, coroutines, animators, LateUpdate, destroys, OnGUI, scene loads.</summary>
 	public static class EngineHost
 	{
 		/// <summary>Length of one frame in unscaled seconds.</summary>
@@ -54,11 +54,11 @@ namespace UnityEngine
 			RunCoroutines(UpdatePhase);
 			Animator.EngineStepAll(Time.deltaTime);
 			Broadcast("LateUpdate");
+			RunCoroutines(EndPhase);
+			RunDestroys();
 			GUI.BeginPass();
 			Broadcast("OnGUI");
 			GUI.EndPass();
-			RunCoroutines(EndPhase);
-			RunDestroys();
 			SceneManager.ProcessLoad();
 			Input.EndFrame();
 		}
