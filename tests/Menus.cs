@@ -3,10 +3,12 @@ using Xunit;
 public class MenuTests : StartFixture
 {
 	[Fact]
-	public void OptionsMuteIsKeptAcrossARestart()
+	public void OptionsMuteAndQualityAreKept()
 	{
-		Session(After(LoggedIn, "tap MenuHeader.OnMenuOptions", "wait 2", "tap MenuOptions.OnAudioChanged false", "wait 1"));
-		Assert.Contains("<key>MuteAllAudio</key>", System.IO.File.ReadAllText(System.IO.Path.Combine(dataDir, "storage.plist")));
+		Session(After(LoggedIn, "tap MenuHeader.OnMenuOptions", "wait 2", "tap MenuOptions.OnAudioChanged false", "tap MenuOptions.OnQualityChanged 0", "wait 1"));
+		string storage = System.IO.File.ReadAllText(System.IO.Path.Combine(dataDir, "storage.plist"));
+		Assert.Matches("<key>MuteAllAudio</key>\\s*<true ?/>", storage);
+		Assert.Matches("<key>QualityLevel</key>\\s*<integer>0</integer>", storage);
 	}
 
 	[Fact]
