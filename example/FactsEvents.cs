@@ -37,6 +37,12 @@ public static class FactsEvents
 		MenuOnlineChallenges events = b.Get("MenuOnlineChallenges").GetComponent<MenuOnlineChallenges>();
 		events.panelViews = new[] { Rect(events.panelEventPrizes), Rect(events.panelLeaderboard) };
 		events.buttonViews = new[] { events.buttonEventPrizes, events.buttonLeaderboard };
+		// An event card's result (goal difference, rank, prize won) lies on its played panel, shown once the event is played.
+		PanelEventNode node = events.prefabEventNode;
+		foreach (Component label in new Component[] { node.labelPlayedGoalDifference, node.labelPlayedRank, node.labelPlayedPrizeMoney })
+		{
+			label.transform.SetParent(node.panelPlayed, false);
+		}
 
 		// The daily game tile sits in the game mode menu and scrolls while that menu is open.
 		MenuGameMode gameMode = b.Get("MenuGameMode").GetComponent<MenuGameMode>();

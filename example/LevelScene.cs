@@ -75,6 +75,15 @@ public static class LevelScene
 		UnityEngine.Object.Destroy(cameraMove.transformTo.gameObject);
 		cameraMove.follow = null;
 		cameraMove.transformTo = null;
+		// The coin header belongs to the menu scene; the level's menus show none.
+		foreach (GameEngineMenu menu in new GameEngineMenu[] { hud.menuPause, hud.menuRecord })
+		{
+			if (menu.menuHeader != null)
+			{
+				UnityEngine.Object.Destroy(menu.menuHeader.gameObject);
+				menu.menuHeader = null;
+			}
+		}
 	}
 
 	static Game BuildGame(SceneBuilder b)
@@ -363,6 +372,15 @@ public static class LevelScene
 	static GameObject Character(string name, string material)
 	{
 		GameObject root = EngineHost.MakePrefab(new GameObject(name));
+		Rig(root.AddComponent<GameEngineAnimatedCharacter>(), material);
+		return root;
+	}
+
+	/// <summary>Gives a character its mesh and ragdoll skeleton (menu previews are rigged as the level's models).</summary>
+	public static void Rig(GameEngineAnimatedCharacter c, string material)
+	{
+		GameObject root = c.gameObject;
+		string name = root.name;
 		SkinnedMeshRenderer mesh = Child(root.transform, name + "Mesh", Vector3.zero).AddComponent<SkinnedMeshRenderer>();
 		mesh.sharedMaterial = new Material { name = material };
 
@@ -383,7 +401,6 @@ public static class LevelScene
 		Rigidbody rightElbow = Bone(rightArm.transform, "RightElbow", new Vector3(0f, -0.25f, 0f), 1.5f, Shape.Capsule, new Vector3(0.04f, 0.24f, 0f), new Vector3(0f, -0.11f, 0f));
 		Transform rightHand = Child(rightElbow.transform, "RightHand", new Vector3(0f, -0.23f, 0f)).transform;
 
-		GameEngineAnimatedCharacter c = root.AddComponent<GameEngineAnimatedCharacter>();
 		c.bonePelvis = pelvis.transform;
 		SetField(c, "boneLeftHips", leftHips.transform);
 		SetField(c, "boneLeftKnee", leftKnee.transform);
@@ -416,7 +433,6 @@ public static class LevelScene
 		c.transformRightFoot = rightFoot;
 		c.meshRenderer = mesh;
 		c.avatar = new Avatar { name = name + "Avatar" };
-		return root;
 	}
 
 	enum Shape { Box, Capsule, Sphere }

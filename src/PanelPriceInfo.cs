@@ -67,6 +67,8 @@ public class PanelPriceInfo : MonoBehaviour
       this.priceLeft = (float) this.price;
       this.initialPrice = this.priceLeft;
       this.initialCoins = GameEngineSingleton<PlayerAccount>.Instance.userProfile.coins;
+      // The prize goes into the local wallet at once; the header counts up to it.
+      MyAdvertisementManager.AddMyCoins(this.price);
       // Drains one third of the total per second, so every payout takes about 3 s whatever the
       // amount; time and initialDelay are not used.
       this.decreasePrice = this.priceLeft / 3f;

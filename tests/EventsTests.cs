@@ -1,3 +1,5 @@
+using System.IO;
+using System.Text.RegularExpressions;
 using Xunit;
 
 public class EventsTests : StartFixture
@@ -21,16 +23,29 @@ public class EventsTests : StartFixture
 	}
 
 	[Fact]
-	public void AnEventFeeIsRefusedWhenShortAndChargedOnceWhenItsMatchStarts()
+	public void AnEventIsRefusedWhenShortOrEnteredWithItsFeeOncePlayedToItsPrizeAndShownAsPlayed()
 	{
-		// 150 coins: the second daily cup event (fee 200) is refused; the first (fee 100) is checked on entering and
-		// charged when its match starts - charged twice, the match would be refused and the events screen shown again.
+		// 150 coins on the server and in the wallet: the second daily cup event (fee 200) is refused; the first (fee 100,
+		// prize 300 for a win) is checked on entering, charged when its match starts and played to full time.
 		environment["PLAYFAB_STANDIN_NEW_PLAYER_CN"] = "150";
-		string screen = Session(After(EventsScreen, "tap MenuOnlineChallenges.SelectNextEvent", "wait 1", "tap MenuOnlineChallenges.OnNextClicked", "wait 2", "screen",
+		Directory.CreateDirectory(dataDir);
+		File.WriteAllText(Path.Combine(dataDir, "PlayerPrefs.json"), "{\"MyCoins\":\"i:150\"}");
+		string[] s = Session(After(After(EventsScreen, "tap MenuOnlineChallenges.SelectNextEvent", "wait 1", "tap MenuOnlineChallenges.OnNextClicked", "wait 2", "screen",
 			"tap MenuOutOfCoinsPopup.OnBackClicked", "wait 1", "tap MenuOnlineChallenges.SelectPrevEvent", "wait 1", "tap MenuOnlineChallenges.OnNextClicked", "wait 2",
-			"tap MenuGameSettings.OnNextClicked", "wait 8", "screen"));
-		Assert.Contains("menu: MenuOutOfCoinsPopup", screen);
-		Assert.Equal("menu: (none)", LastMenu(screen));
+			"tap MenuGameSettings.OnNextClicked"), After(SeasonTests.ToFullTime, "screen", "tap MenuMatchResult.OnNextClicked", "wait 3", "screen"))).Split("menu: ");
+		Assert.StartsWith("MenuOutOfCoinsPopup", s[2]);
+
+		// The result shows the event's prize for a win, none otherwise; back on the events screen the played event shows its result.
+		Assert.StartsWith("MenuMatchResult", s[3]);
+		Assert.Contains("labelTeamNameLeft: Germany", s[3]);
+		Match score = Regex.Match(s[3], "labelScore: (\\d+):(\\d+)");
+		int prize = int.Parse(score.Groups[1].Value) > int.Parse(score.Groups[2].Value) ? 300 : 0;
+		Assert.Contains("panelPriceInfo/labelPrice: " + prize, s[3]);
+		Assert.StartsWith("MenuOnlineChallenges", s[4]);
+		Assert.Single(Regex.Matches(s[4], "prefabEventNode\\(Clone\\)/panelPlayed/labelPlayedRank"));
+		// The fee was charged once, the prize paid into the wallet.
+		Assert.Contains("MenuHeader/labelCoins: " + (50 + prize), s[4]);
+		Assert.Contains("\"MyCoins\":\"i:" + (50 + prize) + "\"", File.ReadAllText(Path.Combine(dataDir, "PlayerPrefs.json")));
 	}
 
 	[Fact]

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -7,23 +9,38 @@ using Xunit;
 /// </summary>
 public class SeasonTests : StartFixture
 {
-	/// <summary>The league: division, team, the hub; a round is played and the table changes.</summary>
+	/// <summary>The league: division, team, the hub.</summary>
 	static readonly string[] ToLeague = After(LoggedIn, "tap MenuMain.OnPlayClicked", "wait 2", "tap MenuButtonLeagues.OnClicked", "wait 2",
 		"tap MenuSeasonSelect.OnNextClicked", "wait 2", "tap MenuSeasonTeamSelect.OnNextClicked", "wait 2");
+
+	/// <summary>
+	/// A match as a person plays it once it has kicked off: the button now and then (it also goes on after goal replays and
+	/// half time) for longer than the shortest match lasts, then from the final stats back to the menu's match result.
+	/// </summary>
+	internal static readonly string[] ToFullTime = Enumerable.Range(0, 150).SelectMany(i => new[] { "press Button1", "wait 0.1", "press Button1 0", "wait 2" })
+		.Concat(new[] { "tap MenuPause.OnBackToMenuClicked", "wait 5" }).ToArray();
 
 	[Fact]
 	public void ALeagueRoundChangesTheTableAndTheSeasonGoesOnInTheNextSession()
 	{
-		string first = Session(After(ToLeague, "screen", "tap MenuSeason.OnSimulate 1", "wait 1", "screen",
-			"tap MenuSeason.OnNextClicked", "wait 2", "tap MenuGameSettings.OnNextClicked", "wait 3", "screen"));
+		string first = Session(After(After(ToLeague, "screen", "tap MenuSeason.OnNextClicked", "wait 2", "tap PanelOptions.OnMatchTimeChanged 0",
+			"tap MenuGameSettings.OnNextClicked", "wait 0.5", "screen"), After(ToFullTime, "screen", "tap MenuMatchResult.OnNextClicked", "wait 3", "screen")));
 		string[] screens = first.Split("menu: ");
 		Assert.Contains("labelNextGame: 回合 1 / 14", screens[1]);
 		Assert.Contains("labelTeam:   1. Riverside United", screens[1]);
-		// The player (Harbor City) won 3:0; the round's other games were simulated.
-		Assert.Contains("labelNextGame: 回合 2 / 14", screens[2]);
-		Assert.Matches("labelTeam:   [1-4]\\. Harbor City\\s+\\S+labelGames: 1\\s+\\S+labelWin: 1", screens[2]);
-		Assert.DoesNotMatch("labelGames: 0", screens[2]);
-		Assert.StartsWith("(none)", screens[3]);
+		Assert.StartsWith("MenuPrepareMatch", screens[2]);
+
+		// The player's team (Harbor City) played the round's match to full time; its result is in the table, and
+		// the round's other games were simulated.
+		Assert.StartsWith("MenuMatchResult", screens[3]);
+		Assert.Contains("labelTeamNameLeft: Harbor City", screens[3]);
+		Match score = Regex.Match(screens[3], "labelScore: (\\d+):(\\d+)");
+		int goals = int.Parse(score.Groups[1].Value), against = int.Parse(score.Groups[2].Value);
+		Assert.StartsWith("MenuSeason", screens[4]);
+		Assert.Contains("labelNextGame: 回合 2 / 14", screens[4]);
+		Assert.Matches("labelTeam:   [1-8]\\. Harbor City\\s+\\S+labelGames: 1\\s+\\S+labelWin: " + (goals > against ? 1 : 0) + "\\s+\\S+labelDraw: "
+			+ (goals == against ? 1 : 0) + "\\s+\\S+labelLoss: " + (goals < against ? 1 : 0), screens[4]);
+		Assert.DoesNotMatch("labelGames: 0", screens[4]);
 
 		// The next session goes on with round 2; restart resets the season.
 		string second = Session("wait 5", "tap MenuMain.OnPlayClicked", "wait 2", "tap MenuButtonLeagues.OnClicked", "wait 2", "screen",

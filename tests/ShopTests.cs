@@ -8,7 +8,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 10 (shop), 11 (reward popup), 12 (wheel of fortune) and 24 (offers) through the start.
+/// Jobs 10 (shop), 11 (reward popup), 12 (wheel of fortune), 13 (hall of fame) and 24 (offers) through the start.
 /// </summary>
 public class ShopTests : StartFixture
 {
@@ -121,6 +121,23 @@ public class ShopTests : StartFixture
 		Assert.StartsWith("MenuGameMode", s[2]);
 		Assert.Equal(7000, Prefs("MyCoins"));
 	}
+
+	[Fact]
+	public void ATrophyWonInAMatchShowsUnlockedInTheHallOfFame()
+	{
+		// A debug build, whose overlay ends a quick game as won (the hall of fame's button is hidden by the build).
+		string[] s = Screens(Session(After(LoggedIn, "type GameProfile.isDebugBuild true", "tap MenuMain.OnPlayClicked", "wait 2",
+			"tap MenuManager.ShowMenu menuHallOfFame", "wait 2", "screen", "tap MenuHallOfFame.OnBackClicked", "wait 2",
+			"tap MenuButtonQuickGame.OnClicked", "wait 2", "tap MenuQuickGame.OnNextClicked", "wait 2", "tap PanelOptions.OnMatchTimeChanged 0",
+			"tap MenuGameSettings.OnNextClicked", "wait 5", "gui Sim Win", "wait 10", "tap MenuPause.OnBackToMenuClicked", "wait 5", "screen",
+			"tap MenuMatchResult.OnNextClicked", "wait 2", "tap MenuManager.ShowMenu menuHallOfFame", "wait 2", "screen")));
+		Assert.Matches("labelName: 进球\\s+\\S+labelState: 0 / 3\\s+\\S+labelName: 胜利\\s+\\S+labelState: 0 / 5", s[0]);
+		Assert.StartsWith("MenuMatchResult", s[1]);
+		Assert.Contains("labelResult: 你赢的了比赛", s[1]);
+		// The win (with at least a goal) brings the first goal, a goal in a game and the first win; 50 goals and 25 wins are still to come.
+		Assert.StartsWith("MenuHallOfFame", s[2]);
+		Assert.Matches("labelName: 进球\\s+\\S+labelState: 2 / 3\\s+\\S+labelName: 胜利\\s+\\S+labelState: 1 / 5", s[2]);
+	}
 }
 
 [CollectionDefinition("Shop in-process", DisableParallelization = true)]
@@ -129,8 +146,7 @@ public class ShopInProcess
 }
 
 /// <summary>
-/// Job 13 (hall of fame) with the start run in this process, the match result sent as a finished match
-/// sends it; and the purchase rules the shop and the offers rest on (funds, maximum owned, expiry).
+/// The purchase rules the shop and the offers rest on (funds, maximum owned, expiry).
 /// </summary>
 [Collection("Shop in-process")]
 public class ShopRuleTests : IDisposable
@@ -143,33 +159,6 @@ public class ShopRuleTests : IDisposable
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
 		EngineHost.Reset();
 		PlayFab.PlayFabStandInServer.Reset();
-	}
-
-	static string Run(params string[] commands)
-	{
-		System.Text.StringBuilder output = new System.Text.StringBuilder();
-		foreach (string c in commands)
-		{
-			output.AppendLine(Commands.Execute(c));
-			EngineHost.Frame();
-		}
-		return output.ToString();
-	}
-
-	[Fact]
-	public void ATrophyWonInAMatchShowsUnlockedInTheHallOfFame()
-	{
-		Program.Start();
-		string before = Run("wait 5", "tap Dialog.OnRightButtonClicked", "wait 2", "tap MenuMain.OnPlayClicked", "wait 2", "click NodeQuickGame", "wait 2",
-			"tap MenuQuickGame.OnNextClicked", "wait 2", "tap MenuManager.ShowMenu menuHallOfFame", "wait 2", "screen");
-		GameProfile profile = GameEngineSingleton<GameProfile>.Instance;
-		profile.matchResults.score[1] = 2;
-		profile.matchResults.score[2] = 0;
-		GameEngineSingleton<PlayerAccount>.Instance.FinishMatch(0);
-		string after = Run("wait 2", "tap MenuHallOfFame.OnBackClicked", "wait 2", "tap MenuManager.ShowMenu menuHallOfFame", "wait 2", "screen");
-		Assert.Matches("labelName: 进球\\s+\\S+labelState: 0 / 3\\s+\\S+labelName: 胜利\\s+\\S+labelState: 0 / 5", before);
-		// 2:0 wins the first goal, a goal in a game and the first win; 50 goals and 25 wins are still to come.
-		Assert.Matches("labelName: 进球\\s+\\S+labelState: 2 / 3\\s+\\S+labelName: 胜利\\s+\\S+labelState: 1 / 5", after);
 	}
 
 	static GameEngineStoreItem Item(string id, string currency, uint price, bool stackable)
