@@ -64,7 +64,7 @@ public static class LevelScene
 
 	/// <summary>
 	/// Called after SceneBuilder.Finish: wires what the scene wires by hand (the replay slider seeks the recording, the
-	/// hide-controls button's label) and empties the camera's follow targets, which only code sets.
+	/// hide-controls button's label), empties the camera's follow targets, which only code sets, and sets up the level's menus.
 	/// </summary>
 	public static void Finished()
 	{
@@ -75,9 +75,10 @@ public static class LevelScene
 		UnityEngine.Object.Destroy(cameraMove.transformTo.gameObject);
 		cameraMove.follow = null;
 		cameraMove.transformTo = null;
-		// The coin header belongs to the menu scene; the level's menus show none.
-		foreach (GameEngineMenu menu in new GameEngineMenu[] { hud.menuPause, hud.menuRecord })
+		// The coin header belongs to the menu scene; the level's menus show none, and animate while the game is paused.
+		foreach (GameEngineMenu menu in new GameEngineMenu[] { hud.menuPause, hud.menuRecord, hud.prefabDialog })
 		{
+			menu.GetComponent<Animator>().updateMode = AnimatorUpdateMode.UnscaledTime;
 			if (menu.menuHeader != null)
 			{
 				UnityEngine.Object.Destroy(menu.menuHeader.gameObject);

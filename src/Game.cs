@@ -336,6 +336,8 @@ public partial class Game : MonoBehaviour
 		
 		
 		global = Global.@global;
+		// The static flag outlives a level left during a replay (restart, give up); a new match starts live.
+		playbackModeActive = false;
 		networkManager = GameEngineSingleton<NetworkManager>.Instance;
 		gameSynchronizer = global.gameSynchronizer;
 		

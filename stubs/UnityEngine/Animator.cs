@@ -76,6 +76,8 @@ namespace UnityEngine
 		internal State Find(int hash) => states.Find(s => s.hash == hash || s.fullHash == hash);
 	}
 
+	public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
+
 	public class Animator : Behaviour
 	{
 		sealed class Run { public RuntimeAnimatorController.State state; public float time; public bool fresh = true; }
@@ -84,6 +86,8 @@ namespace UnityEngine
 		public RuntimeAnimatorController runtimeAnimatorController;
 		public Avatar avatar;
 		public float speed = 1f;
+		/// <summary>UnscaledTime animates on while the game is paused (timeScale 0).</summary>
+		public AnimatorUpdateMode updateMode;
 		readonly Dictionary<int, object> parameters = new Dictionary<int, object>();
 		[NonSerialized] Run cur, next;
 		[NonSerialized] float fadeLeft;
@@ -172,7 +176,7 @@ namespace UnityEngine
 		internal static void EngineStepAll(float dt)
 		{
 			all.RemoveAll(a => a.destroyed);
-			foreach (var a in all.ToArray()) if (!a.destroyed) a.Step(dt);
+			foreach (var a in all.ToArray()) if (!a.destroyed) a.Step(a.updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : dt);
 		}
 
 		void Step(float dt)
