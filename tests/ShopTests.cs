@@ -80,6 +80,26 @@ public class ShopTests : StartFixture
 	}
 
 	[Fact]
+	public void AServerRewardShowsOneRowPerCurrencyAndItemIsGrantedOnceAndDoesNotComeBack()
+	{
+		// The stand-in hands the new account the seed's welcome reward: 500 coins, 5 cash and CharacterMidfield01.
+		environment["PLAYFAB_STANDIN_REWARDS"] = "1";
+		Wallet(7000, 30);
+		string[] s = Screens(Session(After(LoggedIn, "tap MenuMain.OnPlayClicked", "wait 2", "screen", "click buttonDefault", "wait 2",
+			"tap MenuGameMode.OnBackClicked", "wait 2", "tap MenuMain.OnPlayClicked", "wait 2", "screen")));
+		Assert.StartsWith("MenuRewardPopup", s[0]);
+		Assert.Equal(new[] { "500", "5" }, Regex.Matches(s[0], "listContent/prefabRewardsNodeCurrency\\(Clone\\)/label: (\\S+)").Select(m => m.Groups[1].Value));
+		Assert.Single(Regex.Matches(s[0], "listContent/prefabRewardsNode\\(Clone\\)/label:"));
+		Assert.Equal(7000, Header(s[0], "labelCoins"));
+		// Collected, then the game mode menu opened again: no popup, the wallet and the character counted once.
+		Assert.StartsWith("MenuGameMode", s[1]);
+		Assert.Equal(7500, Header(s[1], "labelCoins"));
+		Assert.Equal(7500, Prefs("MyCoins"));
+		Assert.Equal(35, Prefs("MyCash"));
+		Assert.Equal(1, Prefs("CharacterMidfield01"));
+	}
+
+	[Fact]
 	public void LeavingWithASpinAsksToGiveUpASpinGrantsItsPieOnceAndThePremiumSpinStaysUnpaid()
 	{
 		Wallet(7000, 30);

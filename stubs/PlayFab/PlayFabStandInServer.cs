@@ -400,7 +400,7 @@ namespace PlayFab
 			if (string.IsNullOrEmpty(r.AndroidDeviceId)) throw Fail(PlayFabErrorCode.InvalidParams, "AndroidDeviceId is required", "AndroidDeviceId");
 			Account a = Find(x => x.deviceId == r.AndroidDeviceId);
 			bool created = a == null && r.CreateAccount == true;
-			if (created) { a = NewAccount(); a.deviceId = r.AndroidDeviceId; NewPlayerXP(a); NewPlayerCoins(a); }
+			if (created) { a = NewAccount(); a.deviceId = r.AndroidDeviceId; NewPlayerXP(a); NewPlayerCoins(a); NewPlayerReward(a); }
 			if (a == null) throw Fail(PlayFabErrorCode.AccountNotFound, "User not found");
 			return Login(a, created, r.InfoRequestParameters);
 		}
@@ -417,6 +417,17 @@ namespace PlayFab
 		{
 			int coins;
 			if (int.TryParse(Environment.GetEnvironmentVariable("PLAYFAB_STANDIN_NEW_PLAYER_CN"), out coins)) a.currency["CN"] = coins;
+		}
+
+		/// <summary>Test switch: with PLAYFAB_STANDIN_REWARDS=1 a new device account finds the seed's welcome reward in its inventory, its custom data
+		/// holding the reward as JSON values (Id, Title, Description, Button, Currency, Items), as a server script grants one; off by default so
+		/// that its popup doesn't interrupt other sessions.</summary>
+		static void NewPlayerReward(Account a)
+		{
+			if (Environment.GetEnvironmentVariable("PLAYFAB_STANDIN_REWARDS") != "1") return;
+			JsonObject reward = (JsonObject)seed["WelcomeReward"];
+			a.inventory.Add(new ItemInstance { ItemId = Str(reward, "ItemId"), ItemInstanceId = NewId(), ItemClass = "GameEngineRewardItem", PurchaseDate = Now,
+				CustomData = ((JsonObject)reward["CustomData"]).ToDictionary(v => v.Key, v => PlayFabSimpleJson.SerializeObject(v.Value)) });
 		}
 
 		public static LoginResult LoginWithPlayFab(LoginWithPlayFabRequest r)
