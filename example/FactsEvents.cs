@@ -35,7 +35,7 @@ public static class FactsEvents
 	{
 		// The views of the events screen: prizes and leaderboard, each with its button.
 		MenuOnlineChallenges events = b.Get("MenuOnlineChallenges").GetComponent<MenuOnlineChallenges>();
-		events.panelViews = new[] { Rect(events.panelEventPrizes), Rect(events.panelLeaderboard) };
+		events.panelViews = new[] { Scenes.Rect(events.panelEventPrizes), Scenes.Rect(events.panelLeaderboard) };
 		events.buttonViews = new[] { events.buttonEventPrizes, events.buttonLeaderboard };
 		// An event card's result (goal difference, rank, prize won) lies on its played panel, shown once the event is played.
 		PanelEventNode node = events.prefabEventNode;
@@ -52,10 +52,5 @@ public static class FactsEvents
 		{
 			gameMode.menuButtons = gameMode.menuButtons.Concat(new MenuButton[] { daily }).ToArray();
 		}
-	}
-
-	static RectTransform Rect(Component c)
-	{
-		return c.GetComponent<RectTransform>() ?? c.gameObject.AddComponent<RectTransform>();
 	}
 }

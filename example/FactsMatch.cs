@@ -15,8 +15,8 @@ public static class FactsMatch
 	}
 
 	/// <summary>
-	/// A character model without a skeleton of its own gets the level's one; a swipe hint (the result
-	/// screen's) plays its finger animation.
+	/// A character model without a skeleton of its own gets the level's one; a teaching hint (swipe or
+	/// touch) plays its finger animation.
 	/// </summary>
 	static void Made(GameObject go, Type type)
 	{
@@ -24,7 +24,7 @@ public static class FactsMatch
 		{
 			LevelScene.Rig(go.GetComponent<GameEngineAnimatedCharacter>(), "Kit");
 		}
-		if (type == typeof(PanelTeachSwipe) && go.GetComponent<Animator>() == null)
+		if ((type == typeof(PanelTeachSwipe) || type == typeof(PanelTeachTouch)) && go.GetComponent<Animator>() == null)
 		{
 			RuntimeAnimatorController controller = new RuntimeAnimatorController();
 			controller.AddState("Idle").AddState("TeachFingerAnimation", 1f, true);

@@ -23,8 +23,6 @@ public static class FactsTeamEditor
 		MenuTeamEditor editor = b.Get("MenuTeamEditor").GetComponent<MenuTeamEditor>();
 		SceneBuilder.arraySizes["MenuTeamEditor.playerNodes"] = 11;
 		SceneBuilder.fieldComponents["PanelEditTeamNode.imageLogo"] = new[] { typeof(GameEngineSpriteResource) };
-		editor.characterLeft = Character(b, editor.transform, "characterLeft");
-		editor.characterRight = Character(b, editor.transform, "characterRight");
 		editor.panelChangePlayers = (PanelChangePlayers)b.Add(Child(editor.transform, "panelChangePlayers"), typeof(PanelChangePlayers));
 		Teach(b, editor.panelChangePlayers.transform, typeof(PanelTeachSwipe));
 		editor.buttonDeployPlayer = (Button)b.Add(Child(editor.transform, "buttonDeployPlayer"), typeof(Button));
@@ -64,23 +62,9 @@ public static class FactsTeamEditor
 		return go;
 	}
 
-	/// <summary>A menu preview character: a model with its pelvis bone (switched off while animated).</summary>
-	static GameEngineAnimatedCharacter Character(SceneBuilder b, Transform parent, string name)
-	{
-		GameObject go = Child(parent, name);
-		Transform pelvis = Child(go.transform, "Pelvis").transform;
-		GameEngineAnimatedCharacter character = (GameEngineAnimatedCharacter)b.Add(go, typeof(GameEngineAnimatedCharacter));
-		character.bonePelvis = pelvis;
-		return character;
-	}
-
-	/// <summary>A teaching hint (finger) child with the animator it plays.</summary>
+	/// <summary>A teaching hint (finger) child; FactsMatch gives it the animator it plays.</summary>
 	static void Teach(SceneBuilder b, Transform parent, Type hint)
 	{
-		GameObject go = Child(parent, hint.Name);
-		RuntimeAnimatorController controller = new RuntimeAnimatorController();
-		controller.AddState("Idle").AddState("TeachFingerAnimation", 1f, true);
-		go.AddComponent<Animator>().runtimeAnimatorController = controller;
-		b.Add(go, hint);
+		b.Add(Child(parent, hint.Name), hint);
 	}
 }

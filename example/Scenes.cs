@@ -71,6 +71,12 @@ public static class Scenes
 		return typeof(GameProfile).Assembly.GetTypes();
 	}
 
+	/// <summary>The RectTransform of a panel (a panel carries one in a scene).</summary>
+	public static RectTransform Rect(Component c)
+	{
+		return c.GetComponent<RectTransform>() ?? c.gameObject.AddComponent<RectTransform>();
+	}
+
 	/// <summary>Makes the children along a path such as "a/b/c" that code finds by name.</summary>
 	public static Transform Path(Transform root, string path)
 	{
@@ -139,7 +145,7 @@ public static class Scenes
 		{
 			string parent = menuButtons[i, 3] == "Top" ? "Content/MaximumContentArea/Content/Vertical/Top/Panel/Top/Empty/Divisions" : "Content/MaximumContentArea/Content/Vertical/Bottom/Bottom";
 			GameObject node = Path(gameMode, parent + "/" + menuButtons[i, 0]).gameObject;
-			node.AddComponent<Button>();
+			b.Add(node, typeof(Button));
 			node.AddComponent<CanvasGroup>();
 			Path(node.transform, "LabelNodeTitle").gameObject.AddComponent<Text>();
 			MenuButton button = (MenuButton)b.Add(node, GameTypes().First(t => t.Name == menuButtons[i, 1]));
