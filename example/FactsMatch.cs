@@ -39,12 +39,12 @@ public static class FactsMatch
 		settings.changeDressRight = Preview(b, settings, "Right", out settings.teamDressPreviewRight, out settings.animatedCharacterRight);
 	}
 
-	/// <summary>A kit preview: the model shown in it and the dress changer that dresses that model.</summary>
-	static ChangeDress Preview(SceneBuilder b, MenuGameSettings settings, string side, out GameObject preview, out GameEngineAnimatedCharacter character)
+	/// <summary>A menu's kit preview: the model shown in it and the dress changer that dresses that model.</summary>
+	public static ChangeDress Preview(SceneBuilder b, Component menu, string side, out GameObject preview, out GameEngineAnimatedCharacter character)
 	{
-		preview = Scenes.Path(settings.transform, "teamDressPreview" + side).gameObject;
+		preview = Scenes.Path(menu.transform, "teamDressPreview" + side).gameObject;
 		character = (GameEngineAnimatedCharacter)b.Add(Scenes.Path(preview.transform, "animatedCharacter" + side).gameObject, typeof(GameEngineAnimatedCharacter));
-		ChangeDress dress = (ChangeDress)b.Add(Scenes.Path(settings.transform, "changeDress" + side).gameObject, typeof(ChangeDress));
+		ChangeDress dress = (ChangeDress)b.Add(Scenes.Path(menu.transform, "changeDress" + side).gameObject, typeof(ChangeDress));
 		dress.animatedCharacter = character;
 		return dress;
 	}

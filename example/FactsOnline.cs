@@ -14,16 +14,9 @@ public static class FactsOnline
 
 	public static void Menu(SceneBuilder b)
 	{
-		// The kit preview shows the field player's model; ChangeDress dresses that same model.
+		// The kit preview: ChangeDress dresses the model shown in it.
 		MenuOnlineTeamSelect select = b.Get("MenuOnlineTeamSelect").GetComponent<MenuOnlineTeamSelect>();
-		select.teamDressPreview = new GameObject("teamDressPreview");
-		select.teamDressPreview.transform.SetParent(select.transform, false);
-		GameObject model = Object.Instantiate((GameObject)Resources.Load("CharacterModelField"), select.teamDressPreview.transform);
-		select.animatedCharacter = model.GetComponent<GameEngineAnimatedCharacter>();
-		GameObject dress = new GameObject("changeDress");
-		dress.transform.SetParent(select.transform, false);
-		select.changeDress = (ChangeDress)b.Add(dress, typeof(ChangeDress));
-		select.changeDress.animatedCharacter = select.animatedCharacter;
+		select.changeDress = FactsMatch.Preview(b, select, "", out select.teamDressPreview, out select.animatedCharacter);
 	}
 
 	/// <summary>
