@@ -48,6 +48,7 @@ public static class FactsEvents
 		MenuGameMode gameMode = b.Get("MenuGameMode").GetComponent<MenuGameMode>();
 		MenuButtonDailyGame daily = gameMode.GetComponentInChildren<MenuButtonDailyGame>(true);
 		daily.menu = gameMode;
+		daily.activityLabel.transform.SetParent(daily.panelTicker, false);
 		if (!gameMode.menuButtons.Contains(daily))
 		{
 			gameMode.menuButtons = gameMode.menuButtons.Concat(new MenuButton[] { daily }).ToArray();

@@ -23,6 +23,9 @@ public class SceneBuilder
 	/// <summary>Extra components that the object of a field carries, by "Type.field".</summary>
 	public static Dictionary<string, Type[]> fieldComponents = new Dictionary<string, Type[]>();
 
+	/// <summary>The scene object that a menu field of another name points at, by field name.</summary>
+	public static Dictionary<string, string> fieldObjects = new Dictionary<string, string>();
+
 	/// <summary>Called for every object the builder makes, so a scene can add what reflection can't know.</summary>
 	public static Action<GameObject, Type> onObjectMade;
 
@@ -236,8 +239,9 @@ public class SceneBuilder
 			{
 				return null;
 			}
-			// A field named after a scene object (menuGameMode -> MenuGameMode) points at it.
-			GameObject named = Get(char.ToUpper(name[0]) + name.Substring(1));
+			// A field named after a scene object (menuGameMode -> MenuGameMode), or stated for it, points at it.
+			string objectName;
+			GameObject named = Get(fieldObjects.TryGetValue(name, out objectName) ? objectName : char.ToUpper(name[0]) + name.Substring(1));
 			if (named != null && ft != typeof(GameObject) && named.GetComponent(ft) != null)
 			{
 				return named.GetComponent(ft);

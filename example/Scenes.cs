@@ -57,6 +57,8 @@ public static class Scenes
 			SceneBuilder.fieldComponents["PanelOptions.image" + choice] = new[] { typeof(Button) };
 		}
 		SceneBuilder.fieldComponents["PanelPriceInfo.labelPrice"] = new[] { typeof(CanvasGroup) };
+		// The menus go back to the game mode choice.
+		SceneBuilder.fieldObjects["menuGameModeSelect"] = "MenuGameMode";
 		SceneBuilder.Prefab("GameEngineAnalytics", typeof(GameEngineAnalytics));
 		SceneBuilder.Prefab("ShopItemCurrency", typeof(ShopItemPurchasableCurrency));
 		SceneBuilder.Prefab("GameEnginePanelSpinner", typeof(GameEnginePanelSpinner));
@@ -113,7 +115,10 @@ public static class Scenes
 		Facts("Menu", b);
 		b.Finish();
 		// After a match the main menu hands over to the menu the game returns to.
-		b.Get("MenuMain").GetComponent<MenuMain>().backToMenus = new Menu[] { b.Get("MenuGameMode").GetComponent<Menu>(), b.Get("MenuMatchResult").GetComponent<Menu>() };
+		MenuMain main = b.Get("MenuMain").GetComponent<MenuMain>();
+		main.backToMenus = new Menu[] { b.Get("MenuGameMode").GetComponent<Menu>(), b.Get("MenuMatchResult").GetComponent<Menu>() };
+		// The main menu's buttons, which it hides and shows by the tutorial's state.
+		main.buttons = new[] { main.buttonPlay, main.buttonAutoPlay, main.buttonMoreGames, main.buttonSettings, main.buttonTutorial };
 		Facts("MenuFilled", b);
 		MenuHeader header = b.Get("MenuHeader").GetComponent<MenuHeader>();
 		Animated(header.flareImage.gameObject, "CoinFlareAnimation", "Flare");

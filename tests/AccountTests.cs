@@ -93,6 +93,18 @@ public class AccountTests : StartFixture
 	}
 
 	[Fact]
+	public void TheGameModeMenuPopsUpTheNotificationsByThemselvesAndLogInOpensTheLoginMenu()
+	{
+		string output = Session(After(LoggedIn, "tap MenuMain.OnPlayClicked", "wait 2", "screen", "tap MenuNotificationPopup.OnBackClicked", "wait 2", "screen",
+			"tap MenuNotificationPopup.OnActionClicked", "wait 2", "screen"));
+		string[] s = Screens(output);
+		Assert.StartsWith("MenuNotificationPopup", s[0]);
+		Assert.Contains("MenuNotificationPopup/labelHeader: WELCOME", s[0]);
+		Assert.Contains("MenuNotificationPopup/labelAction: LOG IN", s[1]);
+		Assert.Equal("menu: MenuLoginZendator", LastMenu(output));
+	}
+
+	[Fact]
 	public void MessageCenterListsNotificationsAndNewsAndAnOpenedOneRunsItsActionAndIsRead()
 	{
 		string output = Session(After(LoggedIn, "tap MenuHeader.OnMessageClicked", "wait 2", "screen",

@@ -24,7 +24,8 @@ public class MatchTests : StartFixture
 	[Fact]
 	public void TheTutorialPlaysItsTeamsToTheEndThenTheModesMenuComesBackWithTheRewardUnlocked()
 	{
-		string[] s = Session(After(After(LoggedIn, "tap MenuMain.OnTutorialClicked", "wait 1", "screen"), Play(60, "screen", "tap MenuPause.OnBackToMenuClicked", "wait 5", "screen"))).Split("menu: ");
+		string[] s = Session(After(After(LoggedIn, "tap MenuMain.OnTutorialClicked", "wait 1", "screen"), Play(60, "screen", "tap MenuPause.OnBackToMenuClicked", "wait 5", "screen",
+			"tap MenuGameMode.OnBackClicked", "wait 3", "screen"))).Split("menu: ");
 		Assert.StartsWith("(none)", s[1]);
 		Assert.Contains("HUD/labelTeamLeft: BLU", s[1]);
 		Assert.Contains("HUD/labelTeamRight: RDT", s[1]);
@@ -33,6 +34,8 @@ public class MatchTests : StartFixture
 		Assert.StartsWith("MenuPause", s[2]);
 		Assert.Contains("labelBack: 菜单", s[2]);
 		Assert.StartsWith("MenuGameMode", s[3]);
+		// Played: the main menu offers play and the settings.
+		Assert.Equal(new[] { "buttonPlay", "buttonSettings" }, Regex.Matches(s[4], "button: (\\S+)").Select(m => m.Groups[1].Value));
 		Assert.Contains("<key>ItemUnlocked.RewardPlayedTutorial</key>", System.IO.File.ReadAllText(System.IO.Path.Combine(dataDir, "storage.plist")));
 	}
 

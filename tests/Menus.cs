@@ -21,8 +21,17 @@ public class MenuTests : StartFixture
 	[Fact]
 	public void GameModeMenuShowsTheActivityTicker()
 	{
-		string screen = Session(After(LoggedIn, "tap MenuMain.OnPlayClicked", "wait 2", "screen"));
+		string screen = Session(After(ToGameMode, "screen"));
 		Assert.Equal("menu: MenuGameMode", LastMenu(screen));
 		Assert.Matches("activityLabel/labelText: .*(just won|just scored|reached)", screen);
+	}
+
+	[Fact]
+	public void OfflineTheGameModeMenuHidesTheTicker()
+	{
+		environment["PLAYFAB_STANDIN_REFUSE_LOGINS"] = "1";
+		string screen = Session("wait 5", "tap Dialog.OnLeftButtonClicked", "wait 3", "tap MenuMain.OnPlayClicked", "wait 2", "screen");
+		Assert.Equal("menu: MenuGameMode", LastMenu(screen));
+		Assert.DoesNotContain("activityLabel", screen);
 	}
 }

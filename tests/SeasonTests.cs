@@ -44,11 +44,14 @@ public class SeasonTests : StartFixture
 
 		// The next session goes on with round 2; restart resets the season.
 		string second = Session("wait 5", "tap MenuMain.OnPlayClicked", "wait 2", "tap MenuButtonLeagues.OnClicked", "wait 2", "screen",
-			"tap MenuSeasonSelect.OnNextClicked", "wait 2", "tap MenuSeason.OnRestartSeasonClicked", "wait 1", "tap Dialog.OnRightButtonClicked", "wait 2", "screen");
+			"tap MenuSeasonSelect.OnNextClicked", "wait 2", "tap MenuSeason.OnRestartSeasonClicked", "wait 1", "tap Dialog.OnRightButtonClicked", "wait 2", "screen",
+			"tap MenuSeasonSelect.OnBackClicked", "wait 2", "screen");
 		screens = second.Split("menu: ");
 		Assert.Contains("panelSeasonNextRound/labelNextGame: 回合 2 / 14", screens[1]);
 		Assert.StartsWith("MenuSeasonSelect", screens[2]);
 		Assert.Contains("panelSeasonStart/panelStart/labelStartInfo", screens[2]);
+		// Back on the division choice returns to the game modes.
+		Assert.Matches("^(MenuGameMode|MenuNotificationPopup\\s+open: MenuGameMode)", screens[3]);
 	}
 
 	static SeasonManager manager;

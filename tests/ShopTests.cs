@@ -85,7 +85,7 @@ public class ShopTests : StartFixture
 		// The stand-in hands the new account the seed's welcome reward: 500 coins, 5 cash and CharacterMidfield01.
 		environment["PLAYFAB_STANDIN_REWARDS"] = "1";
 		Wallet(7000, 30);
-		string[] s = Screens(Session(After(LoggedIn, "tap MenuMain.OnPlayClicked", "wait 2", "screen", "click buttonDefault", "wait 2",
+		string[] s = Screens(Session(After(ToGameMode, "screen", "click buttonDefault", "wait 2",
 			"tap MenuGameMode.OnBackClicked", "wait 2", "tap MenuMain.OnPlayClicked", "wait 2", "screen")));
 		Assert.StartsWith("MenuRewardPopup", s[0]);
 		Assert.Equal(new[] { "500", "5" }, Regex.Matches(s[0], "listContent/prefabRewardsNodeCurrency\\(Clone\\)/label: (\\S+)").Select(m => m.Groups[1].Value));
@@ -129,7 +129,7 @@ public class ShopTests : StartFixture
 	{
 		environment["PLAYFAB_STANDIN_OFFERS"] = "1";
 		Wallet(7000, 30);
-		string[] s = Screens(Session(After(LoggedIn, "tap MenuMain.OnPlayClicked", "wait 2", "screen", "tap MenuOfferPopup.OnPurchaseClicked", "wait 2", "screen",
+		string[] s = Screens(Session(After(ToGameMode, "screen", "tap MenuOfferPopup.OnPurchaseClicked", "wait 2", "screen",
 			"tap MenuOfferPopup.OnBackClicked", "wait 2", "screen")));
 		Assert.StartsWith("MenuOfferPopup", s[0]);
 		Assert.Contains("MenuOfferPopup/labelTitle: 新手特惠", s[0]);

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using Xunit;
 
 /// <summary>
@@ -49,6 +50,10 @@ public abstract class StartFixture : IDisposable
 	/// <summary>The start-up as a person sees it: guest login, then the policy dialog accepted.</summary>
 	protected static readonly string[] LoggedIn = { "wait 5", "tap Dialog.OnRightButtonClicked", "wait 2" };
 
+	/// <summary>The game mode menu as a new player first reaches it: its two notifications and two title news pop up and are closed.</summary>
+	protected static readonly string[] ToGameMode = After(LoggedIn, new[] { "tap MenuMain.OnPlayClicked", "wait 2" }
+		.Concat(Enumerable.Repeat(new[] { "tap MenuNotificationPopup.OnBackClicked", "wait 2" }, 4).SelectMany(c => c)).ToArray());
+
 	protected static string[] After(string[] first, params string[] then)
 	{
 		string[] all = new string[first.Length + then.Length];
@@ -80,6 +85,8 @@ public class StartTests : StartFixture
 		string screen = Session("wait 5", "screen", "tap Dialog.OnRightButtonClicked", "wait 2", "screen");
 		Assert.Contains("labelButtonRight: 接受", screen);
 		Assert.Equal("menu: MenuMain", LastMenu(screen));
+		// A new player has only the tutorial.
+		Assert.Equal(new[] { "buttonTutorial" }, System.Text.RegularExpressions.Regex.Matches(screen.Substring(screen.LastIndexOf("menu:")), "button: (\\S+)").Select(m => m.Groups[1].Value));
 	}
 
 	[Fact]
