@@ -23,7 +23,7 @@ public class SceneBuilder
 	/// <summary>Extra components that the object of a field carries, by "Type.field".</summary>
 	public static Dictionary<string, Type[]> fieldComponents = new Dictionary<string, Type[]>();
 
-	/// <summary>The scene object that a menu field of another name points at, by field name.</summary>
+	/// <summary>The scene object that a field not named after it points at, by field name.</summary>
 	public static Dictionary<string, string> fieldObjects = new Dictionary<string, string>();
 
 	/// <summary>Called for every object the builder makes, so a scene can add what reflection can't know.</summary>

@@ -35,7 +35,7 @@ public class MatchTests : StartFixture
 		Assert.Contains("labelBack: 菜单", s[2]);
 		Assert.StartsWith("MenuGameMode", s[3]);
 		// Played: the main menu offers play and the settings.
-		Assert.Equal(new[] { "buttonPlay", "buttonSettings" }, Regex.Matches(s[4], "button: (\\S+)").Select(m => m.Groups[1].Value));
+		Assert.Equal(new[] { "buttonPlay", "buttonSettings" }, Buttons(s[4]));
 		Assert.Contains("<key>ItemUnlocked.RewardPlayedTutorial</key>", System.IO.File.ReadAllText(System.IO.Path.Combine(dataDir, "storage.plist")));
 	}
 

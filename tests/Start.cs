@@ -68,6 +68,12 @@ public abstract class StartFixture : IDisposable
 		return output.Substring(output.LastIndexOf("menu:")).Split('\n')[0].Trim();
 	}
 
+	/// <summary>The active buttons that a screen lists, in order.</summary>
+	protected static string[] Buttons(string screen)
+	{
+		return System.Text.RegularExpressions.Regex.Matches(screen, "button: (\\S+)").Select(m => m.Groups[1].Value).ToArray();
+	}
+
 	public void Dispose()
 	{
 		if (Directory.Exists(dataDir))
@@ -86,7 +92,7 @@ public class StartTests : StartFixture
 		Assert.Contains("labelButtonRight: 接受", screen);
 		Assert.Equal("menu: MenuMain", LastMenu(screen));
 		// A new player has only the tutorial.
-		Assert.Equal(new[] { "buttonTutorial" }, System.Text.RegularExpressions.Regex.Matches(screen.Substring(screen.LastIndexOf("menu:")), "button: (\\S+)").Select(m => m.Groups[1].Value));
+		Assert.Equal(new[] { "buttonTutorial" }, Buttons(screen.Substring(screen.LastIndexOf("menu:"))));
 	}
 
 	[Fact]
