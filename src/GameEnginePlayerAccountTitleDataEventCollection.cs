@@ -135,7 +135,7 @@ public class GameEnginePlayerAccountTitleDataEventCollection
 					value = GameEngineSingleton<PlayerAccount>.Instance.userProfile.rank;
 					break;
 				case "Coins":
-					value = GameEngineSingleton<PlayerAccount>.Instance.GetVirtualCurrencyBalance("CN");
+					value = GameEngineStoreItem.GetWalletBalance("CN");
 					break;
 				default:
 					continue;

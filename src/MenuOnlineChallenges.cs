@@ -601,7 +601,7 @@ public class MenuOnlineChallenges : Menu
 
             // The popup is given the shortfall, not the full fee. Example: a fee of 500 with a
             // balance of 320 shows 180.
-            menuOutOfCoinsPopup.Show("CN", requiredCoins - GameEngineSingleton<PlayerAccount>.Instance.GetVirtualCurrencyBalance("CN"), delegate
+            menuOutOfCoinsPopup.Show("CN", requiredCoins - GameEngineStoreItem.GetWalletBalance("CN"), delegate
             {
                 menuManager.ShowMenu(menuManager.menuItems);
                 menuManager.menuItems.ShowCurrency("CN", "INSUFFICIENT COINS");

@@ -439,13 +439,13 @@ public class MenuOnlineMatch : Menu
     {
         // Compares against the coin balance before searching, so the fee is never charged when the
         // player cannot afford it.
-        if (panelBet.bet > GameEngineSingleton<PlayerAccount>.Instance.GetVirtualCurrencyBalance("CN", null))
+        if (panelBet.bet > GameEngineStoreItem.GetWalletBalance("CN"))
         {
             menuManager.PushMenu(menuOutOfCoinsPopup);
 
             // Passes the shortfall, for example a 500 bet with a 320 balance shows 180 more
             // needed.
-            menuOutOfCoinsPopup.Show("CN", panelBet.bet - GameEngineSingleton<PlayerAccount>.Instance.GetVirtualCurrencyBalance("CN", null), delegate 
+            menuOutOfCoinsPopup.Show("CN", panelBet.bet - GameEngineStoreItem.GetWalletBalance("CN"), delegate 
                 {
                     menuManager.ShowMenu(menuManager.menuItems);
                     menuManager.menuItems.ShowCurrency("CN", "INSUFFICIENT COINS");

@@ -1179,7 +1179,7 @@ public class MenuTeamEditor : Menu, GameEngineShopItemInterface, IGameEngineSnap
     {
         menuManager.PushMenu(menuOutOfCoinsPopup, null, null, null, null);
         // Shows only the shortfall: the price minus the current balance of that currency.
-        menuOutOfCoinsPopup.Show(currency, amount - GameEngineSingleton<PlayerAccount>.Instance.GetVirtualCurrencyBalance(currency, null), delegate
+        menuOutOfCoinsPopup.Show(currency, amount - GameEngineStoreItem.GetWalletBalance(currency), delegate
         {
             menuManager.ShowMenu(menuItems, null, null, null, null);
 

@@ -70,15 +70,15 @@ public class PlayerAccount : GameEnginePlayerAccount<PlayerAccount>
 
     /// <summary>
     /// Sends the event fee in currency CN, with CheckFundsOnly passed through. An InsufficientFunds
-    /// key in the reply reports the configured fee and returns, so onReadyToStart is not called in
-    /// that case.
+    /// key in the reply, or a wallet (the coins shown, which pay the fee) short of the fee, reports
+    /// the configured fee and returns, so onReadyToStart is not called in that case.
     /// </summary>
     public void PrepareStartEvent(EventConfiguration eventConfiguration, bool checkFundsOnly, Action onReadyToStart, Action<int> onInsufficientCoins, Action _error)
     {
         ExecuteCloudScript("PrepareStartEvent",
             new Dictionary<string, object> { { "Fee", eventConfiguration.Fee }, { "Currency", "CN" }, { "CheckFundsOnly", checkFundsOnly }, { "Event", eventConfiguration.uniqueKey } },
             delegate (GameEnginePlayerAccountExecuteCloudScriptResult result, Dictionary<string, object> resultArguments) {
-                if (resultArguments != null && resultArguments.ContainsKey("InsufficientFunds"))
+                if (resultArguments != null && resultArguments.ContainsKey("InsufficientFunds") || GameEngineStoreItem.GetWalletBalance("CN") < eventConfiguration.Fee)
                 {
                     onInsufficientCoins(eventConfiguration.Fee);
                     return;

@@ -11,7 +11,8 @@ public class EventsTests : StartFixture
 	[Fact]
 	public void EventsScreenListsTheTitleDataCollectionsWithTimersLocksPrizesAndLeaderboard()
 	{
-		string screen = Session(After(EventsScreen, "screen", "tap MenuOnlineChallenges.OnEventPrizesClicked", "wait 2", "screen",
+		string screen = Session(After(EventsScreen, "screen", "tap MenuOnlineChallenges.OnNextClicked", "wait 2", "screen", "tap MenuOutOfCoinsPopup.OnBackClicked", "wait 1",
+			"tap MenuOnlineChallenges.OnEventPrizesClicked", "wait 2", "screen",
 			"tap MenuOnlineChallenges.OnLeaderboardClicked", "wait 2", "screen"));
 		// The daily game tile pages through the enabled events, the weekend one (fee 500) included.
 		Assert.Contains("NodeDailyGame/scrollView/content/prefabDailyGame(Clone)/labelFee: 500", screen);
@@ -20,14 +21,16 @@ public class EventsTests : StartFixture
 		Assert.Contains("labelLockedRank: 排行 2", screen);
 		Assert.Contains("prefabPrizeMoney(Clone)/labelName: KaiserFranz", screen);
 		Assert.Contains("prefabLeaderboardEntry(Clone)/labelName: Samba10", screen);
+		// A fresh install's wallet (0 coins, the server's account 1000) is refused the first event's fee of 100 and stays at 0.
+		Assert.Contains("menu: MenuOutOfCoinsPopup", screen);
+		Assert.Contains("MenuHeader/labelCoins: 0", screen.Substring(screen.LastIndexOf("menu:")));
 	}
 
 	[Fact]
 	public void AnEventIsRefusedWhenShortOrEnteredWithItsFeeOncePlayedToItsPrizeAndShownAsPlayed()
 	{
-		// 150 coins on the server and in the wallet: the second daily cup event (fee 200) is refused; the first (fee 100,
-		// prize 300 for a win) is checked on entering, charged when its match starts and played to full time.
-		environment["PLAYFAB_STANDIN_NEW_PLAYER_CN"] = "150";
+		// 150 coins in the wallet (the server's account has 1000): the second daily cup event (fee 200) is refused; the first
+		// (fee 100, prize 300 for a win) is checked on entering, charged when its match starts and played to full time.
 		Directory.CreateDirectory(dataDir);
 		File.WriteAllText(Path.Combine(dataDir, "PlayerPrefs.json"), "{\"MyCoins\":\"i:150\"}");
 		string[] s = Session(After(After(EventsScreen, "tap MenuOnlineChallenges.SelectNextEvent", "wait 1", "tap MenuOnlineChallenges.OnNextClicked", "wait 2", "screen",

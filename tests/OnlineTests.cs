@@ -11,8 +11,10 @@ public class OnlineTests : StartFixture
 	[Fact]
 	public void TheBetIsCheckedTheSearchWidensItsRulesAndLeavingCancelsIt()
 	{
-		// A player of rank 3, the title data's BattleLockRank, with the new account's 1000 coins.
+		// A player of rank 3, the title data's BattleLockRank, with 1000 coins in the wallet.
 		environment["PLAYFAB_STANDIN_NEW_PLAYER_XP"] = "300";
+		System.IO.Directory.CreateDirectory(dataDir);
+		System.IO.File.WriteAllText(System.IO.Path.Combine(dataDir, "PlayerPrefs.json"), "{\"MyCoins\":\"i:1000\"}");
 		string output = Session(After(LoggedIn, "tap MenuMain.OnPlayClicked", "wait 2", "tap MenuButtonOnline.OnClicked", "wait 2",
 			// Brazil, the third team, is one that isn't locked.
 			"tap GameEngineSnapScrollView.ScrollNext", "tap GameEngineSnapScrollView.ScrollNext", "tap MenuOnlineTeamSelect.OnNextClicked", "wait 2",
@@ -90,6 +92,7 @@ public class OnlineInProcessTests : InProcessFixture
 	{
 		System.Environment.SetEnvironmentVariable("PLAYFAB_STANDIN_NEW_PLAYER_XP", "300");
 		Start();
+		PlayerPrefs.SetInt("MyCoins", 100);
 		Run("wait 5");
 		System.Environment.SetEnvironmentVariable("PLAYFAB_STANDIN_NEW_PLAYER_XP", null);
 		// After 10 s of searching the second rule hosts a room; a rank 4 player with Germany joins it.

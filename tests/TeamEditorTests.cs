@@ -36,7 +36,8 @@ public class TeamEditorTests : StartFixture
 		Assert.Contains("labelCoins: 500", bought);
 		Assert.Contains("labelOwnCount: 1", bought);
 		Assert.Equal("menu: MenuOutOfCoinsPopup", LastMenu(first));
-		Assert.Contains("itemJust/buttonPurchase/price/labelValue: $0.99", outOfCoins);
+		// The wallet (500) is 1,500 short of the second character (2,000): the smallest pack that covers it is 5,000.
+		Assert.Contains("itemJust/buttonPurchase/price/labelValue: $3.99", outOfCoins);
 		Assert.Contains("labelCoins: 500", outOfCoins);
 
 		string again = Session(Steps(new[] { "wait 5" }, OpenEditor, strikerSlot, new[] { "screen" }));
