@@ -654,14 +654,14 @@ public partial class Game
         if (force || timeBeforeAllowAudioCheer <= 0)
         {
             // This is a weighted pick. Each atmosphere takes a slice as wide as its priority, and
-            // the first slice whose running total exceeds rand is played.
+            // the first slice whose running total reaches rand is played.
             int rand = UnityEngine.Random.Range(0, atmospheresMaxRandom);
             int currentRange = 0;
             for (int i = 0; i < stadiumAtmospheres.Length; i++)
             {
                 StadiumAtmosphere audio = stadiumAtmospheres[i];
                 currentRange += audio.priority;
-                if (rand < currentRange)
+                if (rand <= currentRange)
                 {
                     PlayRecordableAudioClip(audio.clip, Vector3.zero, 1);
                     // Further cheers are blocked until this clip has finished playing, unless

@@ -465,8 +465,7 @@ public partial class Game : MonoBehaviour
 			badSlide = false;
 		}
 		}
-		// No foul once the ball is dead: the pending restart would take over the penalty or free kick.
-		if(badSlide == true && out_ == 0 && goal == 0)
+		if(badSlide == true)
 		{
 		foul = a;
 		foulStick = who;

@@ -74,12 +74,11 @@ public class GameEngineMenu : MonoBehaviour {
             // closing re-enables the animator and jumps to "Closed" so the close state behaviour
             // still fires the close callbacks.
             if (openImmediateAndSkipAnimation) { 
-                _animator.SetBool("IsOpen", value);
                 _animator.enabled = false;
                 if (value == true) {
-                    _OnMenuOpen();
+                    OnMenuOpen();
                     _canvasGroup.alpha = 1f;
-                    _OnMenuOpened();
+                    OnMenuOpened();
                 } else {
                     _animator.enabled = true;
                     _animator.Play("Closed");

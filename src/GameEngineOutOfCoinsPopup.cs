@@ -31,8 +31,8 @@ public class GameEngineOutOfCoinsPopup : Menu, GameEngineShopItemInterface
     }
 
     /// <summary>
-    /// The amount is the sum the player needs. The currency code "CA" selects the Cash store, "EN"
-    /// the Energy store; any other code uses the Coins store.
+    /// The amount is the sum the player needs. The currency code "CA" selects the Cash store; any
+    /// other code uses the Coins store.
     /// </summary>
     public void Show(string _currency, int amount, System.Action _onShowShop)
     {
@@ -51,15 +51,15 @@ public class GameEngineOutOfCoinsPopup : Menu, GameEngineShopItemInterface
         }
         else
         {
-            this.labelTitle.text = currency == "EN" ? "体力不足" : "金币不足";
+            this.labelTitle.text = "金币不足";
             this.labelHeader.text = "";
-            virtualCurrencyStore = GameEngineSingleton<PlayerAccount>.Instance.GetStore(currency == "EN" ? "Energy" : "Coins");
+            virtualCurrencyStore = GameEngineSingleton<PlayerAccount>.Instance.GetStore("Coins");
         }
 
         // Items are copied into a local list before the loop, so the loop walks over a snapshot
-        // rather than the store's own collection; a store not loaded (offline) offers none.
+        // rather than the store's own collection.
         List<GameEngineStoreItem> tmpStoreItemCollection = new List<GameEngineStoreItem>();
-        foreach (GameEngineStoreItem item in virtualCurrencyStore != null ? virtualCurrencyStore.storeItems : new List<GameEngineStoreItem>())
+        foreach (GameEngineStoreItem item in virtualCurrencyStore.storeItems)
         {
             tmpStoreItemCollection.Add(item);
         }
@@ -68,9 +68,10 @@ public class GameEngineOutOfCoinsPopup : Menu, GameEngineShopItemInterface
             // Only visible items that have a node prefab and pass the filter rules are candidates.
             if (item.itemDefinition.prefabNodeItem != null && !item.itemDefinition.DisabledByFilterRules() && item.visible)
             {
-                if (item.IsPurchasableWithRealCurrency() && item.itemDefinition.bundledVirtualCurrencies != null && item.itemDefinition.bundledVirtualCurrencies.ContainsKey(currency))
+                if (item.IsPurchasableWithRealCurrency() && item.itemDefinition.bundledVirtualCurrencies.Count > 0)
                 {
-                    // Packs that lack this currency or grant zero of it are skipped.
+                    // The index throws if a bundle lacks this currency key. Packs that grant zero
+                    // of it are skipped below.
                     int itemCurrencyVal = (int)item.itemDefinition.bundledVirtualCurrencies[currency];
                     if (itemCurrencyVal > 0)
                     {

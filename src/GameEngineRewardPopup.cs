@@ -43,9 +43,6 @@ public class GameEngineRewardPopup : Menu
 
 	private int nodeCount;
 
-	// Rows grant when added, except for previews and server rewards (granted when collected).
-	private bool grantNodes;
-
 	public RewardButton buttonDefault;
 
 	public RewardButton buttonPrefab;
@@ -154,10 +151,6 @@ public class GameEngineRewardPopup : Menu
 	public void AddNode(GameEngineRewardPopupNode node)
 	{
 		node.menuReward = this;
-		if (grantNodes)
-		{
-			node.Grant();
-		}
 		if (enableAnimation)
 		{
 			// Nodes reveal one after another, 0.4 s apart: the third node starts at 0.8 s.
@@ -266,7 +259,6 @@ public class GameEngineRewardPopup : Menu
 		UnityEngine.Debug.Log("tiko--获得奖励-GameEngineRewardPopUp--ShowReward");
 		reward = reward_;
 		item = null;
-		grantNodes = false;
 		GameEngineSingleton<PlayerAccount>.Instance.WriteRewardEvent("RewardShow", "player_reward_show", reward.Id);
 		// Old nodes are cleared, but nodeCount is not, so animation delays continue from the
 		// previous fill.
@@ -308,7 +300,6 @@ public class GameEngineRewardPopup : Menu
 	{
 		reward = null;
 		item = null;
-		grantNodes = true;
 		GameEngineMisc.DestroyChildGameObjects(listContent, true, true, true);
 		if (currency == "CA")
 		{
@@ -342,7 +333,6 @@ public class GameEngineRewardPopup : Menu
 		enableEffects = false;
 		item = item_;
 		reward = null;
-		grantNodes = false;
 		GameEngineMisc.DestroyChildGameObjects(listContent, true, true, true);
 		List<string> items = null;
 		Dictionary<string, uint> currency;
@@ -416,7 +406,6 @@ public class GameEngineRewardPopup : Menu
 		UnityEngine.Debug.Log("tiko--GameEngineRewardPopup--ShowPurchasedItem");
 		item = item_;
 		reward = null;
-		grantNodes = true;
 		GameEngineSingleton<PlayerAccount>.Instance.WriteRewardEvent("RewardShow", "player_reward_show", item.itemID);
 		GameEngineMisc.DestroyChildGameObjects(listContent, true, true, true);
 		List<string> items = null;
@@ -535,13 +524,8 @@ public class GameEngineRewardPopup : Menu
 			GameEngineSingleton<PlayerAccount>.Instance.ExecuteCloudScript("ConsumeReward", dictionary, delegate(GameEnginePlayerAccountExecuteCloudScriptResult result, Dictionary<string, object> resultArguments)
 			{
 				// Success and failure both hide the spinner and leave the popup the same way, so
-				// the player is never stuck; the rows are granted and OnConsumedReward runs only on
-				// success.
+				// the player is never stuck; OnConsumedReward runs only on success.
 				HideSpinner();
-				foreach (GameEngineRewardPopupNode node in listContent.GetComponentsInChildren<GameEngineRewardPopupNode>())
-				{
-					node.Grant();
-				}
 				reward.itemDefinition.OnConsumedReward(this, reward);
 				if (rewardButton.onCustomClicked != null)
 				{

@@ -18,8 +18,6 @@ public class GameEngineRewardPopupNode : MonoBehaviour
 
 	public int count;
 
-	public string currency;
-
 	public RectTransform panelCount;
 
 	public Text labelCount;
@@ -58,7 +56,38 @@ public class GameEngineRewardPopupNode : MonoBehaviour
 		{
 			label.text = text;
 		}
-		currency = currency_;
+		if (itemDefinition_ != null)
+		{
+			// Setting a node with an item adds its count to a local PlayerPrefs tally keyed by
+			// item ID, so each Set call counts again.
+			PlayerPrefs.SetInt(itemDefinition_.itemID, PlayerPrefs.GetInt(itemDefinition_.itemID) + (int)count_);
+			UnityEngine.Debug.Log("tiko--获得的奖励是：" + label.text + "数量" + count_ + "ID是" + itemDefinition_.itemID);
+		}
+		else if (!string.IsNullOrEmpty(currency_))
+		{
+			UnityEngine.Debug.Log("tiko--获得的奖励是：" + label.text + "数量" + count_ + "Currency==" + currency_);
+		}
+		if (!string.IsNullOrEmpty(currency_))
+		{
+			if (currency_.Equals("CN"))
+			{
+				// Coins and cash are granted locally as a side effect of building the node, before
+				// the server confirms.
+				MyAdvertisementManager.AddMyCoins((int)count_);
+				if ((bool)MenuHeader._Instance)
+				{
+					MenuHeader._Instance.UpdateUserData();
+				}
+			}
+			if (currency_.Equals("CA"))
+			{
+				MyAdvertisementManager.AddMyCash((int)count_);
+				if ((bool)MenuHeader._Instance)
+				{
+					MenuHeader._Instance.UpdateUserData();
+				}
+			}
+		}
 		image.sprite = sprite;
 		count = (int)count_;
 		itemDefinition = itemDefinition_;
@@ -73,44 +102,6 @@ public class GameEngineRewardPopupNode : MonoBehaviour
 			else
 			{
 				panelCount.gameObject.SetActive(value: false);
-			}
-		}
-	}
-
-	/// <summary>
-	/// Grants the row: an item's count goes to its local PlayerPrefs tally keyed by item ID, coins
-	/// and cash to the local wallet. The popup calls it once per grant (AddNode for purchases and
-	/// currency grants, collecting for server rewards); building a row, e.g. for a preview, grants
-	/// nothing.
-	/// </summary>
-	public virtual void Grant()
-	{
-		if (itemDefinition != null)
-		{
-			PlayerPrefs.SetInt(itemDefinition.itemID, PlayerPrefs.GetInt(itemDefinition.itemID) + count);
-			UnityEngine.Debug.Log("tiko--获得的奖励是：" + label.text + "数量" + count + "ID是" + itemDefinition.itemID);
-		}
-		else if (!string.IsNullOrEmpty(currency))
-		{
-			UnityEngine.Debug.Log("tiko--获得的奖励是：" + label.text + "数量" + count + "Currency==" + currency);
-		}
-		if (!string.IsNullOrEmpty(currency))
-		{
-			if (currency.Equals("CN"))
-			{
-				MyAdvertisementManager.AddMyCoins(count);
-				if ((bool)MenuHeader._Instance)
-				{
-					MenuHeader._Instance.UpdateUserData();
-				}
-			}
-			if (currency.Equals("CA"))
-			{
-				MyAdvertisementManager.AddMyCash(count);
-				if ((bool)MenuHeader._Instance)
-				{
-					MenuHeader._Instance.UpdateUserData();
-				}
 			}
 		}
 	}

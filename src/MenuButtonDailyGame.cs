@@ -141,7 +141,7 @@ public class MenuButtonDailyGame : MenuButton
         if (this.lastSelectedPage != -1)
         {
             this.lastSelectedPage++;
-            if (this.lastSelectedPage >= this.scrollView.pages)
+            if (this.lastSelectedPage >= this.scrollView.pages - 1)
             {
                 this.scrollView.ScrollTo(GameEngineScrollView.ScrollTo.Beginning);
             }

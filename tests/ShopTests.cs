@@ -90,7 +90,8 @@ public class ShopTests : StartFixture
 		Assert.StartsWith("MenuRewardPopup", s[0]);
 		Assert.Equal(new[] { "500", "5" }, Regex.Matches(s[0], "listContent/prefabRewardsNodeCurrency\\(Clone\\)/label: (\\S+)").Select(m => m.Groups[1].Value));
 		Assert.Single(Regex.Matches(s[0], "listContent/prefabRewardsNode\\(Clone\\)/label:"));
-		Assert.Equal(7000, Header(s[0], "labelCoins"));
+		// Each row grants as it is set: the wallet holds the reward while the popup shows.
+		Assert.Equal(7500, Header(s[0], "labelCoins"));
 		// Collected, then the game mode menu opened again: no popup, the wallet and the character counted once.
 		Assert.StartsWith("MenuGameMode", s[1]);
 		Assert.Equal(7500, Header(s[1], "labelCoins"));
