@@ -87,15 +87,14 @@ public class OnlineInProcessTests : InProcessFixture
 		Assert.Equal(100, panel.bet);
 	}
 
-	[Fact]
-	public void AnOpponentJoiningTheHostedRoomIsChargedForAndPlayedInTurnsToTheResult()
+	/// <summary>After 10 s of searching with the bet of 100 the second rule hosts a room; a rank 4 player with Germany joins it.</summary>
+	PhotonPlayer Joined()
 	{
 		System.Environment.SetEnvironmentVariable("PLAYFAB_STANDIN_NEW_PLAYER_XP", "300");
 		Start();
 		PlayerPrefs.SetInt("MyCoins", 100);
 		Run("wait 5");
 		System.Environment.SetEnvironmentVariable("PLAYFAB_STANDIN_NEW_PLAYER_XP", null);
-		// After 10 s of searching the second rule hosts a room; a rank 4 player with Germany joins it.
 		Run("tap Dialog.OnRightButtonClicked", "wait 2", "tap MenuMain.OnPlayClicked", "wait 2", "tap MenuButtonOnline.OnClicked", "wait 2",
 			"tap GameEngineSnapScrollView.ScrollNext", "tap GameEngineSnapScrollView.ScrollNext", "tap MenuOnlineTeamSelect.OnNextClicked", "wait 2",
 			"tap MenuOnlineMatch.OnNextClicked", "wait 12");
@@ -104,8 +103,15 @@ public class OnlineInProcessTests : InProcessFixture
 		opponent.CustomProperties["Rank"] = 4;
 		opponent.CustomProperties["Bet"] = 100;
 		opponent.CustomProperties["Team"] = "GER";
+		GameEngineSingleton<NetworkManager>.Instance.OnPhotonPlayerConnected(opponent);
+		return opponent;
+	}
+
+	[Fact]
+	public void AnOpponentJoiningTheHostedRoomIsChargedForAndPlayedInTurnsToTheResult()
+	{
+		PhotonPlayer opponent = Joined();
 		NetworkManager network = GameEngineSingleton<NetworkManager>.Instance;
-		network.OnPhotonPlayerConnected(opponent);
 		string screen = Run("wait 0.5", "screen");
 		Assert.Contains("playerNodeOpponent/labelPlayerName: Samba10", screen);
 		Assert.Contains("playerNodeOpponent/labelTeamName: Germany", screen);
@@ -145,5 +151,20 @@ public class OnlineInProcessTests : InProcessFixture
 		MatchResult result = GameEngineSingleton<GameProfile>.Instance.matchResults;
 		Assert.True(game.endMatch != 0 && result.score[1] == 0 && result.score[2] == 1);
 		Assert.NotNull(GameEngineSingleton<GameProfile>.Instance.multiplayerResult);
+	}
+
+	[Fact]
+	public void AnOpponentGivingUpIsAWonMatchAndTheServerPaysTheWonBet()
+	{
+		PhotonPlayer opponent = Joined();
+		// The opponent leaves the started level: the match ends as won, and the result screen pays both bets.
+		Run("wait 6");
+		GameEngineSingleton<NetworkManager>.Instance.OnPhotonPlayerDisconnected(opponent);
+		string screen = Run("wait 12", "tap MenuPause.OnBackToMenuClicked", "wait 8", "screen");
+		Assert.Contains("labelResult: 你赢的了比赛 / 对手放弃了", screen);
+		Assert.Contains("panelPriceInfo/labelPrice: 200", screen);
+		// The server books the win as the game sends it and pays the 200 after the fee of 100.
+		Assert.Equal(1100, PlayFab.PlayFabStandInServer.session.currency["CN"]);
+		Assert.Equal(1, PlayFab.PlayFabStandInServer.Stat(PlayFab.PlayFabStandInServer.session, "Wins"));
 	}
 }

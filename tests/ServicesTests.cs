@@ -52,6 +52,7 @@ public abstract class InProcessFixture : System.IDisposable
 		PlayFab.PlayFabStandInServer.Reset();
 		GameAnalyticsSDK.GameAnalytics.recordedEvents.Clear();
 		MyAdvertisementManager.adRequests.Clear();
+		GameEngineMenu.anySpinnerActive = false;
 		Program.Start();
 	}
 

@@ -246,12 +246,15 @@ namespace PlayFab
 		static JsonObject FinishedMatch(Account a, JsonObject args, JsonObject reply)
 		{
 			int score1 = Int(args, "Score1"), score2 = Int(args, "Score2"), prize = Math.Max(0, Int(args, "PriceMoney")), xp = Math.Max(0, Int(args, "XP"));
-			bool giveUp = Bool(args, "GiveUp");
-			bool won = !giveUp && score1 > score2, lost = giveUp || score1 < score2;
+			// Booked as the game sends it: Result is its MatchResultReason (0 win, 1 draw, 2 loss), which counts a give-up by either side
+			// whatever the score; PriceMoney is paid as sent, a win's prize or the bet refunded after a disconnect (sent as a loss).
+			int result = Int(args, "Result");
+			bool won = result == 0, lost = result == 2;
 			AddStat(a, "GamesPlayed", 1);
 			AddStat(a, won ? "Wins" : lost ? "Loses" : "Draws", 1);
 			AddStat(a, "Goals", score1);
-			if (won && prize > 0) { AddCurrency(a, "CN", prize); AddStat(a, "WonCoinsTotal", prize); }
+			if (prize > 0) AddCurrency(a, "CN", prize);
+			if (won && prize > 0) AddStat(a, "WonCoinsTotal", prize);
 			int divisionPrize = Bool(args, "DivisionFinished") ? Math.Max(0, Int(args, "DivisionFinishedPrize")) : 0;
 			if (divisionPrize > 0) { AddCurrency(a, "CN", divisionPrize); AddStat(a, "WonCoinsTotal", divisionPrize); }
 			if (xp > 0)
