@@ -19,28 +19,38 @@ public class AccountTests : StartFixture
 	}
 
 	[Fact]
-	public void RegisterLogOutAndLogInAgainWithWrongAndEmptyPasswordRefusedAndRecoveryMailSent()
+	public void TheRegisteredAccountIsKeptForTheNextStartLogOutAndLogInAgainWithWrongAndEmptyPasswordRefusedAndRecoveryMailSent()
 	{
-		string[] s = Screens(Session(After(LoginMenu,
+		// Registered by a player of rank 3; the next start, on the same data folder, finds the account by the device and by its name.
+		environment["PLAYFAB_STANDIN_NEW_PLAYER_XP"] = "300";
+		string first = Session(After(LoginMenu,
 			"tap MenuLoginZendator.OnShowRegisterPanel", "type MenuLoginZendator.inputRegisterUserName alice",
 			"type MenuLoginZendator.inputRegisterPassword secret12", "type MenuLoginZendator.inputRegisterEMail alice@example.com",
-			"tap MenuLoginZendator.OnRegister", "wait 3", "screen",
+			"tap MenuLoginZendator.OnRegister", "wait 3", "screen"));
+		environment.Remove("PLAYFAB_STANDIN_NEW_PLAYER_XP");
+		string[] s = Screens(first).Concat(Screens(Session("wait 5", "tap MenuHeader.OnPlayerProfileClicked", "wait 2", "screen",
 			"tap MenuPlayerProfile.OnUnlinkZendatorID", "wait 5", "screen",
 			"tap MenuPlayerProfile.OnLinkZendatorID", "wait 2", "type MenuLoginZendator.inputLoginUserName alice",
 			"type MenuLoginZendator.inputLoginPassword wrong", "tap MenuLoginZendator.OnLogin", "wait 2", "screen",
 			"type MenuLoginZendator.inputLoginPassword", "tap MenuLoginZendator.OnLogin", "wait 1", "screen",
 			"tap MenuLoginZendator.OnShowForgotPasswordPaneFl", "type MenuLoginZendator.inputForgotPasswordEMail alice@example.com",
 			"tap MenuLoginZendator.OnSend", "wait 0.5", "screen", "wait 1",
-			"type MenuLoginZendator.inputLoginPassword secret12", "tap MenuLoginZendator.OnLogin", "wait 5", "screen")));
+			"type MenuLoginZendator.inputLoginPassword secret12", "tap MenuLoginZendator.OnLogin", "wait 5", "screen"))).ToArray();
 		string registered = ProfileId(s[0]);
 		Assert.Contains("panelProfile/labelUserName: alice", s[0]);
-		Assert.Contains("labelSubTitle: 登录以保存", s[1]);
-		Assert.NotEqual(registered, ProfileId(s[1]));
-		Assert.Contains("labelStatusLogin: Invalid username or password", s[2]);
-		Assert.Contains("labelStatusLogin: No password provided", s[3]);
-		Assert.Contains("labelStatusForgotPassword: 恢复邮件发送", s[4]);
-		Assert.StartsWith("MenuPlayerProfile", s[5]);
-		Assert.Equal(registered, ProfileId(s[5]));
+		Assert.Equal(registered, ProfileId(s[1]));
+		Assert.Contains("panelProfile/rankStatus/labelRank: 3", s[1]);
+		// Logged out, the device gets a new account of rank 1.
+		Assert.Contains("labelSubTitle: 登录以保存", s[2]);
+		Assert.NotEqual(registered, ProfileId(s[2]));
+		Assert.Contains("panelProfile/rankStatus/labelRank: 1", s[2]);
+		Assert.Contains("labelStatusLogin: Invalid username or password", s[3]);
+		Assert.Contains("labelStatusLogin: No password provided", s[4]);
+		Assert.Contains("labelStatusForgotPassword: 恢复邮件发送", s[5]);
+		Assert.StartsWith("MenuPlayerProfile", s[6]);
+		Assert.Equal(registered, ProfileId(s[6]));
+		Assert.Contains("panelProfile/labelUserName: alice", s[6]);
+		Assert.Contains("panelProfile/rankStatus/labelRank: 3", s[6]);
 	}
 
 	[Fact]

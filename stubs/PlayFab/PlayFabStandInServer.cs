@@ -1,4 +1,4 @@
-// Stand-in for the PlayFab service: an in-process server with accounts, economy, statistics, title data and friends in memory (seed: PlayFabSeed.json).
+// Stand-in for the PlayFab service: an in-process server with accounts, economy, statistics, title data and friends, its accounts kept in the data folder (seed: PlayFabSeed.json).
 // Sign-in tokens: a Facebook access token "fb-token-<facebookId>" and a Google server auth code "google-code-<googleId>" are valid, anything
 // else is refused (FacebookAPIError / GoogleOAuthError). A store receipt is valid only when its signature is "stand-in-paid" (see ValidateReceipt).
 using System;
@@ -61,7 +61,7 @@ namespace PlayFab
 		static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
 		static readonly DateTime epochMonday = new DateTime(1970, 1, 5, 0, 0, 0, DateTimeKind.Utc);
 
-		/// <summary>Forgets every account and session and loads the seed again.</summary>
+		/// <summary>Forgets the session and loads the seed again, with the accounts kept in the data folder (the seed's players in a new folder).</summary>
 		public static void Reset()
 		{
 			seed = (JsonObject)PlayFabSimpleJson.Parse(ReadSeed());
@@ -84,6 +84,7 @@ namespace PlayFab
 			random = new Random(1);
 			nextId = 0x5A3F000000001000;
 			queue.Clear();
+			if (Load()) return;
 			foreach (JsonObject p in (JsonArray)seed["Players"])
 			{
 				Account a = NewAccount();
@@ -95,6 +96,26 @@ namespace PlayFab
 				a.countryCode = Str(p, "Country") ?? a.countryCode;
 				foreach (var s in (JsonObject)p["Statistics"]) AddStat(a, s.Key, Convert.ToInt32(s.Value, Inv));
 			}
+		}
+
+		/// <summary>The server's state (accounts, the next id, the used receipts), kept in the data folder between starts.</summary>
+		static string StateFile { get { return Path.Combine(UnityEngine.Application.persistentDataPath, "PlayFabStandIn.json"); } }
+
+		/// <summary>Takes the state kept by an earlier start; false in a new data folder, which the seed's players fill.</summary>
+		static bool Load()
+		{
+			if (!File.Exists(StateFile)) return false;
+			JsonObject state = (JsonObject)PlayFabSimpleJson.Parse(File.ReadAllText(StateFile));
+			accounts = (List<Account>)PlayFabSimpleJson.ToObject(state["Accounts"], typeof(List<Account>));
+			nextId = Convert.ToInt64(state["NextId"], Inv);
+			usedReceipts = new HashSet<string>((List<string>)PlayFabSimpleJson.ToObject(state["UsedReceipts"], typeof(List<string>)));
+			return true;
+		}
+
+		/// <summary>Writes the state to the data folder (after each frame that answered calls).</summary>
+		static void Save()
+		{
+			File.WriteAllText(StateFile, PlayFabSimpleJson.SerializeObject(new JsonObject { { "Accounts", accounts }, { "NextId", nextId }, { "UsedReceipts", usedReceipts } }));
 		}
 
 		static string ReadSeed()
@@ -128,12 +149,14 @@ namespace PlayFab
 		/// <summary>Delivers the answers that were pending when it was called (the runner calls it once per frame).</summary>
 		public static void Pump()
 		{
+			bool answered = queue.Count > 0;
 			for (int n = queue.Count; n > 0 && queue.Count > 0; n--)
 			{
 				Action answer = queue[0];
 				queue.RemoveAt(0);
 				answer();
 			}
+			if (answered) Save();
 		}
 
 		// ---- helpers ----
