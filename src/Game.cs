@@ -432,9 +432,9 @@ public partial class Game : MonoBehaviour
 			DestroyImmediate(gameSynchronizer.gameObject);
 		}
 		
-		// Two local players need a fast game, at least two selected players and two connected
-		// controllers. Demo leaves both teams to the AI with 0 players.
-		if (isFastGame && pp.selectedNumberOfPlayers >= 2 && GameEngineSingleton<GameEngineInput>.Instance.ConnectedControllersCount() >= 2)
+		// Two local players need a quick or fast game, at least two selected players and two
+		// connected controllers. Demo leaves both teams to the AI with 0 players.
+		if ((isFastGame || pp.selectedGameModeDefinition.gameMode == GameMode.QuickGame) && pp.selectedNumberOfPlayers >= 2 && GameEngineSingleton<GameEngineInput>.Instance.ConnectedControllersCount() >= 2)
 		{
 			pp.players = 2;
 			pp.playersTeam[0] = Team.Team1;

@@ -211,6 +211,7 @@ public class MenuMatchResult : Menu
 		else if (GameEngineSingleton<GameProfile>.Instance.matchResults.didGiveUp && GameEngineSingleton<GameProfile>.Instance.selectedGameModeDefinition.gameMode != GameMode.Online)
 		{
 			panelResultsStats.gameObject.SetActive(false);
+			panelPriceInfo.SetPrice(0);
 			labelResult.text = "放弃";
 			labelScore.text = string.Empty;
 			particleSystemWon.gameObject.SetActive(false);

@@ -886,6 +886,11 @@ public class MenuTeamEditor : Menu, GameEngineShopItemInterface, IGameEngineSnap
             UpdateSelectedLeague();
             UpdateSelectedTeam();
             UpdateLeagueNodes();
+            // The kit may have renamed any team of the list, not only the selected one.
+            foreach (Transform t in panelEditTeams.panelTeamSelect.scrollView.content)
+            {
+                t.GetComponent<PanelEditTeamNode>().UpdateTeam();
+            }
 
             // The league configuration is saved once, only after all images and team batches are
             // done. This also stores the seasonName set from the kit.

@@ -87,7 +87,26 @@ public class MatchTests : StartFixture
 		Assert.Equal("0:00", Clock(s[5]));
 		Assert.StartsWith("MenuMatchResult", s[6]);
 		Assert.Contains("labelResult: 放弃", s[6]);
+		Assert.Contains("panelPriceInfo/labelPrice: 0", s[6]);
+		Assert.Contains("GameAnalytics: design:Game:QuickGame:GaveUp", errors);
 		Assert.Contains("labelWonGames: 0 of 1 (0%)", s[7]);
+	}
+
+	[Fact]
+	public void WithTwoControllersConnectedTwoPlayersPlayAQuickGameEachSideFromItsOwnController()
+	{
+		string[] s = Session(After(LoggedIn, "tap MenuMain.OnPlayClicked", "wait 2", "tap MenuButtonQuickGame.OnClicked", "wait 2", "connect", "connect", "wait 0.5",
+			"tap MenuQuickGame.On2PlayerButtonClicked", "wait 1", "screen", "tap MenuQuickGame.OnNextClicked", "wait 2", "tap MenuGameSettings.OnNextClicked", "wait 3",
+			"press Button1 1 1", "wait 0.5", "press Button1 0 1", "wait 4", "screen", "press Button1 1 1", "wait 0.1", "press Button1 0 1", "wait 2", "screen",
+			"press Button1", "wait 0.1", "press Button1 0", "wait 2", "screen")).Split("menu: ");
+		string Player(string screen, string side) => Regex.Match(screen, "HUD/labelPlayer" + side + ": (.+)").Groups[1].Value;
+		Assert.StartsWith("MenuQuickGame", s[1]);
+		Assert.Contains("labelSmallHeader: 使用两个控制器进行比赛", s[1]);
+		// Player 1's button switches the right team's player; the left team's kick-off waits for player 0's.
+		Assert.NotEqual("", Player(s[2], "Right"));
+		Assert.NotEqual(Player(s[2], "Right"), Player(s[3], "Right"));
+		Assert.Equal(Player(s[2], "Left"), Player(s[3], "Left"));
+		Assert.NotEqual(Player(s[3], "Left"), Player(s[4], "Left"));
 	}
 }
 

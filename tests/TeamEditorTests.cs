@@ -61,9 +61,10 @@ public class TeamEditorTests : StartFixture
 		string first = Session(Steps(LoggedIn, OpenEditor, new[] { "tap MenuTeamEditor.OnEditTeamClicked" },
 			download("OnTeamLogoEdit", image), download("OnDownloadHomeDress", image), download("OnDownloadAwayDress", image),
 			new[] { "tap MenuTeamEditor.OnEditLeagueClicked" }, download("OnLeagueLogoEdit", image), download("OnLeagueBallEdit", image),
-			download("OnDownloadLeagueConfiguration", new Uri(kit).AbsoluteUri), new[] { "screen" },
+			download("OnDownloadLeagueConfiguration", new Uri(kit).AbsoluteUri), new[] { "screen", "tap MenuTeamEditor.OnEditTeamClicked", "screen", "tap MenuTeamEditor.OnEditLeagueClicked" },
 			download("OnLeagueBallEdit", new Uri(Path.Combine(web, "missing.png")).AbsoluteUri), new[] { "screen" }));
 		Assert.Contains("panelEditLeagues/inputName: Kit League", first);
+		Assert.Contains("prefabPanelEditTeamNode(Clone)/inputName: Kit States", first);
 		Assert.Contains("labelTitle: Failed to download image", first);
 		string[] saved = { "TeamLogoDress_ARG_Home.png", "TeamLogoDress_ARG_Away.png", "DivisionLogoPath_WorldCup.png", "DivisionBallPath_WorldCup.png" };
 		Assert.All(saved, f => Assert.True(File.Exists(DataFile(f)), f));

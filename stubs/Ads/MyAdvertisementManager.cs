@@ -2,13 +2,19 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>Ad calls are listed in adRequests (e.g. "native:10", "native:COINS_SELLER", "video", "banner:False", "screenVideo:5").</summary>
+/// <summary>Ad calls are listed in adRequests (e.g. "native:10", "native:COINS_SELLER", "video", "banner:False", "screenVideo:5") and logged as "Ads: " and that line.</summary>
 public static class MyAdvertisementManager
 {
 	public enum location { COINS_SELLER }
 
 	public static bool isMyGame = false;
 	public static readonly List<string> adRequests = new List<string>();
+
+	static void Request(string line)
+	{
+		adRequests.Add(line);
+		Debug.Log("Ads: " + line);
+	}
 
 	/// <summary>0: no ad media on this device.</summary>
 	public static int OnGetMediaFlag()
@@ -18,27 +24,27 @@ public static class MyAdvertisementManager
 
 	public static void OnShowVideoAds()
 	{
-		adRequests.Add("video");
+		Request("video");
 	}
 
 	public static void OnShowNativeAds(int type)
 	{
-		adRequests.Add("native:" + type);
+		Request("native:" + type);
 	}
 
 	public static void OnShowNativeAds(location where)
 	{
-		adRequests.Add("native:" + where);
+		Request("native:" + where);
 	}
 
 	public static void OnShowBannerAds(bool show)
 	{
-		adRequests.Add("banner:" + show);
+		Request("banner:" + show);
 	}
 
 	public static void OnShowScreenVideoAds(int type)
 	{
-		adRequests.Add("screenVideo:" + type);
+		Request("screenVideo:" + type);
 	}
 
 	public static int GetMyCoins()

@@ -1,4 +1,4 @@
-// Stand-in for the Heyzap ads SDK: no ad is ever available, nothing is shown.
+// Stand-in for the Heyzap ads SDK: no ad is ever available, nothing is shown; each request is logged as "Heyzap: " and the call.
 namespace Heyzap
 {
 	public class HZBannerShowOptions
@@ -9,6 +9,7 @@ namespace Heyzap
 	{
 		public static bool IsAvailable()
 		{
+			UnityEngine.Debug.Log("Heyzap: incentivized IsAvailable: False");
 			return false;
 		}
 	}
@@ -17,10 +18,12 @@ namespace Heyzap
 	{
 		public static void Fetch()
 		{
+			UnityEngine.Debug.Log("Heyzap: offer wall Fetch");
 		}
 
 		public static bool IsAvailable()
 		{
+			UnityEngine.Debug.Log("Heyzap: offer wall IsAvailable: False");
 			return false;
 		}
 

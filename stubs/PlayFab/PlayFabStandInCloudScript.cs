@@ -112,6 +112,7 @@ namespace PlayFab
 					bool show = !HasNoAds(a, false) && ++a.interstitialCounter >= Int(seed, "InterstitialEvery", 3);
 					reply["Show"] = show;
 					reply["Rewarded"] = false;
+					UnityEngine.Debug.Log("CloudScript: ShouldShowInterstitial " + Str(args, "Tag") + ": Show " + show);
 					break;
 				case "DidShowInterstitial":
 					a.interstitialCounter = 0;

@@ -1,13 +1,19 @@
-// Stand-in for the Rewired input system: four players whose button and axis state the host sets (ReInput.SetButton / SetAxis).
+// Stand-in for the Rewired input system: four players whose button and axis state the host sets (ReInput.SetButton / SetAxis), and the joysticks the host connects (ReInput.ConnectJoystick).
 using System.Collections.Generic;
 
 namespace Rewired
 {
-	/// <summary>No joystick is connected; what each player holds is set by the host or a test.</summary>
+	/// <summary>No joystick is connected until the host connects one; what each player holds is set by the host or a test.</summary>
 	public static class ReInput
 	{
 		public static readonly PlayerHelper players = new PlayerHelper();
 		public static readonly ControllerHelper controllers = new ControllerHelper();
+
+		/// <summary>Connects one more joystick, as plugging in a controller does.</summary>
+		public static void ConnectJoystick()
+		{
+			controllers.connected++;
+		}
 
 		/// <summary>Holds (true) or lets go (false) an action button, e.g. "Button1", for a player (0-3).</summary>
 		public static void SetButton(string actionName, bool down, int playerId = 0)
@@ -35,7 +41,9 @@ namespace Rewired
 
 		public class ControllerHelper
 		{
-			public int joystickCount => 0;
+			internal int connected;
+
+			public int joystickCount => connected;
 		}
 	}
 
