@@ -1,11 +1,12 @@
 using System;
 using System.Collections.Generic;
+using PlayFab.Json;
 using UnityEngine;
 using UnityEngine.Purchasing;
 
 /// <summary>
 /// Real-money purchases of the profile's in-app items through the store's billing (HMS, reached
-/// through the Android bridge). The store answers only a paid purchase, by message to this object.
+/// through the Android bridge). The store answers a paid or failed purchase by message to this object.
 /// A bought product stays pending until the game server has validated it and ConfirmPurchase is
 /// called; pending ones are reported again after the next login.
 /// </summary>
@@ -78,10 +79,24 @@ public class GameEngineInAppPurchase : GameEngineSingleton<GameEngineInAppPurcha
 	}
 
 	/// <summary>
-	/// The store's answer for a paid product.
+	/// The store's answer: JSON with the productId and, for a paid product, the purchase data (json)
+	/// with its signature, else the error.
 	/// </summary>
-	void OnStorePurchased(string productId)
+	void OnStorePurchased(string answer)
 	{
+		Dictionary<string, object> store = JsonWrapper.DeserializeObject<Dictionary<string, object>>(answer);
+		string productId = (string)store["productId"];
+		if (store.ContainsKey("error"))
+		{
+			if (productFailedEvent != null)
+			{
+				GameEngineInAppPurchaseProductResult result = new GameEngineInAppPurchaseProductResult();
+				result.productId = productId;
+				result.error = (string)store["error"];
+				productFailedEvent(result);
+			}
+			return;
+		}
 		decimal price = 0m;
 		GameEngineItemDefinition item = GameEngineSingleton<Items>.Instance.GetItemDefinitionByInAppItem(productId);
 		if (item != null && item.catalogPrices != null && item.catalogPrices.purchaseCurrencyID == "RM")
@@ -89,7 +104,8 @@ public class GameEngineInAppPurchase : GameEngineSingleton<GameEngineInAppPurcha
 			// Real-money prices are kept in cents.
 			price = item.catalogPrices.purchasePrice / 100m;
 		}
-		string receipt = "{\"Store\":\"HMS\",\"TransactionID\":\"" + Guid.NewGuid().ToString("N") + "\",\"Payload\":\"" + productId + "\"}";
+		// The Payload is the store's answer, which holds json and signature.
+		string receipt = JsonWrapper.SerializeObject(new Dictionary<string, object> { { "Store", "HMS" }, { "TransactionID", Guid.NewGuid().ToString("N") }, { "Payload", answer } });
 		Product product = new Product(new ProductMetadata("USD", price), receipt);
 		pendingProductIds.Add(productId);
 		pendingProducts.Add(product);

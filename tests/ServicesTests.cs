@@ -49,6 +49,8 @@ public abstract class InProcessFixture : System.IDisposable
 	{
 		System.Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
 		UnityEngine.EngineHost.Reset();
+		// The engine's random numbers start alike whichever test ran before.
+		UnityEngine.Random.InitState(12345);
 		PlayFab.PlayFabStandInServer.Reset();
 		GameAnalyticsSDK.GameAnalytics.recordedEvents.Clear();
 		MyAdvertisementManager.adRequests.Clear();

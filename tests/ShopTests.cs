@@ -101,11 +101,12 @@ public class ShopTests : StartFixture
 	}
 
 	[Fact]
-	public void LeavingWithASpinAsksToGiveUpASpinGrantsItsPieOnceAndThePremiumSpinStaysUnpaid()
+	public void LeavingWithASpinAsksToGiveUpASpinGrantsItsPieOnceAndThePremiumSpinStaysUnpaidAndCanBeTriedAgain()
 	{
 		Wallet(7000, 30);
 		string[] s = Screens(Session(After(LoggedIn, "tap MenuHeader.OnWheelClicked", "wait 2", "screen", "tap MenuWheelFortune.OnBackClicked", "wait 1", "screen",
-			"tap Dialog.OnRightButtonClicked", "wait 7", "screen", "click buttonDefault", "wait 2", "tap WheelOfFortune.PushClicked", "wait 2", "screen")));
+			"tap Dialog.OnRightButtonClicked", "wait 7", "screen", "click buttonDefault", "wait 2", "tap WheelOfFortune.PushClicked", "wait 2", "screen",
+			"tap WheelOfFortune.PushClicked", "wait 2")));
 		string[] pies = Regex.Matches(s[0], "labelPies\\d: ([\\d,]+)").Select(m => m.Groups[1].Value).ToArray();
 		Assert.Equal(8, pies.Length);
 		Assert.Contains("labelHeader: 放弃你的旋转", s[1]);
@@ -119,10 +120,11 @@ public class ShopTests : StartFixture
 		Assert.Equal(7030 + won, Header(s[2], "labelCoins") + Header(s[2], "labelCash"));
 		Assert.Equal(7030 + won, Prefs("MyCoins") + Prefs("MyCash"));
 
-		// No spin left: the button buys the premium spin, which billing leaves unpaid.
+		// No spin left: the button buys the premium spin, which billing leaves unpaid: the spinner closes and a second press goes to billing again.
 		Assert.StartsWith("MenuWheelFortune", s[3]);
 		Assert.Contains("labelButtonSpin: 购买旋转", s[3]);
-		Assert.Contains("Billing: SpinPremium unpaid", errors);
+		Assert.DoesNotContain("GameEnginePanelSpinner", s[3]);
+		Assert.Equal(2, Regex.Matches(errors, "Billing: SpinPremium unpaid").Count);
 	}
 
 	[Fact]
@@ -158,6 +160,31 @@ public class ShopTests : StartFixture
 		// The win (with at least a goal) brings the first goal, a goal in a game and the first win; 50 goals and 25 wins are still to come.
 		Assert.StartsWith("MenuHallOfFame", s[2]);
 		Assert.Matches("labelName: 进球\\s+\\S+labelState: 2 / 3\\s+\\S+labelName: 胜利\\s+\\S+labelState: 1 / 5", s[2]);
+	}
+}
+
+/// <summary>A paid purchase, which only a test's own call to the billing stand-in can make.</summary>
+[Collection("In-process start")]
+public class ShopPaidTests : InProcessFixture
+{
+	[Fact]
+	public void APaidPremiumSpinIsValidatedByTheServerAndGrantedOnce()
+	{
+		Start();
+		Run("wait 5", "tap Dialog.OnRightButtonClicked", "wait 2", "tap MenuHeader.OnWheelClicked", "wait 2", "tap WheelOfFortune.PushClicked", "wait 7",
+			"click buttonDefault", "wait 2");
+		StandIn.Billing.SetPaid("SpinPremium");
+		string screen = Run("tap WheelOfFortune.PushClicked", "wait 2", "screen");
+
+		// The server took the store's receipt and granted one premium spin, which the wheel now offers.
+		Assert.Contains("labelButtonSpin: 高级旋转", screen);
+		Assert.DoesNotContain("GameEnginePanelSpinner", screen);
+		Assert.Equal(1, PlayFab.PlayFabStandInServer.session.currency["SP"]);
+
+		// Spun once, it is gone: the button buys again.
+		screen = Run("tap WheelOfFortune.PushClicked", "wait 7", "click buttonDefault", "wait 2", "screen");
+		Assert.Contains("labelButtonSpin: 购买旋转", screen);
+		Assert.Equal(0, PlayFab.PlayFabStandInServer.session.currency["SP"]);
 	}
 }
 

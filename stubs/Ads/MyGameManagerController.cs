@@ -2,7 +2,7 @@
 using System.Reflection;
 using UnityEngine;
 
-/// <summary>The object "MyGameManagerController" that the Java billing side answers to. A paid product is handed to the
+/// <summary>The object "MyGameManagerController" that the Java billing side answers to (JSON, see AndroidJavaClass). A paid product is handed to the
 /// shop tile that sells it (the active component whose GetCharacterName() is the product id), through its OnPurchaseProducts.</summary>
 public class MyGameManagerController : MonoBehaviour
 {
@@ -18,8 +18,11 @@ public class MyGameManagerController : MonoBehaviour
 		return instance;
 	}
 
-	void PurchaseProductsSuccessful(string productId)
+	void PurchaseProductsSuccessful(string answer)
 	{
+		var store = PlayFab.Json.PlayFabSimpleJson.DeserializeObject<System.Collections.Generic.Dictionary<string, object>>(answer);
+		if (store.ContainsKey("error")) return;
+		string productId = (string)store["productId"];
 		foreach (var mb in FindObjectsOfType<MonoBehaviour>())
 		{
 			var name = Method(mb, "GetCharacterName");

@@ -35,7 +35,8 @@ namespace UnityEngine
 	}
 
 	/// <summary>Static fields are kept per class name. Settings$Secure.getString(.., "android_id") gives this machine's id;
-	/// HMSBillingManager.payNew answers through UnitySendMessage only when StandIn.Billing says the product is paid;
+	/// HMSBillingManager.payNew answers through UnitySendMessage with JSON {productId, and json (the purchase data) with its signature when
+	/// StandIn.Billing says the product is paid, else error};
 	/// ILBridge.exit quits the application.</summary>
 	public class AndroidJavaClass : AndroidJavaObject
 	{
@@ -61,10 +62,16 @@ namespace UnityEngine
 			if (className == "org.roid.hms.billing.HMSBillingManager" && methodName == "payNew")
 			{
 				string productId = (string)args[0];
-				if (!StandIn.Billing.Request(productId)) return;
+				var answer = new Dictionary<string, object> { { "productId", productId } };
+				if (StandIn.Billing.Request(productId))
+				{
+					answer["json"] = PlayFab.Json.PlayFabSimpleJson.SerializeObject(new Dictionary<string, object> { { "productId", productId }, { "orderId", Guid.NewGuid().ToString("N") } });
+					answer["signature"] = "stand-in-paid";
+				}
+				else answer["error"] = "unpaid";
 				var helper = new AndroidJavaClass("org.roid.purchase.PurchaseHelper");
 				var target = GameObject.Find(helper.GetStatic<string>("purchaseObject") ?? "");
-				if (target != null) target.SendMessage(helper.GetStatic<string>("purchaseFunction"), productId, SendMessageOptions.DontRequireReceiver);
+				if (target != null) target.SendMessage(helper.GetStatic<string>("purchaseFunction"), PlayFab.Json.PlayFabSimpleJson.SerializeObject(answer), SendMessageOptions.DontRequireReceiver);
 			}
 			else if (className == "org.roid.sharp.ILBridge" && methodName == "exit")
 			{
