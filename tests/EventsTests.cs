@@ -31,8 +31,7 @@ public class EventsTests : StartFixture
 	{
 		// 150 coins in the wallet (the server's account has 1000): the second daily cup event (fee 200) is refused; the first
 		// (fee 100, prize 300 for a win) is checked on entering, charged when its match starts and played to full time.
-		Directory.CreateDirectory(dataDir);
-		File.WriteAllText(Path.Combine(dataDir, "PlayerPrefs.json"), "{\"MyCoins\":\"i:150\"}");
+		Wallet(150, 0);
 		string[] s = Session(After(After(EventsScreen, "tap MenuOnlineChallenges.SelectNextEvent", "wait 1", "tap MenuOnlineChallenges.OnNextClicked", "wait 2", "screen",
 			"tap MenuOutOfCoinsPopup.OnBackClicked", "wait 1", "tap MenuOnlineChallenges.SelectPrevEvent", "wait 1", "tap MenuOnlineChallenges.OnNextClicked", "wait 2",
 			"tap MenuGameSettings.OnNextClicked"), After(SeasonTests.ToFullTime, "screen", "tap MenuMatchResult.OnNextClicked", "wait 3", "screen"))).Split("menu: ");

@@ -13,8 +13,7 @@ public class OnlineTests : StartFixture
 	{
 		// A player of rank 3, the title data's BattleLockRank, with 1000 coins in the wallet.
 		environment["PLAYFAB_STANDIN_NEW_PLAYER_XP"] = "300";
-		System.IO.Directory.CreateDirectory(dataDir);
-		System.IO.File.WriteAllText(System.IO.Path.Combine(dataDir, "PlayerPrefs.json"), "{\"MyCoins\":\"i:1000\"}");
+		Wallet(1000, 0);
 		string output = Session(After(LoggedIn, "tap MenuMain.OnPlayClicked", "wait 2", "tap MenuButtonOnline.OnClicked", "wait 2",
 			// Brazil, the third team, is one that isn't locked.
 			"tap GameEngineSnapScrollView.ScrollNext", "tap GameEngineSnapScrollView.ScrollNext", "tap MenuOnlineTeamSelect.OnNextClicked", "wait 2",

@@ -12,13 +12,6 @@ using Xunit;
 /// </summary>
 public class ShopTests : StartFixture
 {
-	/// <summary>The local wallet (PlayerPrefs MyCoins / MyCash) the session starts with.</summary>
-	void Wallet(int coins, int cash)
-	{
-		Directory.CreateDirectory(dataDir);
-		File.WriteAllText(Path.Combine(dataDir, "PlayerPrefs.json"), "{\"MyCoins\":\"i:" + coins + "\",\"MyCash\":\"i:" + cash + "\"}");
-	}
-
 	int Prefs(string key)
 	{
 		Match m = Regex.Match(File.ReadAllText(Path.Combine(dataDir, "PlayerPrefs.json")), "\"" + key + "\":\"i:(-?\\d+)\"");

@@ -54,6 +54,13 @@ public abstract class StartFixture : IDisposable
 	protected static readonly string[] ToGameMode = After(LoggedIn, new[] { "tap MenuMain.OnPlayClicked", "wait 2" }
 		.Concat(Enumerable.Repeat(new[] { "tap MenuNotificationPopup.OnBackClicked", "wait 2" }, 4).SelectMany(c => c)).ToArray());
 
+	/// <summary>The local wallet (PlayerPrefs MyCoins / MyCash) the session starts with.</summary>
+	protected void Wallet(int coins, int cash)
+	{
+		Directory.CreateDirectory(dataDir);
+		File.WriteAllText(Path.Combine(dataDir, "PlayerPrefs.json"), "{\"MyCoins\":\"i:" + coins + "\",\"MyCash\":\"i:" + cash + "\"}");
+	}
+
 	protected static string[] After(string[] first, params string[] then)
 	{
 		string[] all = new string[first.Length + then.Length];

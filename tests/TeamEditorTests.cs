@@ -22,8 +22,7 @@ public class TeamEditorTests : StartFixture
 	[Fact]
 	public void ACharacterIsBoughtWithCoinsDeployedKeptAfterARestartAndTooFewCoinsOpenTheUnpaidPacks()
 	{
-		Directory.CreateDirectory(dataDir);
-		File.WriteAllText(DataFile("PlayerPrefs.json"), "{\"MyCoins\":\"i:2000\"}");
+		Wallet(2000, 0);
 		string[] strikerSlot = { "tap PlayerNodeSmall#playerNodes9.OnClicked", "wait 1" };
 
 		string first = Session(Steps(LoggedIn, OpenEditor, strikerSlot, new[] {
