@@ -52,6 +52,7 @@ public class Background : MonoBehaviour
 
 	public void ShowMainMenu(bool animated = true)
 	{
+		CancelInvoke("Blurred");
 		if (animated)
 		{
 			iTween.ColorTo(background.gameObject, colorNormal, normalTransitionSpeed);
