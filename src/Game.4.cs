@@ -835,7 +835,7 @@ public partial class Game : MonoBehaviour
 					else
 					{
 						// find sture:
-						int first2 = freekick == 1 ? 12 : 1;
+						int first2 = freekick == 1 ? 1 : 12;
 						float distx = 999f;
 						for (int n=first2; n<first2+10; n++)
 						{

@@ -278,6 +278,9 @@ public class MatchInProcessTests : InProcessFixture
 		Until(() => game.yellowCard.gameObject.activeInHierarchy, 15);
 		Assert.Equal(1, game.stick[3].stat_cards);
 		Until(() => game.freekick != 0, 8);
+		// Brazil's free kick is passed to one of Brazil's outfield players.
+		Until(() => game.freekick == 0, 10);
+		Assert.InRange(game.getBall, 12, 21);
 		Until(() => Running(game), 10);
 		Assert.Equal(1, Profile.matchResults.freekicks[2]);
 
