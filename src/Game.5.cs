@@ -524,7 +524,7 @@ public partial class Game : MonoBehaviour
                         dribble -= Mathf.PI;
                         dribbleDistance = RandomRange(0.12f, 0.16f) * 6;
 
-                        if (stick[hadBall].curSpeed > 0.1f)
+                        if (stick[hasBall].curSpeed > 0.1f)
                         {
                             PlayRecordableAudioClip(ball.audioClipBallKick, Vector3.zero, 0.75f * 0.5f);
                         }
@@ -632,7 +632,7 @@ public partial class Game : MonoBehaviour
             float z;
             if (HasCtrl(hasBall))
             {
-                z = Mathf.Min(joypad.joy.y * 1.5f, 1) * GOALZ * 0.9f;
+                z = Mathf.Clamp(joypad.joy.y * 1.5f, -1, 1) * GOALZ * 0.9f;
             }
             else
             {
@@ -916,7 +916,7 @@ public partial class Game : MonoBehaviour
 
                 if (HasCtrl(who))
                 {
-                    z = Mathf.Min(joypad.joy.y*1.75f , 1) * GOALZ * 0.9f;
+                    z = Mathf.Clamp(joypad.joy.y*1.75f , -1, 1) * GOALZ * 0.9f;
                 }
                 else
                 {
