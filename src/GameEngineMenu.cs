@@ -74,6 +74,8 @@ public class GameEngineMenu : MonoBehaviour {
             // closing re-enables the animator and jumps to "Closed" so the close state behaviour
             // still fires the close callbacks.
             if (openImmediateAndSkipAnimation) { 
+                _animator.enabled = true;
+                _animator.SetBool("IsOpen", value);
                 _animator.enabled = false;
                 if (value == true) {
                     OnMenuOpen();
