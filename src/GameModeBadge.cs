@@ -54,7 +54,7 @@ public class GameModeBadge : MonoBehaviour
         {
             // DateTime.Parse throws on malformed text. The result is compared against UtcNow, so
             // the stored time is assumed to be in UTC.
-            promotionEnd = DateTime.Parse(mode.promotionTime);
+            promotionEnd = DateTime.Parse(mode.promotionTime, null, System.Globalization.DateTimeStyles.AdjustToUniversal | System.Globalization.DateTimeStyles.AssumeUniversal);
         }
 
         gameObject.SetActive(true);
