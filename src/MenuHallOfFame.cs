@@ -195,7 +195,10 @@ public class MenuHallOfFame : Menu, IGameEngineSnapScrollViewSelection
             scrollView.SetNavigationUp(scrollView.content.GetChild(i), scrollViewTrophyOverview.GetComponent<Selectable>());
         }
 
-        scrollViewTrophyOverview.GetComponent<GameEngineFocusable>().SetNavigationDown(scrollView.content.GetChild(0).GetComponent<Selectable>());
+        if (scrollView.content.childCount > 0)
+        {
+            scrollViewTrophyOverview.GetComponent<GameEngineFocusable>().SetNavigationDown(scrollView.content.GetChild(0).GetComponent<Selectable>());
+        }
 
         scrollView.Scroll(GameEngineScrollView.ScrollTo.Beginning, false);
     }
