@@ -405,6 +405,10 @@ public class MenuOnlineChallenges : Menu
             {
                 bv.interactable = true;
             }
+            if (selectedEventCollection.HideLeaderboard)
+                buttonLeaderboard.interactable = false;
+            if (selectedEventCollection.HidePrizes)
+                buttonEventPrizes.interactable = false;
             return;
         }
 
