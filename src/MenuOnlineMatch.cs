@@ -61,6 +61,7 @@ public class MenuOnlineMatch : Menu
         panelBet.SetDefaultBet();
         buttonNext.gameObject.SetActive(true);
         buttonHelp.gameObject.SetActive(true);
+        buttonPrev.interactable = true;
         audioSourceSearching.Stop();
         menuHeader.FadeInPanel(1f);
 
@@ -257,6 +258,7 @@ public class MenuOnlineMatch : Menu
         {
             GameEngineSingleton<NetworkManager>.Instance.Disconnect();
             GameEngineSingleton<NetworkManager>.Instance.Invoke("Connect", 3f);
+            buttonPrev.interactable = true;
 
             matchMaker = null;
         }
