@@ -120,9 +120,8 @@ public class MenuRecord : Menu
 	{
 		playbackTime = 0.0F;
 		recorder.PlaybackStopAllAudioClips();
-		// The slider value is read directly; the value parameter is not used, so the slider must
-		// already hold the target frame.
-		recorder.PlaybackSeek( (int)sliderPosition.value );
+		// The value parameter gives the target frame.
+		recorder.PlaybackSeek( (int)value );
 		UpdatePlaybackTime();
 	}
 
