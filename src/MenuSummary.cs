@@ -47,6 +47,7 @@ public class MenuSummary : Menu
 
 		Global.global.hud.UnregisterCallbacks();
 		Global.global.game.RemoveDelegates();
+		Time.timeScale = 1;
 		SceneManager.LoadScene( SceneManagerHelper.ActiveSceneName );
 	}
 
