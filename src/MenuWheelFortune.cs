@@ -754,6 +754,12 @@ public class PanelLeaderboard : MonoBehaviour
     // The winner, the player with the top scrore
     public string topPlayerName = null;
 
+    // The latest result shown for the player's own entry
+    private GameEnginePlayerAccountLeaderboardResults playerEntryResult = null;
+
+    // True once the click handler of the player's own entry is added
+    private bool playerEntryClickAdded = false;
+
 
     // -----------------------------------------------------------------
     //
@@ -803,13 +809,17 @@ public class PanelLeaderboard : MonoBehaviour
             playerEntry.rankStatus.SetRank(rankInfo);
 
             playerEntry.UpdateProfile(result.playerEntry);
-            // Handlers are added with += and never removed, so each refresh adds another click
-            // handler to the player entry. Each handler captures that refresh's result.
-            playerEntry.onClicked                                                       += delegate ()
-                {
-                    menuProfilePopup.playerID = result.playerEntry.playerID;
-                    GameEngineMenuManager.menuManager.PushMenu(menuProfilePopup);
-                };
+            // The click handler is added once to the player entry and reads the latest result.
+            playerEntryResult                                                           = result;
+            if (!playerEntryClickAdded)
+            {
+                playerEntryClickAdded                                                   = true;
+                playerEntry.onClicked                                                   += delegate ()
+                    {
+                        menuProfilePopup.playerID = playerEntryResult.playerEntry.playerID;
+                        GameEngineMenuManager.menuManager.PushMenu(menuProfilePopup);
+                    };
+            }
         }
            
 
