@@ -127,6 +127,13 @@ public class Message : MonoBehaviour
 				rectTransform.SetSizeWithCurrentAnchors( RectTransform.Axis.Vertical, newHeight );
 				canvasGroup.alpha = Mathf.Lerp( 0.0F, 1.0F, timeToLiveLeft / closeTime );
 			}
+			else if( canvasGroup.alpha < 1.0F )
+			{
+				layoutElement.minHeight = (int)( initialHeight );
+				layoutElement.preferredHeight = (int)( initialHeight );
+				rectTransform.SetSizeWithCurrentAnchors( RectTransform.Axis.Vertical, initialHeight );
+				canvasGroup.alpha = 1.0F;
+			}
 
 			if( timeToLiveLeft <= 0.0F )
 			{
