@@ -371,6 +371,11 @@ public abstract class GameEngineNetworkManager<T> : GameEngineSingleton<T>, Exit
     public virtual void OnPhotonPlayerConnected(PhotonPlayer photonPlayer)
     {
         NetworkPlayer player = AddPlayer(photonPlayer);
+        if(player == null)
+        {
+            player = GetPlayer(photonPlayer.ID);
+            player.photonPlayer = photonPlayer;
+        }
 
         OnNetworkPlayerJoined(player);
     }
@@ -767,7 +772,7 @@ public abstract class GameEngineNetworkManager<T> : GameEngineSingleton<T>, Exit
             AddIncomingChallengeRequest(chatMessage);
         }
 
-         if(chatMessage.message == "ChallengeIgnore")
+         if(chatMessage.message == "ChallengeIgnore" && chatMessage.senderPlayerID != GameEngineSingleton<PlayerAccount>.Instance.userProfile.userPlayerAccountID)
         {
             var cr = new GameEngineChallengeRequest(chatMessage);
             var copyListeners = new List<INetworkManagerListener>(listeners);
