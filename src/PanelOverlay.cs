@@ -22,12 +22,12 @@ public class PanelOverlay : MonoBehaviour
   }
 
   /// <summary>
-  /// Ignored while already visible, so a second Show cannot restart the animation or replace the
+  /// Ignored while already visible and not closing, so a second Show cannot restart the animation or replace the
   /// texts. autoHide of -1 means stay until Close is called.
   /// </summary>
   public void Show(TeamDefinition team, string textMain, string textSub = null, float autoHide = -1f)
   {
-    if (this.Visible())
+    if (this.Visible() && !this.IsInvoking("Hide"))
       return;
     this.gameObject.SetActive(true);
     this.animator.Play("PanelOverlayShow");
@@ -40,6 +40,7 @@ public class PanelOverlay : MonoBehaviour
     }
     else
       this.labelTextSub.gameObject.SetActive(false);
+    this.CancelInvoke("Close");
     if ((double) autoHide != -1.0)
       this.Invoke("Close", autoHide);
     // Cancels a pending Hide from an earlier Close, otherwise the overlay could vanish right after

@@ -29,6 +29,7 @@ namespace UnityEngine
 			EngineHost.invokes.Add(new EngineHost.Invoker { owner = this, name = methodName, at = Time.time + time, rate = repeatRate });
 		public void CancelInvoke() => EngineHost.invokes.ForEach(i => { if (ReferenceEquals(i.owner, this)) i.owner = null; });
 		public void CancelInvoke(string methodName) => EngineHost.invokes.ForEach(i => { if (ReferenceEquals(i.owner, this) && i.name == methodName) i.owner = null; });
+		public bool IsInvoking(string methodName) => EngineHost.invokes.Exists(i => ReferenceEquals(i.owner, this) && i.name == methodName);
 	}
 
 	/// <summary>Base of what a coroutine can yield.</summary>
