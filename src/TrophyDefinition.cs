@@ -47,16 +47,18 @@ public class TrophyDefinition : ItemDefinition
         }
 
         // The edited short name is swapped in only where the plain short name stands between
-        // spaces, so a match inside a longer word is left alone.
+        // spaces or at either end of the text, so a match inside a longer word is left alone.
         if (showEditedNames && team != null && !string.IsNullOrEmpty(team.nameShortEdited_) && !string.IsNullOrEmpty(team.nameShort_))
         {
             // When upperCase is true, s is already upper case here, so this match is
             // case-sensitive against nameShort_ as stored.
             string shortName = " " + team.nameShort_ + " ";
-            if (s.Contains(shortName))
+            string padded = " " + s + " ";
+            if (padded.Contains(shortName))
             {
                 string shortNameEdited = " " + team.nameShortEdited_ + " ";
-                s = s.Replace(shortName, shortNameEdited);
+                padded = padded.Replace(shortName, shortNameEdited);
+                s = padded.Substring(1, padded.Length - 2);
             }
         }
 
