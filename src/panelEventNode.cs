@@ -272,7 +272,7 @@ public class PanelEventNode : MonoBehaviour {
 				UpdateVideoWatch();
 				menuOnlineChallenges.HideSpinner();
 			}, (GameEnginePlayerAccountErrorExecuteCloudScript error) => {
-				menuOnlineChallenges.ShowSpinner();
+				menuOnlineChallenges.HideSpinner();
 			});
 	}
 }
