@@ -3,7 +3,7 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 
 /// <summary>
-/// Scene facts of the account, profile, friends and message center menus (jobs 16-19 and 21):
+/// Scene facts of the account, profile, friends and message center menus:
 /// a message center entry is a button that opens its message.
 /// </summary>
 public static class FactsAccount

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Scene facts of the events screen, the daily game tile (job 14) and the leaderboards (job 15):
+/// Scene facts of the events screen, the daily game tile and the leaderboards:
 /// which objects the lists are made of and which panels are the screen's views.
 /// </summary>
 public static class FactsEvents

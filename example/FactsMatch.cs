@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Scene facts on the way to a match (jobs 2-6): every character model a scene holds is rigged as
+/// Scene facts on the way to a match: every character model a scene holds is rigged as
 /// the level's models are; the quick game's league and team lists sit inside their scroll views;
 /// the kit previews of the game settings are the models their dress changers dress.
 /// </summary>

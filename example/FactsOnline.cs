@@ -1,9 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// Scene facts of the online match with a bet (job 20): the searching opponent's placeholder
+/// Scene facts of the online match with a bet: the searching opponent's placeholder
 /// pictures, the kit preview character of the team choice, and its lists inside their scroll views;
-/// and of the match's debug overlay (job 28).
+/// and of the match's debug overlay.
 /// </summary>
 public static class FactsOnline
 {

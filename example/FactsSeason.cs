@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Scene facts of seasons, leagues and the world cup (job 7): their buttons in the game-mode menu,
+/// Scene facts of seasons, leagues and the world cup: their buttons in the game-mode menu,
 /// the pages of the season menus inside their scroll views and the knock-out bracket nodes.
 /// </summary>
 public static class FactsSeason

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Scene facts of the team editor (jobs 8 and 9): its button among the game-mode menu's buttons, the
+/// Scene facts of the team editor: its button among the game-mode menu's buttons, the
 /// character tile prefab of the change-players shop, and the parts of MenuTeamEditor that reflection can't know.
 /// </summary>
 public static class FactsTeamEditor

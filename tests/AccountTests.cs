@@ -2,7 +2,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-/// <summary>Jobs 16-19 and 21: account, sign-in, profiles, friends and the message center, through the start.</summary>
+/// <summary>Account, sign-in, profiles, friends and the message center, through the start.</summary>
 public class AccountTests : StartFixture
 {
 	static readonly string[] LoginMenu = After(LoggedIn, "tap MenuHeader.OnPlayerProfileClicked", "wait 2", "tap MenuPlayerProfile.OnLinkZendatorID", "wait 2");

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 2 (tutorial), 3 (quick game) and 5 (pause, resume, restart, give up) through the start.
+/// The tutorial, the quick game, and pause, resume, restart and give up, through the start.
 /// </summary>
 public class MatchTests : StartFixture
 {
@@ -111,7 +111,7 @@ public class MatchTests : StartFixture
 }
 
 /// <summary>
-/// Jobs 4 (playing) and 6 (replay), and the match rules they rest on, in a level built by the start in this process.
+/// Playing and the replay, and the match rules they rest on, in a level built by the start in this process.
 /// </summary>
 [Collection("In-process start")]
 public class MatchInProcessTests : InProcessFixture

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Job 20 (online match with a bet) through the start, and the bet rules it rests on.
+/// The online match with a bet through the start, and the bet rules it rests on.
 /// </summary>
 public class OnlineTests : StartFixture
 {

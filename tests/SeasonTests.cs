@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 7 (season, league and world cup) through the start, and the season rules it rests on.
+/// Seasons, leagues and the world cup through the start, and the season rules they rest on.
 /// </summary>
 public class SeasonTests : StartFixture
 {

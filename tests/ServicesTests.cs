@@ -3,7 +3,7 @@ using System.Linq;
 using Xunit;
 
 /// <summary>
-/// Jobs 25 (patch, app config, news feed), 26 (analytics and ads) and 28 (debug overlay) from the start.
+/// The patch, app config and news feed, analytics and ads, and the debug overlay, from the start.
 /// </summary>
 public class ServicesTests : StartFixture
 {

@@ -8,7 +8,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 10 (shop), 11 (reward popup), 12 (wheel of fortune), 13 (hall of fame) and 24 (offers) through the start.
+/// The shop, the reward popup, the wheel of fortune, the hall of fame and offers, through the start.
 /// </summary>
 public class ShopTests : StartFixture
 {

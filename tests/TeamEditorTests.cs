@@ -3,7 +3,7 @@ using System.IO;
 using System.Linq;
 using Xunit;
 
-/// <summary>Jobs 8 and 9: squad management and customising from URLs, through the start.</summary>
+/// <summary>Squad management and customising from URLs, through the start.</summary>
 public class TeamEditorTests : StartFixture
 {
 	/// <summary>The team editor as the game-mode menu opens it.</summary>
