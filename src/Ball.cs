@@ -148,40 +148,39 @@ public class Ball : MonoBehaviour
 
 	public void ShotTo(float xx, float zz, float power, bool header = false, bool overGoal = false)
 	{
-		float num = power;
+		float rawPower = power;
 		// A power of 1 gives a horizontal speed of 30; the original 0..1.5 value still drives the
 		// lift.
 		power *= 30f;
 		dir = new Vector3(xx - base.transform.position.x, 0f, zz - base.transform.position.z);
 		dir.Normalize();
 		// Lift rises from 1 at power 0.5 to 17 at power 1.5, plus up to 1 random.
-		float num2 = GameEngineMath.ScaleValueWithSourceClamped(num, 0.5f, 1.5f, 1f, 17f) + game.RandomRange(0f, 1f);
+		float lift = GameEngineMath.ScaleValueWithSourceClamped(rawPower, 0.5f, 1.5f, 1f, 17f) + game.RandomRange(0f, 1f);
 		// Headers get no lift from power; overGoal adds 8 upward in either case.
-		SetAcceleration(dir.x * power, ((!header) ? num2 : 0f) + ((!overGoal) ? 0f : 8f), dir.z * power);
+		SetAcceleration(dir.x * power, ((!header) ? lift : 0f) + ((!overGoal) ? 0f : 8f), dir.z * power);
 		Game.PlayRecordableAudioClip(audioClipBallKick, Vector3.zero, power);
 	}
 
 	public void PassTo(float xx, float zz, float power, bool toHead = false, bool playSound = true)
 	{
-		float num = power;
 		dir = new Vector3(xx - base.transform.position.x, 0f, zz - base.transform.position.z);
-		float num2 = Mathf.Clamp(dir.magnitude, 0f, 30f);
+		float distance = Mathf.Clamp(dir.magnitude, 0f, 30f);
 		// Lift starts at power 0.58 (-7 + 12p > 0); power 1 gives 5.
-		float num3 = Mathf.Clamp((0f - 7f + power * 12f), 0f, 15f);
+		float lift = Mathf.Clamp((0f - 7f + power * 12f), 0f, 15f);
 		// Passes longer than 18 add up to 12 extra lift, since distance is capped at 30.
-		if (num2 > 18f)
+		if (distance > 18f)
 		{
-			num3 += Mathf.Clamp(num2 - 18f, 0f, 15f);
+			lift += Mathf.Clamp(distance - 18f, 0f, 15f);
 		}
 		if (toHead)
 		{
-			num3 += 8f;
+			lift += 8f;
 		}
 		// Extra lift is offset from horizontal speed; power 1 over 30 units with lift 17 gives 20
 		// + 27 - 12.75 = 34.25.
-		power = power * 20f + num2 * 0.9f - num3 * 0.75f;
+		power = power * 20f + distance * 0.9f - lift * 0.75f;
 		dir.Normalize();
-		SetAcceleration(dir.x * power, num3, dir.z * power);
+		SetAcceleration(dir.x * power, lift, dir.z * power);
 		if (playSound)
 		{
 			Game.PlayRecordableAudioClip(audioClipBallKick, Vector3.zero, Defs.kVolumeBallKick);
@@ -199,17 +198,16 @@ public class Ball : MonoBehaviour
 	public void PassHeader(float xx, float zz, bool fallrueck)
 	{
 		dir = new Vector3(xx - base.transform.position.x, 0f, zz - base.transform.position.z);
-		float magnitude = dir.magnitude;
 		dir.Normalize();
-		Vector3 vector = new Vector3(xx, 2f * ((!fallrueck) ? 2.2f : 1.5f), zz);
-		Vector3 vector2 = vector - base.transform.position;
-		float magnitude2 = vector2.magnitude;
+		Vector3 targetPoint = new Vector3(xx, 2f * ((!fallrueck) ? 2.2f : 1.5f), zz);
+		Vector3 toTarget = targetPoint - base.transform.position;
+		float targetDistance = toTarget.magnitude;
 		// Flight time grows from 0.5 to 0.9 as the distance to the target point goes from 6 to 30.
-		float num = GameEngineMath.ScaleValueWithSource(magnitude2, 6f, 30f, 0.5f, 0.9f);
+		float flightTime = GameEngineMath.ScaleValueWithSource(targetDistance, 6f, 30f, 0.5f, 0.9f);
 		// Vertical speed solving y = v t - g t^2 / 2, so the ball reaches the target height after
-		// num seconds.
-		float num2 = (vector2.y + 0.5f * Mathf.Abs(Physics.gravity.y) * num * num) / num;
-		SetAcceleration(vector2.x * 1.01f / num, num2, vector2.z * 1.01f / num);
+		// flightTime seconds.
+		float verticalSpeed = (toTarget.y + 0.5f * Mathf.Abs(Physics.gravity.y) * flightTime * flightTime) / flightTime;
+		SetAcceleration(toTarget.x * 1.01f / flightTime, verticalSpeed, toTarget.z * 1.01f / flightTime);
 		Game.PlayRecordableAudioClip(audioClipBallKick, Vector3.zero, Defs.kVolumeBallKick);
 	}
 
@@ -272,17 +270,17 @@ public class Ball : MonoBehaviour
 		{
 			trailTargetColor = Color.white;
 		}
-		TrailRenderer component = GetComponent<TrailRenderer>();
-		Color color = Color.Lerp(component.material.color, trailTargetColor, 0.08f);
+		TrailRenderer trail = GetComponent<TrailRenderer>();
+		Color trailColor = Color.Lerp(trail.material.color, trailTargetColor, 0.08f);
 		// Trail is hidden while the ball is out of play for more than 0.75 s, or on request.
 		if ((game.out_ != 0 && game.timer > 0.75f) || hideTrail)
 		{
-			component.material.color = new Color(color.r, color.g, color.b, 0f);
+			trail.material.color = new Color(trailColor.r, trailColor.g, trailColor.b, 0f);
 		}
 		else
 		{
 			// Trail alpha reaches 0 at speed 2 and 1 at speed 22.
-			component.material.color = new Color(color.r, color.g, color.b, Mathf.Clamp01(speed * 0.05f - 0.1f));
+			trail.material.color = new Color(trailColor.r, trailColor.g, trailColor.b, Mathf.Clamp01(speed * 0.05f - 0.1f));
 		}
 		DoPreviews();
 		// Records the midpoint of the step in which |x| crosses 54.
@@ -307,8 +305,8 @@ public class Ball : MonoBehaviour
 
 	private void OnTriggerEnter(Collider other)
 	{
-		Collider component = other.gameObject.GetComponent<Collider>();
-		if ((bool)component && (bool)component.material && component.material.name.StartsWith("Net") && audioNetTimer < 0f)
+		Collider otherCollider = other.gameObject.GetComponent<Collider>();
+		if ((bool)otherCollider && (bool)otherCollider.material && otherCollider.material.name.StartsWith("Net") && audioNetTimer < 0f)
 		{
 			// Limits net and fence sounds to one every 0.05 s.
 			audioNetTimer = 0.05f;
@@ -321,8 +319,8 @@ public class Ball : MonoBehaviour
 		if (other.collider.material.name.StartsWith("Pole"))
 		{
 			// Pole volume is at least 0.675 and reaches 1 at speed 2.67.
-			float num = Mathf.Clamp(speed * 0.375f, 0.675f, 1f);
-			Game.PlayRecordableAudioClip(audioClipBallPole, Vector3.zero, num);
+			float volume = Mathf.Clamp(speed * 0.375f, 0.675f, 1f);
+			Game.PlayRecordableAudioClip(audioClipBallPole, Vector3.zero, volume);
 			hitPole = true;
 		}
 		else if (flyTime > 0.1f && Mathf.Abs(rigid.velocity.y) > 5f && other.gameObject.name == "LawnPhysic")
@@ -356,22 +354,22 @@ public class Ball : MonoBehaviour
 	private void DoPreviews()
 	{
 		preview[0] = base.transform.position;
-		Vector3 vector = rigid.velocity / 60f;
-		float num = -Physics.gravity.y * 0.5f;
-		float num2 = base.transform.position.y;
-		float num3 = accY;
-		float num4 = 0f;
+		Vector3 stepMove = rigid.velocity / 60f;
+		float halfGravity = -Physics.gravity.y * 0.5f;
+		float startHeight = base.transform.position.y;
+		float verticalSpeed = accY;
+		float bounceTime = 0f;
 		for (int i = 1; i < PREV_STEPS; i++)
 		{
-			preview[i] = preview[i - 1] + vector;
-			float num5 = (float)i / 60f - num4;
-			preview[i].y = num2 + num3 * num5 - num * num5 * num5;
+			preview[i] = preview[i - 1] + stepMove;
+			float sinceBounce = i / 60f - bounceTime;
+			preview[i].y = startHeight + verticalSpeed * sinceBounce - halfGravity * sinceBounce * sinceBounce;
 			if (preview[i].y < 0.335f && i > 0)
 			{
-				num3 = (0f - (preview[i].y - preview[i - 1].y)) * 60f * 0.65f;
-				vector *= 0.65f;
-				num4 = (float)i / 60f;
-				num2 = 0.335f;
+				verticalSpeed = (0f - (preview[i].y - preview[i - 1].y)) * 60f * 0.65f;
+				stepMove *= 0.65f;
+				bounceTime = i / 60f;
+				startHeight = 0.335f;
 			}
 		}
 	}
