@@ -89,14 +89,14 @@ public class CameraMove : MonoBehaviour
 			return;
 		}
 		// Used to scale lerps and growth by frame rate.
-		float num = Game.deltaTimeFactor;
+		float frameFactor = Game.deltaTimeFactor;
 		if (transformTo != null)
 		{
 			base.transform.position = Vector3.Lerp(base.transform.position, transformTo.position, transformTimer);
 			base.transform.rotation = Quaternion.Lerp(base.transform.rotation, transformTo.rotation, transformTimer);
 			// The blend factor grows about 17% per frame at factor 1, from 0.01 to 1 in about 30
 			// frames, so the camera speeds up as it arrives.
-			transformTimer *= 1.1721023f * transformSpeedFactor * num;
+			transformTimer *= 1.1721023f * transformSpeedFactor * frameFactor;
 			return;
 		}
 		if (follow != null)
@@ -106,39 +106,39 @@ public class CameraMove : MonoBehaviour
 			base.transform.Translate(Vector3.right * moveX, Space.World);
 			base.transform.Translate(Vector3.up * camY);
 			base.transform.Translate(Vector3.forward * camZ);
-			Vector3 vector = base.transform.position;
+			Vector3 newPos = base.transform.position;
 			// Positive zoom lowers the camera by up to 8 units, but never below 0.5 above the
 			// target.
-			vector.y += Mathf.Clamp(0f - zoom, -4f, 4f) * 2f;
-			if (vector.y < follow.transform.position.y + 0.5f)
+			newPos.y += Mathf.Clamp(0f - zoom, -4f, 4f) * 2f;
+			if (newPos.y < follow.transform.position.y + 0.5f)
 			{
-				vector.y = follow.transform.position.y + 0.5f;
+				newPos.y = follow.transform.position.y + 0.5f;
 			}
-			vector = Vector3.Lerp(position, vector, 0.1f * lerpFactor * num);
-			base.transform.position = vector;
+			newPos = Vector3.Lerp(position, newPos, 0.1f * lerpFactor * frameFactor);
+			base.transform.position = newPos;
 			if (hover)
 			{
 				base.transform.position += new Vector3(Mathf.Sin(Time.timeSinceLevelLoad * 0.7f) * 0.1f, 0f, Mathf.Sin(Time.timeSinceLevelLoad * 0.4f) * 0.3f);
 			}
 			Vector3 eulerAngles = orgRotation.eulerAngles;
 			eulerAngles.y = angleY;
-			base.transform.rotation = Quaternion.Lerp(base.transform.rotation, Quaternion.Euler(eulerAngles), 0.08f * lerpFactor * num);
+			base.transform.rotation = Quaternion.Lerp(base.transform.rotation, Quaternion.Euler(eulerAngles), 0.08f * lerpFactor * frameFactor);
 			if (doLookat)
 			{
 				Quaternion rotation = base.transform.rotation;
 				base.transform.LookAt(follow.transform);
-				Vector3 eulerAngles2 = base.transform.rotation.eulerAngles;
-				base.transform.rotation = Quaternion.Euler(eulerAngles2.x, rotation.eulerAngles.y, rotation.eulerAngles.z);
+				Vector3 lookAngles = base.transform.rotation.eulerAngles;
+				base.transform.rotation = Quaternion.Euler(lookAngles.x, rotation.eulerAngles.y, rotation.eulerAngles.z);
 			}
 			// While the left edge marker is visible on screen, the previous x becomes the leftmost
 			// allowed position; the right side works the same way.
-			Vector3 vector2 = GetComponent<Camera>().WorldToScreenPoint(maxLeft.transform.position);
-			if (vector2.x > 0f)
+			Vector3 screenPos = GetComponent<Camera>().WorldToScreenPoint(maxLeft.transform.position);
+			if (screenPos.x > 0f)
 			{
 				maxXLeft = position.x;
 			}
-			vector2 = GetComponent<Camera>().WorldToScreenPoint(maxRight.transform.position);
-			if (vector2.x < (float)Screen.width)
+			screenPos = GetComponent<Camera>().WorldToScreenPoint(maxRight.transform.position);
+			if (screenPos.x < Screen.width)
 			{
 				maxXRight = position.x;
 			}
@@ -174,15 +174,15 @@ public class CameraMove : MonoBehaviour
 	/// </summary>
 	public IEnumerator ShakeCoRoutine(float duration)
 	{
-		float num3 = base.transform.rotation.eulerAngles.z;
-		float num = 0f;
-		float num2;
-		for (num2 = duration; num2 > 0f; num2 -= Game.deltaTime)
+		float startRoll = base.transform.rotation.eulerAngles.z;
+		float phase = 0f;
+		float timeLeft;
+		for (timeLeft = duration; timeLeft > 0f; timeLeft -= Game.deltaTime)
 		{
-			num += 0.5f * Game.deltaTimeFactor;
-			base.transform.rotation = Quaternion.Euler(base.transform.rotation.eulerAngles.x, base.transform.rotation.eulerAngles.y, Mathf.Sin(num) * (3f * num2 / duration));
+			phase += 0.5f * Game.deltaTimeFactor;
+			base.transform.rotation = Quaternion.Euler(base.transform.rotation.eulerAngles.x, base.transform.rotation.eulerAngles.y, Mathf.Sin(phase) * (3f * timeLeft / duration));
 			yield return null;
 		}
-		base.transform.rotation = Quaternion.Euler(base.transform.rotation.eulerAngles.x, base.transform.rotation.eulerAngles.y, num3);
+		base.transform.rotation = Quaternion.Euler(base.transform.rotation.eulerAngles.x, base.transform.rotation.eulerAngles.y, startRoll);
 	}
 }
