@@ -258,16 +258,16 @@ public partial class Game : MonoBehaviour
 
         cameraShiftX = UnityEngine.Mathf.Clamp(cameraShiftX, -shiftTarget, shiftTarget);
 
-        // flag1 means a goal is being celebrated in regular play, flag2 a close-up shot after
-        // about 0.75 s, flag3 end-of-match after 3 s, and flag4 a foul once the referee is within
+        // celebratingGoal means a goal is being celebrated in regular play, showCloseUp a close-up shot after
+        // about 0.75 s, showMatchEnd end-of-match after 3 s, and showFoul a foul once the referee is within
         // 12 units of the spot.
-        var flag1 = goal != 0 && shootout == 0 && end == 0;
-        var flag2 = end == 0 && closeUpStick != -1 && timerCloseUp > 0.75f;
-        var flag3 = end != 0 && timer > 3f;
-        var flag4 = foul != 0 && timer > 1.4f && distToRunTo(referee) < 12f;
+        var celebratingGoal = goal != 0 && shootout == 0 && end == 0;
+        var showCloseUp = end == 0 && closeUpStick != -1 && timerCloseUp > 0.75f;
+        var showMatchEnd = end != 0 && timer > 3f;
+        var showFoul = foul != 0 && timer > 1.4f && distToRunTo(referee) < 12f;
 
         // If goal we dont want to record the cameras - They should be able to be moved to closeUp eventually without repositioning normal camera
-        isRecording = !flag1 || timer <= 2f;
+        isRecording = !celebratingGoal || timer <= 2f;
 
         if (isOnline)
         {
@@ -287,7 +287,7 @@ public partial class Game : MonoBehaviour
             ActivateCameraSetting(1);
             cameraMove.Follow(ball.gameObject, 0, 0f, cameraMove.basePos.y, cameraMove.basePos.z);
         }
-        else if (flag1)
+        else if (celebratingGoal)
         {
             // The goal camera is chosen by the scoring team and the side. Only team 1 scoring with
             // side -1, or team 2 with side 1, uses the right camera.
@@ -332,7 +332,7 @@ public partial class Game : MonoBehaviour
             // The main timer is held at 0 while a close-up runs, which keeps the restart timers in
             // GameStarters from running.
             timer = 0;
-            if (flag2)
+            if (showCloseUp)
             {
                 if (timerCloseUp < 1 && stick[closeUpStick].emotion == Emotion.None)
                 {
@@ -359,7 +359,7 @@ public partial class Game : MonoBehaviour
                 }
             }
         }
-        else if (flag4)
+        else if (showFoul)
         {
             // The foul camera sits midway between referee and offender, 9 units behind the
             // referee.
@@ -426,9 +426,9 @@ public partial class Game : MonoBehaviour
         }
 
         // The close-ups cover the main camera, which is enabled only when none of them is.
-        cameraCloseUp.enabled = flag2 && !flag1;
-        cameraCenter.enabled = flag3;
-        cameraFoul.enabled = flag4;
+        cameraCloseUp.enabled = showCloseUp && !celebratingGoal;
+        cameraCenter.enabled = showMatchEnd;
+        cameraFoul.enabled = showFoul;
 
         cameraMove.GetComponent<Camera>().enabled = !cameraCloseUp.enabled && !cameraCenter.enabled && !cameraFoul.enabled;
     }
