@@ -374,8 +374,8 @@ public partial class Game
                         }
                         else
                         {
-                            int num = UnityEngine.Random.Range(0, audioClipCrowdWhistle.Length);
-                            AudioClip audioClip = audioClipCrowdWhistle[num];
+                            int clipIndex = UnityEngine.Random.Range(0, audioClipCrowdWhistle.Length);
+                            AudioClip audioClip = audioClipCrowdWhistle[clipIndex];
                             PlayRecordableAudioClip(audioClip, Vector3.zero, 1);
                         }
 
@@ -1127,7 +1127,7 @@ public partial class Game
         // The goal kick is taken at z ±7.2 on the half of the goal area where the ball went out.
         float posZ = (outPos.z <= 0 ? -6 : 6) * 1.2f;
 
-        if (out_ == 1)
+        if (out_ == Outofkick.LeftShoot)
         {
             // out_ 1 is a goal kick for team 1's keeper (stick 0), and out_ 2 for team 2's (stick
             // 11). The sides are mirrored by side.
@@ -1138,7 +1138,7 @@ public partial class Game
             hadBall = hasBall;
             SetCtrl(hasBall, true);
         }
-        else if (out_ == 2)
+        else if (out_ == Outofkick.RightShoot)
         {
             ball.Reset(48 * sign, 0, posZ);
             stick[11].runTo.Set(53.4f * sign, 0, posZ * 0.9f);
@@ -1164,7 +1164,7 @@ public partial class Game
 
         // out_ 10 is a corner for team 1 and out_ 11 one for team 2. For team 2 the sign is
         // flipped so attackers push toward the other end.
-        if (out_ == 11)
+        if (out_ == Outofkick.RightCorner)
         {
             sign = -sign;
         }
@@ -1181,7 +1181,7 @@ public partial class Game
             {
                 float offsetX = 0;
 
-                if (stick[i].team == Team.Team1 && out_ == 10 || stick[i].team == Team.Team2 && out_ == 11)
+                if (stick[i].team == Team.Team1 && out_ == Outofkick.LeftCorner || stick[i].team == Team.Team2 && out_ == Outofkick.RightCorner)
                 {
                     if (stick[i].role == Role.Def)
                     {
@@ -1199,7 +1199,7 @@ public partial class Game
                     }
                 }
 
-                if (stick[i].team == Team.Team1 && out_ == 11 || stick[i].team == Team.Team2 && out_ == 10)
+                if (stick[i].team == Team.Team1 && out_ == Outofkick.RightCorner || stick[i].team == Team.Team2 && out_ == Outofkick.LeftCorner)
                 {
                     if (stick[i].role == Role.Def)
                     {
@@ -1240,7 +1240,7 @@ public partial class Game
             id = posZ <= 0 ? 8 : 9;
         }
 
-        if (out_ == 11)
+        if (out_ == Outofkick.RightCorner)
         {
             id = id + 11;
         }
@@ -1257,7 +1257,7 @@ public partial class Game
 
         sign = side * -1;
 
-        if (out_ == 10)
+        if (out_ == Outofkick.LeftCorner)
         {
             ball.Reset(53.4f * sign, 0, posZ);
 
@@ -1269,7 +1269,7 @@ public partial class Game
 
             SetCtrl((posZ >= 0) ? 14 : 13, true);
         }
-        else if (out_ == 11)
+        else if (out_ == Outofkick.RightCorner)
         {
             ball.Reset(-53.4f * sign, 0, posZ);
 
