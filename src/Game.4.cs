@@ -180,8 +180,8 @@ public partial class Game : MonoBehaviour
 				// out_ 20 means team 1 throws and 21 means team 2 throws. The throwing team moves
 				// 6 units toward the ball's sideline, and the other team moves 3 units away from
 				// it.
-				if ((stick[n].team == Team.Team1 && out_ == 20) ||
-					(stick[n].team == Team.Team2 && out_ == 21))
+				if ((stick[n].team == Team.Team1 && out_ == Outofkick.LeftThrowIn) ||
+					(stick[n].team == Team.Team2 && out_ == Outofkick.RightThrowIn))
 					tacty = 6;  // we throw, they are mid
 				else
 					tacty = -3; // we throw, we go back
@@ -215,7 +215,7 @@ public partial class Game : MonoBehaviour
 		// The throw-in point is fixed at z = ±36 on the side where the ball went out; the ball
 		// itself is placed at 95% of that, just inside.
 		float bally = outPos.z <= 0 ? -6 * 6 : 6 * 6;
-		int firstplayer = out_ == 20 ? 1 : 12;
+		int firstplayer = out_ == Outofkick.LeftThrowIn ? 1 : 12;
 		float distxx = 999f;
 		// throwPlayer stays -1 if no stick in the searched range is active, and that index is then
 		// used directly.
@@ -685,8 +685,8 @@ public partial class Game : MonoBehaviour
 
 			// corner 10 is team 1 and 11 is team 2. The user decides a header with button 2; the
 			// AI chooses one 75% of the time.
-			if ((corner == 10 && joypad.ButtonPushEnd(2)) ||
-					(corner == 11 && RandomValue() < 0.75f))
+			if ((corner == Outofkick.LeftCorner && joypad.ButtonPushEnd(2)) ||
+					(corner == Outofkick.RightCorner && RandomValue() < 0.75f))
 				header = true;
 
 			// remove stick from game during ball wait:
@@ -737,7 +737,7 @@ public partial class Game : MonoBehaviour
 						// get random stick:
 						do
 						{
-							passTo = (int)RandomRange(0f, 5.99f) + (corner == 10 ? 5 : 16);
+							passTo = (int)RandomRange(0f, 5.99f) + (corner == Outofkick.LeftCorner ? 5 : 16);
 						} while (passTo == hasBall || !stick[passTo].active);   // 16+5 or 5
 					}
 				}
@@ -932,7 +932,7 @@ public partial class Game : MonoBehaviour
 
 			// While a throw is pending, the ball is fixed between the thrower's hands each frame.
 			// z is taken to 98% so the ball stays just inside the sideline.
-			if (throwin == 20 || throwin == 21)
+			if (throwin == Outofkick.LeftThrowIn || throwin == Outofkick.RightThrowIn)
 			{
 				stick[hasBall].holdingBall = true;
 			}
@@ -965,7 +965,7 @@ public partial class Game : MonoBehaviour
 						throwinPassTo = hasBall;
 						while (throwinPassTo == hasBall || !stick[throwinPassTo].active)
 						{
-							throwinPassTo = (int)RandomRange(0f, 9.99f) + (throwin != 20 ? 12 : 1);    // no first forward
+							throwinPassTo = (int)RandomRange(0f, 9.99f) + (throwin != Outofkick.LeftThrowIn ? 12 : 1);    // no first forward
 						}
 						dist = dist2Sticks(hasBall, throwinPassTo);
 						maxdist += 0.1f;    // try until found in 4 m distance
