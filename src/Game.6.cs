@@ -911,14 +911,14 @@ public partial class Game : MonoBehaviour
 	{
 		// Lines the teams up in mirrored rows on z of about -6 for kickoff. Team one runs from x
 		// -19.2 to -4.2 and team two from 19.2 to 4.2, in steps of 1.5, with small random jitter.
-		x = -3.2f + (float)a * 0.25f;
+		x = -3.2f + a * 0.25f;
 		x += RandomRange(-0.02f, 0.02f);
 		x *= 6.0f;
 		z = -1.0f;
 		z += RandomRange(-0.03f, 0.03f);
 		z *= 6.0f;
 		stick[a +	0].pos3d.Set(x, 0.0f, z);
-		x = 3.2f - (float)a * 0.25f;
+		x = 3.2f - a * 0.25f;
 		x += RandomRange(-0.02f, 0.02f);
 		x *= 6.0f;
 		z = -1.0f;
