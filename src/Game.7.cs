@@ -15,9 +15,9 @@ public partial class Game : MonoBehaviour
 		// advances to step 2.
 		if (intro == 1) {
 			PrepareStartup();
-			foreach (Stick stick in this.stick) {
-				stick.rot3d = (stick.rot3dnow = 90f);
-				stick.rotationFixed = true;
+			foreach (Stick st in this.stick) {
+				st.rot3d = (st.rot3dnow = 90f);
+				st.rotationFixed = true;
 			}
 			if (pp.selectedTeam1 != null) {
 				if (pp.selectedTeam1.customLogo != null) {
@@ -59,9 +59,9 @@ public partial class Game : MonoBehaviour
 				timer = 1f;
 			}
 		}
-		bool flag = cameraIntro.GetComponent<PlayableDirector>().state == PlayState.Playing;
+		bool timelinePlaying = cameraIntro.GetComponent<PlayableDirector>().state == PlayState.Playing;
 		// Step 2 ends once the timeline has stopped and at least 2 s have passed, or on a skip.
-		if (intro == 2 && timer > 2f && !flag || userQuit) {
+		if (intro == 2 && timer > 2f && !timelinePlaying || userQuit) {
 			teamFlagRight.SetActive(false);
 			teamFlagLeft.SetActive(false);
 			cameraIntro.GetComponent<PlayableDirector>().Stop();
@@ -96,43 +96,43 @@ public partial class Game : MonoBehaviour
 		}
 		if (intro == 3) {
 			hud.ShowPanelTopBar(true);
-			foreach (Stick stick2 in stick) {
-				stick2.transform.SetY(-10f);
-				stick2.poseMode = true;
-				stick2.visualParts.gameObject.SetActive(false);
-				stick2.SetShader(goals[0].GetComponent<MeshRenderer>().material.shader);
+			foreach (Stick st in stick) {
+				st.transform.SetY(-10f);
+				st.poseMode = true;
+				st.visualParts.gameObject.SetActive(false);
+				st.SetShader(goals[0].GetComponent<MeshRenderer>().material.shader);
 			}
 			for (int k = 1; k <= 2; k++) {
-				int num = 0;
-				for (num = 1; num <= 3; num++) {
+				int cardNumber = 0;
+				for (cardNumber = 1; cardNumber <= 3; cardNumber++) {
 					// Appends six card transforms per run, three left then three right. The
 					// cards[0..5] indexing below assumes the list was empty before this step.
-					Transform item = topPlayersTransform.Find((k != 1) ? ("CardRight" + num) : ("CardLeft" + num));
-					cards.Add(item);
+					Transform card = topPlayersTransform.Find((k != 1) ? ("CardRight" + cardNumber) : ("CardLeft" + cardNumber));
+					cards.Add(card);
 				}
 				cardsTitle = topPlayersTransform.Find("TitleBack");
-				num = 0;
+				cardNumber = 0;
 				// The card cursor starts at 0 for the left list and 3 for the right list, so each
 				// side fills only its own three cards.
-				int num2 = (k != 1) ? 3 : 0;
-				foreach (Stick stick3 in (k != 1) ? topList2 : topList1) {
-					stick3.transform.localScale = new Vector3(2.25f, 2.25f, 2.25f);
-					stick3.animatedCharacter.transform.rotation = Quaternion.Euler(-90f, 180f, 0f);
-					Component component = cards[num2++];
-					component.GetComponent<SpriteRenderer>().sprite = stick3.characterDefinition.itemSpriteBackground;
-					component.GetComponentInChildren<TextMeshPro>().text = stick3.playerName;
-					num++;
+				int cardIndex = (k != 1) ? 3 : 0;
+				foreach (Stick topPlayer in (k != 1) ? topList2 : topList1) {
+					topPlayer.transform.localScale = new Vector3(2.25f, 2.25f, 2.25f);
+					topPlayer.animatedCharacter.transform.rotation = Quaternion.Euler(-90f, 180f, 0f);
+					Component card = cards[cardIndex++];
+					card.GetComponent<SpriteRenderer>().sprite = topPlayer.characterDefinition.itemSpriteBackground;
+					card.GetComponentInChildren<TextMeshPro>().text = topPlayer.playerName;
+					cardNumber++;
 				}
 				// Hides any card without a player; a side with one special character shows only
 				// its first card.
 				if (k == 1) {
-					cards[0].gameObject.SetActive(num >= 1);
-					cards[1].gameObject.SetActive(num >= 2);
-					cards[2].gameObject.SetActive(num >= 3);
+					cards[0].gameObject.SetActive(cardNumber >= 1);
+					cards[1].gameObject.SetActive(cardNumber >= 2);
+					cards[2].gameObject.SetActive(cardNumber >= 3);
 				} else if (k == 2) {
-					cards[3].gameObject.SetActive(num >= 1);
-					cards[4].gameObject.SetActive(num >= 2);
-					cards[5].gameObject.SetActive(num >= 3);
+					cards[3].gameObject.SetActive(cardNumber >= 1);
+					cards[4].gameObject.SetActive(cardNumber >= 2);
+					cards[5].gameObject.SetActive(cardNumber >= 3);
 				}
 			}
 			// Each card and the title start off screen at z = ±35 and slide back to their laid-out
@@ -141,10 +141,10 @@ public partial class Game : MonoBehaviour
 			Vector3 position = cardsTitle.position;
 			cardsTitle.transform.position = new Vector3(0f, 2f, 35f);
 			iTween.MoveTo(cardsTitle.gameObject, position, 0.75f);
-			foreach (Transform transform in cards) {
-				position = transform.position;
-				transform.transform.position = new Vector3(position.x * 3f, 2f, -35f);
-				iTween.MoveTo(transform.gameObject, position, 0.75f);
+			foreach (Transform card in cards) {
+				position = card.position;
+				card.transform.position = new Vector3(position.x * 3f, 2f, -35f);
+				iTween.MoveTo(card.gameObject, position, 0.75f);
 			}
 			PlayRecordableAudioClip(audioClipCrowdExcite, Vector3.zero, 1f);
 			NextStep(ref intro);
@@ -153,10 +153,10 @@ public partial class Game : MonoBehaviour
 			// Runs every frame of step 4 and keeps each posed player 7 units up and 3.5 units in
 			// front of its card.
 			for (int l = 1; l <= 2; l++) {
-				int num3 = (l != 1) ? 3 : 0;
-				foreach (Stick stick4 in (l != 1) ? topList2 : topList1) {
-					Transform transform2 = cards[num3++];
-					stick4.transform.position = new Vector3(transform2.position.x, 7f, transform2.position.z - 3.5f);
+				int cardIndex = (l != 1) ? 3 : 0;
+				foreach (Stick topPlayer in (l != 1) ? topList2 : topList1) {
+					Transform card = cards[cardIndex++];
+					topPlayer.transform.position = new Vector3(card.position.x, 7f, card.position.z - 3.5f);
 				}
 			}
 		}
@@ -174,17 +174,17 @@ public partial class Game : MonoBehaviour
 		if (intro == 4 && (timer > (!pp.isDebugBuild ? 10f : 999f) || userQuit)) {
 			joypad.ButtonReset(0, true);
 			EndIntro();
-			foreach (Stick stick5 in stick) {
-				stick5.transform.localScale = new Vector3(1f, 1f, 1f);
-				stick5.animatedCharacter.transform.rotation = Quaternion.Euler(0f, 0f, 0f);
-				stick5.poseMode = false;
-				stick5.visualParts.gameObject.SetActive(true);
-				stick5.SetOriginalShader();
+			foreach (Stick st in stick) {
+				st.transform.localScale = new Vector3(1f, 1f, 1f);
+				st.animatedCharacter.transform.rotation = Quaternion.Euler(0f, 0f, 0f);
+				st.poseMode = false;
+				st.visualParts.gameObject.SetActive(true);
+				st.SetOriginalShader();
 			}
 			// On a skip, players jump straight to their kickoff targets instead of running there.
 			if (userQuit) {
-				foreach (Stick stick6 in stick) {
-					stick6.pos3d = stick6.runTo;
+				foreach (Stick st in stick) {
+					st.pos3d = st.runTo;
 				}
 			}
 		}
@@ -200,8 +200,8 @@ public partial class Game : MonoBehaviour
 			if (networkManager.localPlayer.hasTurn) {
 				PrepareKickoffOnline();
 			} else {
-				foreach (Stick stick in this.stick) {
-					stick.runTo.z = stick.pos3d.z;
+				foreach (Stick st in this.stick) {
+					st.runTo.z = st.pos3d.z;
 				}
 			}
 		} else if (shootout == 0) {
@@ -217,9 +217,9 @@ public partial class Game : MonoBehaviour
 		cameraMove.GetComponent<Camera>().enabled = true;
 		cameraMove.lerpFactor = 0.5f;
 		ActivateCameraSetting(1);
-		foreach (Stick stick2 in stick) {
-			stick2.dontRun = false;
-			stick2.rotationFixed = false;
+		foreach (Stick st in stick) {
+			st.dontRun = false;
+			st.rotationFixed = false;
 		}
 		spectatorsTop.SetActive(false);
 		flagsParticlesTop.gameObject.SetActive(false);
@@ -323,7 +323,7 @@ public partial class Game : MonoBehaviour
 			ball.Reset(ball.x, ball.y, ball.z);
 			PlayWhistle(Whistle.Intervention, 1f);
 		}
-		if (out_ == 10 && timer > 0.8f) {
+		if (out_ == Outofkick.LeftCorner && timer > 0.8f) {
 			PrepareCorner();
 			TeleportHasball();
 		}
@@ -403,10 +403,10 @@ public partial class Game : MonoBehaviour
 
 	private void Teleport()
 	{
-		foreach (Stick stick in this.stick) {
-			stick.pos3d.x = stick.runTo.x;
-			stick.pos3d.z = stick.runTo.z;
-			stick.transform.position = stick.pos3d;
+		foreach (Stick st in this.stick) {
+			st.pos3d.x = st.runTo.x;
+			st.pos3d.z = st.runTo.z;
+			st.transform.position = st.pos3d;
 		}
 	}
 
@@ -415,10 +415,10 @@ public partial class Game : MonoBehaviour
 		if (hasBall == -1) {
 			return;
 		}
-		Stick stick = this.stick[hasBall];
-		stick.pos3d.x = stick.runTo.x;
-		stick.pos3d.z = stick.runTo.z;
-		stick.transform.position = stick.pos3d;
+		Stick carrier = this.stick[hasBall];
+		carrier.pos3d.x = carrier.runTo.x;
+		carrier.pos3d.z = carrier.runTo.z;
+		carrier.transform.position = carrier.pos3d;
 	}
 
 	private void PrepareKickoffOnline()
@@ -442,13 +442,13 @@ public partial class Game : MonoBehaviour
 
 	private void PrepareGoalkickOnline()
 	{
-		out_ = 1;
+		out_ = Outofkick.LeftShoot;
 		PrepareGoalkick();
 	}
 
 	private void PrepareCornerOnline()
 	{
-		out_ = 10;
+		out_ = Outofkick.LeftCorner;
 		outPos = ball.transform.position;
 		PrepareCorner();
 		TeleportHasball();
@@ -456,7 +456,7 @@ public partial class Game : MonoBehaviour
 
 	private void PrepareThrowInOnline()
 	{
-		out_ = 20;
+		out_ = Outofkick.LeftThrowIn;
 		outPos = ball.transform.position;
 		// Keeps the throw-in spot within x = ±51.
 		outPos.x = Mathf.Clamp(outPos.x, -51f, 51f);
@@ -525,7 +525,7 @@ public partial class Game : MonoBehaviour
 			for (int j = 0; j < distanceTableSize; j++) {
 				// Cell [i, j] holds the length of (i·0.1, j·0.1). The table needs at least 450
 				// rows and columns for distance().
-				distanceTable[i, j] = new Vector2((float)i * 0.1f, (float)j * 0.1f).magnitude;
+				distanceTable[i, j] = new Vector2(i * 0.1f, j * 0.1f).magnitude;
 			}
 		}
 	}
@@ -536,14 +536,14 @@ public partial class Game : MonoBehaviour
 	/// </summary>
 	public float distance(float x1, float z1, float x2, float z2)
 	{
-		int num = 449;
-		int num2 = Mathf.Min((int)(Mathf.Abs(x1 - x2) * 10f), num);
-		int num3 = Mathf.Min((int)(Mathf.Abs(z1 - z2) * 10f), num);
+		int maxCell = 449;
+		int cellX = Mathf.Min((int)(Mathf.Abs(x1 - x2) * 10f), maxCell);
+		int cellZ = Mathf.Min((int)(Mathf.Abs(z1 - z2) * 10f), maxCell);
 		// When the x gap is capped at 44.9, z is capped too, so far pairs all return about 63.5.
-		if (num2 == num) {
-			num3 = num;
+		if (cellX == maxCell) {
+			cellZ = maxCell;
 		}
-		return distanceTable[num2, num3];
+		return distanceTable[cellX, cellZ];
 	}
 
 	public float RandomRange(float min, float max)
@@ -563,15 +563,15 @@ public partial class Game : MonoBehaviour
 	public static void Log(string txt, bool addTime = true)
 	{
 		Game.logText += ((!addTime) ? string.Empty : Time.timeSinceLevelLoad.ToString()) + ": " + txt + "\n";
-		int num = 0;
-		int num2 = 0;
-		while (num2 != -1) {
-			num2 = Game.logText.IndexOf('\n', num2 + 1);
-			if (num2 != -1) {
-				num++;
+		int lineCount = 0;
+		int newlinePos = 0;
+		while (newlinePos != -1) {
+			newlinePos = Game.logText.IndexOf('\n', newlinePos + 1);
+			if (newlinePos != -1) {
+				lineCount++;
 			}
 		}
-		if (num > 20) {
+		if (lineCount > 20) {
 			Game.logText = Game.logText.Substring(Game.logText.IndexOf('\n') + 1);
 		}
 	}
@@ -595,17 +595,17 @@ public partial class Game : MonoBehaviour
 		if (who == -1 || pp.demo || CtrlUsed(who)) {
 			return;
 		}
-		int num = -1;
+		int slot = -1;
 		for (int i = 0; i < 4; i++) {
 			if (pp.playersTeam[i] == stick[who].team) {
-				num = i;
+				slot = i;
 				break;
 			}
 		}
-		if (num == -1) {
+		if (slot == -1) {
 			return;
 		}
-		SetCtrl(who, num, resetJoy);
+		SetCtrl(who, slot, resetJoy);
 	}
 
 	private void SetCtrl(int who, int player, bool resetJoy = true)
@@ -624,16 +624,16 @@ public partial class Game : MonoBehaviour
 		hasCtrl[player] = who;
 	}
 
-	private void SetCtrls(params int[] list)
+	private void SetCtrls(params int[] candidates)
 	{
-		Team[] array = new Team[pp.playersTeam.Length];
-		pp.playersTeam.CopyTo(array, 0);
-		foreach (int num in list) {
-			if (!CtrlUsed(num)) {
-				for (int j = 0; j < array.Length; j++) {
-					if (stick[num].team == array[j]) {
-						hasCtrl[j] = num;
-						array[j] = Team.NotSet;
+		Team[] slotTeams = new Team[pp.playersTeam.Length];
+		pp.playersTeam.CopyTo(slotTeams, 0);
+		foreach (int who in candidates) {
+			if (!CtrlUsed(who)) {
+				for (int j = 0; j < slotTeams.Length; j++) {
+					if (stick[who].team == slotTeams[j]) {
+						hasCtrl[j] = who;
+						slotTeams[j] = Team.NotSet;
 						break;
 					}
 				}
