@@ -68,12 +68,12 @@ public partial class Game : MonoBehaviour
             OnFindParent(child.transform.parent);
         }
     }
-    public void ForeachAllComponent(Transform obj)
+    public void ForeachAllComponent(Transform target)
     {
-        Component[] mComponents = obj.GetComponents<Component>();
+        Component[] mComponents = target.GetComponents<Component>();
         for (int i = 0; i < mComponents.Length; i++)
         {
-            print(obj.name + "对象的组件是：" + mComponents[i].GetType());
+            print(target.name + "对象的组件是：" + mComponents[i].GetType());
         }
     }
 
@@ -111,20 +111,20 @@ public partial class Game : MonoBehaviour
         image.gameObject.SetActive(true);
 		// Only the magnitude of the current y is used, so the slide runs from -|y| to +|y|
 		// whichever side the image starts on.
-		float number = Mathf.Abs(image.transform.localPosition.y);
+		float endY = Mathf.Abs(image.transform.localPosition.y);
 		float steps = time * 60f;
 		// Dividing by steps + 1 stops the loop just short of the end. For example, y 300 and time
 		// 1 give steps 60 and step 600/61 ≈ 9.84.
-		float step = number * 2f / (steps + 1);
-		image.transform.localPosition = new Vector3(0f, - number, 0f);
+		float step = endY * 2f / (steps + 1);
+		image.transform.localPosition = new Vector3(0f, - endY, 0f);
 
-		for (int i = 0; (float)i < steps; i++)
+		for (int i = 0; i < steps; i++)
 		{
 			image.transform.localPosition += new Vector3(0f, step * deltaTimeFactor, 0f);
 			yield return null;
 		}
-		// The snap sets the end at +number whatever deltaTimeFactor did.
-		image.transform.localPosition = new Vector3(0f, number, 0f);
+		// The snap sets the end at +endY whatever deltaTimeFactor did.
+		image.transform.localPosition = new Vector3(0f, endY, 0f);
         image.gameObject.SetActive(false);
 	}
 }
