@@ -269,11 +269,11 @@ public partial class Stick : MonoBehaviour
 		else if (goaljump>0) {
 			if (goaljump == 1) {
 				runDir.Set(runTo.x - pos3d.x, runTo.z - pos3d.z) ;
-				float fl = runDir.magnitude ;
+				float targetDistance = runDir.magnitude ;
 				runDir.Normalize () ;
 				// The dive speed scales with the distance to the target. For example, 6 units
 				// gives 0.2, and it is capped at 0.25. Only half of it is applied sideways in x.
-				curSpeed = fl * 0.0333f;
+				curSpeed = targetDistance * 0.0333f;
 				if (curSpeed > 0.25f) {
 					curSpeed = 0.25f;
 				}
