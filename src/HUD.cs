@@ -105,14 +105,14 @@ public class HUD : MonoBehaviour
 
 	private void UpdateScoreDisplay()
 	{
-		GameProfile instance = GameEngineSingleton<GameProfile>.Instance;
+		GameProfile profile = GameEngineSingleton<GameProfile>.Instance;
 		// Redraws only when the total goal count changes. Index 1 is the left team and index 2 the
 		// right team.
-		int num = instance.matchResults.score[1] + instance.matchResults.score[2];
-		if (num != this.lastScoreUpdated)
+		int totalGoals = profile.matchResults.score[1] + profile.matchResults.score[2];
+		if (totalGoals != this.lastScoreUpdated)
 		{
-			this.labelScore.text = instance.matchResults.score[1].ToString() + " - " + instance.matchResults.score[2].ToString();
-			this.lastScoreUpdated = num;
+			this.labelScore.text = profile.matchResults.score[1].ToString() + " - " + profile.matchResults.score[2].ToString();
+			this.lastScoreUpdated = totalGoals;
 		}
 	}
 
@@ -135,63 +135,63 @@ public class HUD : MonoBehaviour
 	private void UpdateTimeDisplay(TextMeshProUGUI label, float timeToShow)
 	{
 		Game game = Global.@global.game;
-		// For example, 7320 gives num = 2 and num2 = (7320 % 3600) / 60 = 2, shown as "2:02". num2
+		// For example, 7320 gives minutes = 2 and seconds = (7320 % 3600) / 60 = 2, shown as "2:02". seconds
 		// is always 0..59.
-		int num = (int)timeToShow / 3600;
-		int num2 = (int)timeToShow % 3600 / 60;
+		int minutes = (int)timeToShow / 3600;
+		int seconds = (int)timeToShow % 3600 / 60;
 		// Redraws only when the second field changes. When the first field rolls over, the second
 		// wraps from 59 to 0, so that change is caught too.
-		if (num2 != this.lastTimeUpdated)
+		if (seconds != this.lastTimeUpdated)
 		{
-			bool flag = game.timeAdd > 0;
-			int num3 = (int)((float)num2 / 10f);
-			int num4 = num2 % 10;
+			bool showAddedTime = game.timeAdd > 0;
+			int secondsTens = (int)((float)seconds / 10f);
+			int secondsOnes = seconds % 10;
 			// The StringBuilders are reused to avoid a new string per digit. Adding 48 turns a
 			// digit 0..9 into its ASCII character.
-			if (num < 10)
+			if (minutes < 10)
 			{
 				// The one-digit format has no added-time variant, so timeAdd is not shown below
 				// 10.
-				this.time0[0] = (char)(48 + num);
-				this.time0[2] = (char)(48 + num3);
-				this.time0[3] = (char)(48 + num4);
+				this.time0[0] = (char)(48 + minutes);
+				this.time0[2] = (char)(48 + secondsTens);
+				this.time0[3] = (char)(48 + secondsOnes);
 				label.text = this.time0.ToString();
 			}
-			else if (num < 100)
+			else if (minutes < 100)
 			{
-				StringBuilder stringBuilder = (!flag) ? this.time1 : this.time1v;
-				int num5 = (int)((float)num / 10f);
-				int num6 = num % 10;
-				stringBuilder[0] = (char)(48 + num5);
-				stringBuilder[1] = (char)(48 + num6);
-				stringBuilder[3] = (char)(48 + num3);
-				stringBuilder[4] = (char)(48 + num4);
-				if (flag)
+				StringBuilder timeText = (!showAddedTime) ? this.time1 : this.time1v;
+				int minutesTens = (int)((float)minutes / 10f);
+				int minutesOnes = minutes % 10;
+				timeText[0] = (char)(48 + minutesTens);
+				timeText[1] = (char)(48 + minutesOnes);
+				timeText[3] = (char)(48 + secondsTens);
+				timeText[4] = (char)(48 + secondsOnes);
+				if (showAddedTime)
 				{
 					// Added time takes one character slot, so only values 0..9 are shown
 					// correctly.
-					stringBuilder[7] = (char)(48 + game.timeAdd);
+					timeText[7] = (char)(48 + game.timeAdd);
 				}
-				label.text = stringBuilder.ToString();
+				label.text = timeText.ToString();
 			}
 			else
 			{
-				StringBuilder stringBuilder2 = (!flag) ? this.time2 : this.time2v;
-				int num7 = (int)((float)num / 100f);
-				int num8 = (int)((float)num / 10f) % 10;
-				int num9 = num % 10;
-				stringBuilder2[0] = (char)(48 + num7);
-				stringBuilder2[1] = (char)(48 + num8);
-				stringBuilder2[2] = (char)(48 + num9);
-				stringBuilder2[4] = (char)(48 + num3);
-				stringBuilder2[5] = (char)(48 + num4);
-				if (flag)
+				StringBuilder timeText = (!showAddedTime) ? this.time2 : this.time2v;
+				int minutesHundreds = (int)((float)minutes / 100f);
+				int minutesTens = (int)((float)minutes / 10f) % 10;
+				int minutesOnes = minutes % 10;
+				timeText[0] = (char)(48 + minutesHundreds);
+				timeText[1] = (char)(48 + minutesTens);
+				timeText[2] = (char)(48 + minutesOnes);
+				timeText[4] = (char)(48 + secondsTens);
+				timeText[5] = (char)(48 + secondsOnes);
+				if (showAddedTime)
 				{
-					stringBuilder2[8] = (char)(48 + game.timeAdd);
+					timeText[8] = (char)(48 + game.timeAdd);
 				}
-				label.text = stringBuilder2.ToString();
+				label.text = timeText.ToString();
 			}
-			this.lastTimeUpdated = num2;
+			this.lastTimeUpdated = seconds;
 		}
 	}
 
