@@ -28,27 +28,27 @@ public class AdvertBanner : MonoBehaviour
 
 	public void Scroll()
 	{
-		int num = currentPart + 1;
-		if (num >= parts)
+		int nextPart = currentPart + 1;
+		if (nextPart >= parts)
 		{
-			num = 0;
+			nextPart = 0;
 		}
-		ShowPart(num);
+		ShowPart(nextPart);
 	}
 
 	public void ShowPart(int part)
 	{
 		currentPart = part;
 		// Cells are numbered row by row; with 3 columns, part 4 is row 1, column 1.
-		int num = part / columns;
+		int row = part / columns;
 		int column = part % columns;
-		ShowColumnAndRow(column, num);
+		ShowColumnAndRow(column, row);
 	}
 
 	public void ShowColumnAndRow(int column, int row)
 	{
 		// With columns 3 and rows 2, cell (1,1) gives offset (0.333, 0.5).
-		material.mainTextureOffset = new Vector2(1f / (float)columns * (float)column, 1f / (float)rows * (float)row);
+		material.mainTextureOffset = new Vector2(1f / columns * column, 1f / rows * row);
 	}
 
 	public void Update()
