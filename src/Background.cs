@@ -12,8 +12,7 @@ public class Background : MonoBehaviour
 
 	public void ShowInlay(bool show)
 	{
-		Image[] array = backgroundInlays;
-		foreach (Image image in array)
+		foreach (Image image in backgroundInlays)
 		{
 			image.gameObject.SetActive(show);
 		}
@@ -28,8 +27,7 @@ public class Background : MonoBehaviour
 		if (animated)
 		{
 			iTween.ColorTo(background.gameObject, colorBlurred, blurTransitionSpeed);
-			Image[] array = backgroundInlays;
-			foreach (Image image in array)
+			foreach (Image image in backgroundInlays)
 			{
 				iTween.ColorTo(image.gameObject, colorBlurred, blurTransitionSpeed);
 			}
@@ -41,8 +39,7 @@ public class Background : MonoBehaviour
 		else
 		{
 			background.GetComponent<Image>().color = colorBlurred;
-			Image[] array = backgroundInlays;
-			foreach (Image image in array)
+			foreach (Image image in backgroundInlays)
 			{
 				image.GetComponent<Image>().color = colorBlurred;
 			}
@@ -56,8 +53,7 @@ public class Background : MonoBehaviour
 		if (animated)
 		{
 			iTween.ColorTo(background.gameObject, colorNormal, normalTransitionSpeed);
-			Image[] array = backgroundInlays;
-			foreach (Image image in array)
+			foreach (Image image in backgroundInlays)
 			{
 				iTween.ColorTo(image.gameObject, colorNormal, normalTransitionSpeed);
 			}
@@ -67,8 +63,7 @@ public class Background : MonoBehaviour
 		else
 		{
 			background.GetComponent<Image>().color = colorNormal;
-			Image[] array = backgroundInlays;
-			foreach (Image image in array)
+			foreach (Image image in backgroundInlays)
 			{
 				image.GetComponent<Image>().color = colorNormal;
 			}
