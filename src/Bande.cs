@@ -52,10 +52,10 @@ public class Bande : MonoBehaviour
 			break;
 		case ScrollDirection.Left:
 			// Left raises offsetX, so the target lies above the current value; Right lowers it.
-			targetX = offsetX + (float)Random.Range(1, 4) * 0.33f;
+			targetX = offsetX + Random.Range(1, 4) * 0.33f;
 			break;
 		case ScrollDirection.Right:
-			targetX = offsetX - (float)Random.Range(1, 4) * 0.33f;
+			targetX = offsetX - Random.Range(1, 4) * 0.33f;
 			break;
 		}
 		// Stops scrolling until Update's pause timer runs out again.
