@@ -98,8 +98,8 @@ public class FPSDisplay : MonoBehaviour
 		if (testRect2.width == 0) testRect2 = new Rect(w - width * scaleY, 120 * scaleY, width * scaleY, 40.0f * scaleY);
 		
 		// Window IDs 101 and 102 must stay distinct from other GUI windows.
-		testRect1 = GUILayout.Window((int) 101, testRect1, TestWindow1, "Testmenu1");
-		testRect2 = GUILayout.Window((int) 102, testRect2, TestWindow2, "Testmenu2");
+		testRect1 = GUILayout.Window(101, testRect1, TestWindow1, "Testmenu1");
+		testRect2 = GUILayout.Window(102, testRect2, TestWindow2, "Testmenu2");
 	}
 	
 	void TestWindow1(int windowId)
