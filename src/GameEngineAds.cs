@@ -85,15 +85,15 @@ public class GameEngineAds : GameEngineSingleton<GameEngineAds>
 			{
 				// The reply must carry both "Show" and "Rewarded" as booleans once "Show" is
 				// present, or the casts throw inside this callback.
-				bool flag = (bool)resultArguments["Show"];
-				bool arg = (bool)resultArguments["Rewarded"];
+				bool show = (bool)resultArguments["Show"];
+				bool rewarded = (bool)resultArguments["Rewarded"];
 				// When Show is true but no show callback was given, nothing is reported to either
 				// callback.
-				if (flag)
+				if (show)
 				{
 					if (onShowInterstitial != null)
 					{
-						onShowInterstitial(arg);
+						onShowInterstitial(rewarded);
 						return;
 					}
 				}
@@ -124,12 +124,12 @@ public class GameEngineAds : GameEngineSingleton<GameEngineAds>
 	{
 		if (seconds >= 3600f)
 		{
-			int num = (int)Mathf.Round(seconds / 3600f);
-			if (num == 1)
+			int hours = (int)Mathf.Round(seconds / 3600f);
+			if (hours == 1)
 			{
 				return "1 hour";
 			}
-			return num + " hours";
+			return hours + " hours";
 		}
 		else
 		{
@@ -137,12 +137,12 @@ public class GameEngineAds : GameEngineSingleton<GameEngineAds>
 			{
 				return "1 minute";
 			}
-			int num2 = (int)Mathf.Round(seconds / 60f);
-			if (num2 == 1)
+			int minutes = (int)Mathf.Round(seconds / 60f);
+			if (minutes == 1)
 			{
 				return "1 minute";
 			}
-			return num2 + " minutes";
+			return minutes + " minutes";
 		}
 	}
 
