@@ -39,10 +39,10 @@ public class GameEngineAnalytics : GameEngineSingleton<GameEngineAnalytics>
 		}
 		// Reports the item's display name when a definition exists, otherwise the raw product id.
 		string product = purchaseResult.productId;
-		GameEngineItemDefinition itemDefinitionByID = GameEngineSingleton<Items>.Instance.GetItemDefinitionByID(product);
-		if (itemDefinitionByID != null)
+		GameEngineItemDefinition itemDefinition = GameEngineSingleton<Items>.Instance.GetItemDefinitionByID(product);
+		if (itemDefinition != null)
 		{
-			product = itemDefinitionByID.itemName;
+			product = itemDefinition.itemName;
 		}
 		if (GameEngineSingleton<GameProfile>.Instance.debugAnalytics)
 		{
@@ -98,38 +98,38 @@ public class GameEngineAnalytics : GameEngineSingleton<GameEngineAnalytics>
 		{
 			return;
 		}
-		string text = itemName;
-		if (string.IsNullOrEmpty(text))
+		string resolvedItemName = itemName;
+		if (string.IsNullOrEmpty(resolvedItemName))
 		{
 			if (item != null)
 			{
-				text = item.itemAnalyticsName;
-				if (string.IsNullOrEmpty(text))
+				resolvedItemName = item.itemAnalyticsName;
+				if (string.IsNullOrEmpty(resolvedItemName))
 				{
-					text = item.itemName;
+					resolvedItemName = item.itemName;
 				}
 			}
-			if (string.IsNullOrEmpty(text))
+			if (string.IsNullOrEmpty(resolvedItemName))
 			{
 				Debug.LogWarning("GameEngineAnalytics: UseVirtualCurrency, itemName = null");
-				text = "Unspecified";
+				resolvedItemName = "Unspecified";
 			}
 		}
-		string text2 = itemType;
-		if (string.IsNullOrEmpty(text2))
+		string resolvedItemType = itemType;
+		if (string.IsNullOrEmpty(resolvedItemType))
 		{
 			if (item != null)
 			{
-				text2 = item.itemAnalyticsType;
-				if (string.IsNullOrEmpty(text2))
+				resolvedItemType = item.itemAnalyticsType;
+				if (string.IsNullOrEmpty(resolvedItemType))
 				{
-					text2 = item.itemCategory;
+					resolvedItemType = item.itemCategory;
 				}
 			}
-			if (string.IsNullOrEmpty(text2))
+			if (string.IsNullOrEmpty(resolvedItemType))
 			{
 				Debug.LogWarning("GameEngineAnalytics: UseVirtualCurrency, itemType = null");
-				text2 = "Unspecified";
+				resolvedItemType = "Unspecified";
 			}
 		}
 		if (GameEngineSingleton<GameProfile>.Instance.debugAnalytics)
@@ -141,9 +141,9 @@ public class GameEngineAnalytics : GameEngineSingleton<GameEngineAnalytics>
 				" ",
 				amount,
 				" type: ",
-				text2,
+				resolvedItemType,
 				", item: ",
-				text
+				resolvedItemName
 			}));
 		}
 		if ((Application.isEditor && !GameEngineSingleton<GameProfile>.Instance.sendAnalyticsInEditorMode) || GameEngineSingleton<GameProfile>.Instance.isDebugBuild)
@@ -151,9 +151,9 @@ public class GameEngineAnalytics : GameEngineSingleton<GameEngineAnalytics>
 			Debug.Log("dev--VirtualCurrencyChanged5：" + amount);
 			return;
 		}
-        Debug.Log("dev--VirtualCurrencyChanged：" + currency+"数量："+amount+"--TE2X:"+text2+"--TEX:"+text);
+        Debug.Log("dev--VirtualCurrencyChanged：" + currency+"数量："+amount+"--TE2X:"+resolvedItemType+"--TEX:"+resolvedItemName);
         // Math.Abs of int.MinValue throws an OverflowException.
-        GameAnalytics.NewResourceEvent((amount > 0) ? GameAnalyticsSDK.GAResourceFlowType.Source : GameAnalyticsSDK.GAResourceFlowType.Sink,  currency, (int)Math.Abs(amount), text2, text);
+        GameAnalytics.NewResourceEvent((amount > 0) ? GameAnalyticsSDK.GAResourceFlowType.Source : GameAnalyticsSDK.GAResourceFlowType.Sink,  currency, Math.Abs(amount), resolvedItemType, resolvedItemName);
 	}
 
 	/// <summary>
@@ -164,13 +164,13 @@ public class GameEngineAnalytics : GameEngineSingleton<GameEngineAnalytics>
 	{
 		if (purchasedItem != null && purchasedItem.bundledVirtualCurrencies != null)
 		{
-			foreach (KeyValuePair<string, uint> keyValuePair in purchasedItem.bundledVirtualCurrencies)
+			foreach (KeyValuePair<string, uint> bundledCurrency in purchasedItem.bundledVirtualCurrencies)
 			{
-				string key = keyValuePair.Key;
-				uint value = keyValuePair.Value;
-				Debug.Log("dev--购买产品："+ purchasedItem.itemID+ "value:"+(int)value+ "KEY:"+key);
+				string currency = bundledCurrency.Key;
+				uint amount = bundledCurrency.Value;
+				Debug.Log("dev--购买产品："+ purchasedItem.itemID+ "value:"+(int)amount+ "KEY:"+currency);
 				// Item type is passed as null, so the itemType parameter never reaches the event.
-				GameEngineSingleton<GameEngineAnalytics>.Instance.VirtualCurrencyChanged((int)value, key, purchasedItem, null, null);
+				GameEngineSingleton<GameEngineAnalytics>.Instance.VirtualCurrencyChanged((int)amount, currency, purchasedItem, null, null);
 			}
 		}
 	}
