@@ -62,11 +62,10 @@ public class GameEngineRewardPopup : Menu
 
 	public void RemoveButtons()
 	{
-		Button[] componentsInChildren = panelButtons.GetComponentsInChildren<Button>();
-		if (componentsInChildren != null && componentsInChildren.Length > 0)
+		Button[] buttons = panelButtons.GetComponentsInChildren<Button>();
+		if (buttons != null && buttons.Length > 0)
 		{
-			Button[] array = componentsInChildren;
-			foreach (Button button in array)
+			foreach (Button button in buttons)
 			{
 				// The default button is kept and reactivated; every added button is destroyed.
 				if (!(button.gameObject == buttonDefault.gameObject))
@@ -83,23 +82,22 @@ public class GameEngineRewardPopup : Menu
 
 	public RewardButton AddButton(string caption, Action onClicked)
 	{
-		RewardButton component = UnityEngine.Object.Instantiate(buttonPrefab.gameObject).GetComponent<RewardButton>();
-		component.labelText.text = caption;
+		RewardButton rewardButton = UnityEngine.Object.Instantiate(buttonPrefab.gameObject).GetComponent<RewardButton>();
+		rewardButton.labelText.text = caption;
 		// All buttons route through OnActionClicked so a server reward is consumed before the
 		// custom callback runs.
-		component.onClicked = OnActionClicked;
-		component.onCustomClicked = onClicked;
+		rewardButton.onClicked = OnActionClicked;
+		rewardButton.onCustomClicked = onClicked;
 		// Key handling is disabled on added buttons, leaving it to the default button.
-		component.GetComponent<GameEngineKeyHandler>().enabled = false;
-		component.transform.SetParent(panelButtons.transform, worldPositionStays: false);
+		rewardButton.GetComponent<GameEngineKeyHandler>().enabled = false;
+		rewardButton.transform.SetParent(panelButtons.transform, worldPositionStays: false);
 		// Selectables are rebuilt from the panel each time; the default button always comes first.
 		initialSelectables = new List<Selectable>();
 		initialSelectables.Add(buttonDefault.GetComponent<Selectable>());
-		Button[] componentsInChildren = panelButtons.GetComponentsInChildren<Button>();
-		if (componentsInChildren != null && componentsInChildren.Length > 0)
+		Button[] buttons = panelButtons.GetComponentsInChildren<Button>();
+		if (buttons != null && buttons.Length > 0)
 		{
-			Button[] array = componentsInChildren;
-			foreach (Button button in array)
+			foreach (Button button in buttons)
 			{
 				if (!(button.gameObject == buttonDefault.gameObject))
 				{
@@ -107,23 +105,23 @@ public class GameEngineRewardPopup : Menu
 				}
 			}
 		}
-		return component;
+		return rewardButton;
 	}
 
 	public void AddCurrencyNode(Sprite sprite, uint amount, string currency)
 	{
 		UnityEngine.Debug.Log("tiko-GameEngineRewardPopup-获得奖励--AddCurrencyNode：" + currency);
-		GameEngineRewardPopupNodeCurrency component = UnityEngine.Object.Instantiate(prefabRewardsNodeCurrency.gameObject).GetComponent<GameEngineRewardPopupNodeCurrency>();
-		component.Set(sprite, null, amount, currency);
-		AddNode(component);
+		GameEngineRewardPopupNodeCurrency node = UnityEngine.Object.Instantiate(prefabRewardsNodeCurrency.gameObject).GetComponent<GameEngineRewardPopupNodeCurrency>();
+		node.Set(sprite, null, amount, currency);
+		AddNode(node);
 	}
 
 	public void AddXPNode(Sprite sprite, uint amount)
 	{
 		UnityEngine.Debug.Log("tiko-GameEngineRewardPopup-获得奖励--AddXPNode");
-		GameEngineRewardPopupNodeCurrency component = UnityEngine.Object.Instantiate(prefabRewardsNodeCurrency.gameObject).GetComponent<GameEngineRewardPopupNodeCurrency>();
-		component.Set(sprite, null, amount, "XP");
-		AddNode(component);
+		GameEngineRewardPopupNodeCurrency node = UnityEngine.Object.Instantiate(prefabRewardsNodeCurrency.gameObject).GetComponent<GameEngineRewardPopupNodeCurrency>();
+		node.Set(sprite, null, amount, "XP");
+		AddNode(node);
 	}
 
 	public void AddSpinNode(Sprite sprite, uint amount)
@@ -132,9 +130,9 @@ public class GameEngineRewardPopup : Menu
 		// Spins are left out of the list entirely when MyAdvertisementManager.isMyGame is set.
 		if (!MyAdvertisementManager.isMyGame)
 		{
-			GameEngineRewardPopupNode component = UnityEngine.Object.Instantiate(prefabRewardsNode.gameObject).GetComponent<GameEngineRewardPopupNode>();
-			component.Set(sprite, "旋转", amount, null);
-			AddNode(component);
+			GameEngineRewardPopupNode node = UnityEngine.Object.Instantiate(prefabRewardsNode.gameObject).GetComponent<GameEngineRewardPopupNode>();
+			node.Set(sprite, "旋转", amount, null);
+			AddNode(node);
 		}
 	}
 
@@ -142,10 +140,10 @@ public class GameEngineRewardPopup : Menu
 	{
 		UnityEngine.Debug.Log("tiko-GameEngineRewardPopup-获得奖励--AddItemNode");
 		// An item's own node prefab is used when it has one, otherwise the shared prefab.
-		GameEngineRewardPopupNode gameEngineRewardPopupNode = ((!(itemDefinition.rewardPopupNodePrefab != null)) ? UnityEngine.Object.Instantiate(prefabRewardsNode.gameObject).GetComponent<GameEngineRewardPopupNode>() : UnityEngine.Object.Instantiate(itemDefinition.rewardPopupNodePrefab.gameObject).GetComponent<GameEngineRewardPopupNode>());
-		gameEngineRewardPopupNode.Set(itemDefinition.itemSprite, itemDefinition.itemName, (uint)count, null, itemDefinition);
-		AddNode(gameEngineRewardPopupNode);
-		gameEngineRewardPopupNode.OnNodeAdded(this);
+		GameEngineRewardPopupNode node = ((!(itemDefinition.rewardPopupNodePrefab != null)) ? UnityEngine.Object.Instantiate(prefabRewardsNode.gameObject).GetComponent<GameEngineRewardPopupNode>() : UnityEngine.Object.Instantiate(itemDefinition.rewardPopupNodePrefab.gameObject).GetComponent<GameEngineRewardPopupNode>());
+		node.Set(itemDefinition.itemSprite, itemDefinition.itemName, (uint)count, null, itemDefinition);
+		AddNode(node);
+		node.OnNodeAdded(this);
 	}
 
 	public void AddNode(GameEngineRewardPopupNode node)
@@ -154,7 +152,7 @@ public class GameEngineRewardPopup : Menu
 		if (enableAnimation)
 		{
 			// Nodes reveal one after another, 0.4 s apart: the third node starts at 0.8 s.
-			node.Animate((float)nodeCount * 0.4f);
+			node.Animate(nodeCount * 0.4f);
 		}
 		else
 		{
@@ -240,16 +238,16 @@ public class GameEngineRewardPopup : Menu
 		}
 		// Works on a copy so the caller's list is not emptied. Duplicates collapse into one node
 		// with their count: ["a","b","a"] gives a×2 and b×1.
-		List<string> list = new List<string>(items);
-		while (list.Count > 0)
+		List<string> remainingIDs = new List<string>(items);
+		while (remainingIDs.Count > 0)
 		{
-			string itemID = list[0];
-			int count = list.RemoveAll((string x) => x == itemID);
-			GameEngineItemDefinition itemDefinitionByID = GameEngineSingleton<Items>.Instance.GetItemDefinitionByID(itemID);
+			string itemID = remainingIDs[0];
+			int count = remainingIDs.RemoveAll((string x) => x == itemID);
+			GameEngineItemDefinition itemDefinition = GameEngineSingleton<Items>.Instance.GetItemDefinitionByID(itemID);
 			// Unknown IDs are dropped without a node.
-			if (itemDefinitionByID != null)
+			if (itemDefinition != null)
 			{
-				AddItemNode(itemDefinitionByID, count);
+				AddItemNode(itemDefinition, count);
 			}
 		}
 	}
@@ -265,30 +263,30 @@ public class GameEngineRewardPopup : Menu
 		GameEngineMisc.DestroyChildGameObjects(listContent, true, true, true);
 		if (reward.Currency != null)
 		{
-			foreach (KeyValuePair<string, uint> item in reward.Currency)
+			foreach (KeyValuePair<string, uint> currencyEntry in reward.Currency)
 			{
-				string key = item.Key;
-				uint value = item.Value;
+				string currencyCode = currencyEntry.Key;
+				uint amount = currencyEntry.Value;
 				// Currency codes not listed here are ignored.
-				if (key == "CA")
+				if (currencyCode == "CA")
 				{
-					AddCurrencyNode(imageCash, value, "CA");
+					AddCurrencyNode(imageCash, amount, "CA");
 				}
-				if (key == "CN")
+				if (currencyCode == "CN")
 				{
-					AddCurrencyNode(imageCoins, value, "CN");
+					AddCurrencyNode(imageCoins, amount, "CN");
 				}
-				if (key == "EN")
+				if (currencyCode == "EN")
 				{
-					AddCurrencyNode(imageEnergy, value, "EN");
+					AddCurrencyNode(imageEnergy, amount, "EN");
 				}
-				if (key == "SP")
+				if (currencyCode == "SP")
 				{
-					AddSpinNode(imageSpin, value);
+					AddSpinNode(imageSpin, amount);
 				}
-				if (key == "XP")
+				if (currencyCode == "XP")
 				{
-					AddXPNode(imageXP, value);
+					AddXPNode(imageXP, amount);
 				}
 			}
 		}
@@ -356,22 +354,22 @@ public class GameEngineRewardPopup : Menu
 		}
 		if (currency != null)
 		{
-			foreach (KeyValuePair<string, uint> item2 in currency)
+			foreach (KeyValuePair<string, uint> currencyEntry in currency)
 			{
-				string key = item2.Key;
-				uint value = item2.Value;
-				if (key == "CA")
+				string currencyCode = currencyEntry.Key;
+				uint amount = currencyEntry.Value;
+				if (currencyCode == "CA")
 				{
-					AddCurrencyNode(imageCash, value, "CA");
+					AddCurrencyNode(imageCash, amount, "CA");
 				}
-				if (key == "CN")
+				if (currencyCode == "CN")
 				{
-					AddCurrencyNode(imageCoins, value, "CN");
+					AddCurrencyNode(imageCoins, amount, "CN");
 				}
 				// Energy and XP in the contents are not shown in this preview.
-				if (key == "SP")
+				if (currencyCode == "SP")
 				{
-					AddSpinNode(imageSpin, value);
+					AddSpinNode(imageSpin, amount);
 				}
 			}
 		}
@@ -428,25 +426,25 @@ public class GameEngineRewardPopup : Menu
 		}
 		if (currency != null)
 		{
-			foreach (KeyValuePair<string, uint> item2 in currency)
+			foreach (KeyValuePair<string, uint> currencyEntry in currency)
 			{
-				string key = item2.Key;
-				uint value = item2.Value;
-				if (key == "CA")
+				string currencyCode = currencyEntry.Key;
+				uint amount = currencyEntry.Value;
+				if (currencyCode == "CA")
 				{
-					AddCurrencyNode(imageCash, value, "CA");
+					AddCurrencyNode(imageCash, amount, "CA");
 				}
-				if (key == "CN")
+				if (currencyCode == "CN")
 				{
-					AddCurrencyNode(imageCoins, value, "CN");
+					AddCurrencyNode(imageCoins, amount, "CN");
 				}
-				if (key == "EN")
+				if (currencyCode == "EN")
 				{
-					AddCurrencyNode(imageEnergy, value, "EN");
+					AddCurrencyNode(imageEnergy, amount, "EN");
 				}
-				if (key == "SP")
+				if (currencyCode == "SP")
 				{
-					AddSpinNode(imageSpin, value);
+					AddSpinNode(imageSpin, amount);
 				}
 			}
 		}
@@ -497,31 +495,31 @@ public class GameEngineRewardPopup : Menu
 			ShowSpinner();
 			if (reward.Currency != null)
 			{
-				foreach (KeyValuePair<string, uint> item in reward.Currency)
+				foreach (KeyValuePair<string, uint> currencyEntry in reward.Currency)
 				{
-					string key = item.Key;
-					uint value = item.Value;
-					if (key == "CA")
+					string currencyCode = currencyEntry.Key;
+					uint amount = currencyEntry.Value;
+					if (currencyCode == "CA")
 					{
 						// Only cash and coin grants are reported to analytics; the int cast turns
 						// values above int.MaxValue negative.
-						GameEngineSingleton<GameEngineAnalytics>.Instance.VirtualCurrencyChanged((int)value, key, null, reward.itemDefinition.itemAnalyticsType, reward.itemDefinition.itemAnalyticsName);
+						GameEngineSingleton<GameEngineAnalytics>.Instance.VirtualCurrencyChanged((int)amount, currencyCode, null, reward.itemDefinition.itemAnalyticsType, reward.itemDefinition.itemAnalyticsName);
 					}
-					if (key == "CN")
+					if (currencyCode == "CN")
 					{
-						GameEngineSingleton<GameEngineAnalytics>.Instance.VirtualCurrencyChanged((int)value, key, null, reward.itemDefinition.itemAnalyticsType, reward.itemDefinition.itemAnalyticsName);
+						GameEngineSingleton<GameEngineAnalytics>.Instance.VirtualCurrencyChanged((int)amount, currencyCode, null, reward.itemDefinition.itemAnalyticsType, reward.itemDefinition.itemAnalyticsName);
 					}
 				}
 			}
 			GameEngineSingleton<PlayerAccount>.Instance.WriteRewardEvent("RewardConsume", "player_reward_consume", reward.Id);
-			Dictionary<string, object> dictionary = new Dictionary<string, object>();
-			dictionary.Add("ItemInstanceID", reward.itemInstance.instanceId);
+			Dictionary<string, object> arguments = new Dictionary<string, object>();
+			arguments.Add("ItemInstanceID", reward.itemInstance.instanceId);
 			if (reward.itemDefinition.isRedeemedReward)
 			{
 				// Redeemed-type rewards ask the server not to redeem again.
-				dictionary.Add("NoRedeem", true);
+				arguments.Add("NoRedeem", true);
 			}
-			GameEngineSingleton<PlayerAccount>.Instance.ExecuteCloudScript("ConsumeReward", dictionary, delegate(GameEnginePlayerAccountExecuteCloudScriptResult result, Dictionary<string, object> resultArguments)
+			GameEngineSingleton<PlayerAccount>.Instance.ExecuteCloudScript("ConsumeReward", arguments, delegate(GameEnginePlayerAccountExecuteCloudScriptResult result, Dictionary<string, object> resultArguments)
 			{
 				// Success and failure both hide the spinner and leave the popup the same way, so
 				// the player is never stuck; OnConsumedReward runs only on success.
