@@ -74,7 +74,7 @@ public class GameEngineRewardPopupNode : MonoBehaviour
 				// Coins and cash are granted locally as a side effect of building the node, before
 				// the server confirms.
 				MyAdvertisementManager.AddMyCoins((int)count_);
-				if ((bool)MenuHeader._Instance)
+				if (MenuHeader._Instance)
 				{
 					MenuHeader._Instance.UpdateUserData();
 				}
@@ -82,7 +82,7 @@ public class GameEngineRewardPopupNode : MonoBehaviour
 			if (currency_.Equals("CA"))
 			{
 				MyAdvertisementManager.AddMyCash((int)count_);
-				if ((bool)MenuHeader._Instance)
+				if (MenuHeader._Instance)
 				{
 					MenuHeader._Instance.UpdateUserData();
 				}
@@ -114,10 +114,10 @@ public class GameEngineRewardPopupNode : MonoBehaviour
 		if (menuReward.enableEffects)
 		{
 			PlayRevealAnimation();
-			GameEnginePlayAudioAnimationEvent component = GetComponent<GameEnginePlayAudioAnimationEvent>();
-			if (component != null)
+			GameEnginePlayAudioAnimationEvent audioEvent = GetComponent<GameEnginePlayAudioAnimationEvent>();
+			if (audioEvent != null)
 			{
-				component.PlayAudioAnimationEvent();
+				audioEvent.PlayAudioAnimationEvent();
 			}
 		}
 	}
