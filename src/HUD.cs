@@ -47,8 +47,8 @@ public class HUD : MonoBehaviour
 	{
 		GameEngineSingleton<GameProfile>.Instance.selectedTeam1.SetTeamLogo(this.LogoLeft.GetComponent<GameEngineSpriteResource>());
 		GameEngineSingleton<GameProfile>.Instance.selectedTeam2.SetTeamLogo(this.LogoRight.GetComponent<GameEngineSpriteResource>());
-		string nameShort = GameEngineSingleton<GameProfile>.Instance.selectedTeam1.nameShort;
-		string nameShort2 = GameEngineSingleton<GameProfile>.Instance.selectedTeam2.nameShort;
+		string nameShortLeft = GameEngineSingleton<GameProfile>.Instance.selectedTeam1.nameShort;
+		string nameShortRight = GameEngineSingleton<GameProfile>.Instance.selectedTeam2.nameShort;
 		
 		// 当前是自有比赛，则不显示队伍名称
 		if(MyAdvertisementManager.isMyGame)
@@ -58,8 +58,8 @@ public class HUD : MonoBehaviour
 		}
         else
         {	// 一般比赛显示队伍名称
-			this.labelTeamLeft.text = nameShort;
-			this.labelTeamRight.text = nameShort2;
+			this.labelTeamLeft.text = nameShortLeft;
+			this.labelTeamRight.text = nameShortRight;
 		}
 
         // 当前是自有比赛，则不显示游戏等级
