@@ -7,12 +7,12 @@ public class IdleStateMachineBehaviour : StateMachineBehaviour
 	{
 		// Holding the ball takes priority over the goalkeeper check, and both take priority over a
 		// random idle.
-		Stick component = animator.GetComponent<Stick>();
-		if (component != null && component.holdingBall)
+		Stick stick = animator.GetComponent<Stick>();
+		if (stick != null && stick.holdingBall)
 		{
 			animator.SetInteger(this.parameterName, 8);
 		}
-		else if (component != null && component.role == Game.Role.Goal && component.IsConcentrated())
+		else if (stick != null && stick.role == Game.Role.Goal && stick.IsConcentrated())
 		{
 			animator.SetInteger(this.parameterName, 9);
 		}
