@@ -10,25 +10,25 @@ public class Items : GameEngineItems<Items>
 		// trophies, seasons, characters, character packs.
 		base.Awake();
 		this.characterItems = new List<GameEngineItemDefinition>();
-		foreach (GameEngineItemDefinition definition in GameEngineSingleton<GameProfile>.Instance.inappDefinitions)
+		foreach (GameEngineItemDefinition inAppDefinition in GameEngineSingleton<GameProfile>.Instance.inappDefinitions)
 		{
-			this.AddItem(definition);
+			this.AddItem(inAppDefinition);
 		}
-		foreach (GameEngineItemDefinition definition2 in GameEngineSingleton<GameProfile>.Instance.rewardDefinitions)
+		foreach (GameEngineItemDefinition rewardDefinition in GameEngineSingleton<GameProfile>.Instance.rewardDefinitions)
 		{
-			this.AddItem(definition2);
+			this.AddItem(rewardDefinition);
 		}
-		foreach (GameModeDefinition definition3 in GameEngineSingleton<GameProfile>.Instance.gameModeDefinitions)
+		foreach (GameModeDefinition gameModeDefinition in GameEngineSingleton<GameProfile>.Instance.gameModeDefinitions)
 		{
-			this.AddItem(definition3);
+			this.AddItem(gameModeDefinition);
 		}
-		foreach (TrophyDefinition definition4 in GameEngineSingleton<GameProfile>.Instance.trophyDefinitions)
+		foreach (TrophyDefinition trophyDefinition in GameEngineSingleton<GameProfile>.Instance.trophyDefinitions)
 		{
-			this.AddItem(definition4);
+			this.AddItem(trophyDefinition);
 		}
-		foreach (DivisionDefinition definition5 in GameEngineSingleton<GameProfile>.Instance.seasonDefinitions)
+		foreach (DivisionDefinition divisionDefinition in GameEngineSingleton<GameProfile>.Instance.seasonDefinitions)
 		{
-			this.AddItem(definition5);
+			this.AddItem(divisionDefinition);
 		}
 		foreach (CharacterDefinition characterDefinition in GameEngineSingleton<GameProfile>.Instance.characterDefinitions)
 		{
@@ -37,9 +37,9 @@ public class Items : GameEngineItems<Items>
 			// every registered item.
 			this.characterItems.Add(characterDefinition);
 		}
-		foreach (GameEngineItemDefinition definition6 in GameEngineSingleton<GameProfile>.Instance.characterPackDefinitions)
+		foreach (GameEngineItemDefinition characterPackDefinition in GameEngineSingleton<GameProfile>.Instance.characterPackDefinitions)
 		{
-			this.AddItem(definition6);
+			this.AddItem(characterPackDefinition);
 		}
 	}
 }
