@@ -46,8 +46,7 @@ public class GameEnginePatch : GameEngineSingleton<GameEnginePatch>
 		isDownloading = false;
 		hasDownloaded = true;
 
-		GameObject[] gameObjet = FindObjectsOfType<GameObject>();
-		foreach (GameObject go in gameObjet) {
+		foreach (GameObject go in FindObjectsOfType<GameObject>()) {
 			// Every active GameObject that has an ApplyPatch method is notified; objects without
 			// one are ignored.
 			go.SendMessage("ApplyPatch", SendMessageOptions.DontRequireReceiver);
