@@ -44,8 +44,7 @@ public class MenuShop : Menu, GameEngineShopItemInterface
 		showPanelItems.onItemsChanged = OnItemsChanged;
 		// Each node's button is hidden and its listener still wired, so the game-pass category
 		// stays reachable only through code.
-		ShopCategoryNode[] array = shopCategoryOverview.shopCategoryNodes;
-		foreach (ShopCategoryNode node in array)
+		foreach (ShopCategoryNode node in shopCategoryOverview.shopCategoryNodes)
 		{
 		    if (node.gameObject.name.Equals("ShopCategoryGamePass"))
 		    {
@@ -75,8 +74,7 @@ public class MenuShop : Menu, GameEngineShopItemInterface
 	/// </summary>
 	public void UpdateCategories()
 	{
-		ShopCategoryNode[] array = shopCategoryOverview.shopCategoryNodes;
-		foreach (ShopCategoryNode shopCategoryNode in array)
+		foreach (ShopCategoryNode shopCategoryNode in shopCategoryOverview.shopCategoryNodes)
 		{
 			
 			if (shopCategoryNode.panelItemsAvailable != null)
@@ -84,9 +82,9 @@ public class MenuShop : Menu, GameEngineShopItemInterface
 				// Reset first so a sign from an earlier pass does not stay on once nothing
 				// qualifies.
 				shopCategoryNode.panelItemsAvailable.gameObject.SetActive(false);
-				List<string> list = new List<string>();
-				list.Add(shopCategoryNode.storeID);
-				if (GameEngineSingleton<PlayerAccount>.Instance.CanPurchaseAnyItemWithCashVirtualCurrency(list))
+				List<string> storeIDs = new List<string>();
+				storeIDs.Add(shopCategoryNode.storeID);
+				if (GameEngineSingleton<PlayerAccount>.Instance.CanPurchaseAnyItemWithCashVirtualCurrency(storeIDs))
 				{
 					shopCategoryNode.panelItemsAvailable.gameObject.SetActive(true);
 				}
@@ -132,8 +130,7 @@ public class MenuShop : Menu, GameEngineShopItemInterface
     /// </summary>
     public void ShowCategoryFor(string category)
     {
-        ShopCategoryNode[] array = shopCategoryOverview.shopCategoryNodes;
-        foreach (ShopCategoryNode shopCategoryNode in array)
+        foreach (ShopCategoryNode shopCategoryNode in shopCategoryOverview.shopCategoryNodes)
         {
             ShowCategoryButtonFromNode(shopCategoryNode, visible: true);
             if (GameEngineMisc.CommaSeparatedStringMatches(shopCategoryNode.categories, category))
@@ -148,8 +145,7 @@ public class MenuShop : Menu, GameEngineShopItemInterface
     /// </summary>
     public void OnlyShowCategoryFor(string category, string categoryOverride = "")
     {
-        ShopCategoryNode[] array = shopCategoryOverview.shopCategoryNodes;
-        foreach (ShopCategoryNode shopCategoryNode in array)
+        foreach (ShopCategoryNode shopCategoryNode in shopCategoryOverview.shopCategoryNodes)
         {
             if (GameEngineMisc.CommaSeparatedStringMatches(shopCategoryNode.categories, category))
             {
@@ -291,10 +287,10 @@ public class MenuShop : Menu, GameEngineShopItemInterface
 		showPanelItems.RebuildNavigation();
 		foreach (Transform item in shopCategoryOverview.transform)
 		{
-			ShopCategoryNode component = item.GetComponent<ShopCategoryNode>();	
-			if (component != null)
+			ShopCategoryNode categoryNode = item.GetComponent<ShopCategoryNode>();	
+			if (categoryNode != null)
 			{
-				showPanelItems.scrollView.SetNavigationDown(component.transform, 0);
+				showPanelItems.scrollView.SetNavigationDown(categoryNode.transform, 0);
 			}
 		}
 		if (selectedCategoryNode != null)
@@ -314,7 +310,7 @@ public class MenuShop : Menu, GameEngineShopItemInterface
 	    Debug.Log("dbg--显示购买成功商品提示");
 
 		RewardButton rewardButton = null;
-		bool flag = false;
+		bool showAsBundle = false;
 
         // The select callback reads rewardButton when it runs, so it sees the button assigned in
         // the CharacterPack case below.
@@ -340,13 +336,13 @@ public class MenuShop : Menu, GameEngineShopItemInterface
 			// display.
 			if (item.storeItem.itemDefinition.itemType == GameEngineItemDefinition.ItemType.Purchasable)
 			{
-				flag = true;
+				showAsBundle = true;
 			}
 			break;
 		case "Pass":
 			menuManager.menuRewardPopup.labelTitle.text = "新的 " + item.storeItem.itemDefinition.itemName + "!";
 			menuManager.menuRewardPopup.labelDescription.text = "为下一场游戏做准备!";
-			flag = true;
+			showAsBundle = true;
 			break;
 		case "CharacterPack":
 			menuManager.menuRewardPopup.labelTitle.text = "你获得了新的玩家";
@@ -369,14 +365,14 @@ public class MenuShop : Menu, GameEngineShopItemInterface
 			menuManager.menuRewardPopup.buttonDefault.onClicked = MenuBackAfterCollect;
 		}
 		menuManager.menuRewardPopup.enableAnimation = false;
-		if (flag)
+		if (showAsBundle)
 		{
 			// The item's own ID is put at the front of its bundle list just for the popup, then
 			// removed right after, so the catalog data returns to its earlier contents.
 			item.storeItem.itemDefinition._catalogItem.Bundle.BundledItems.Insert(0, item.storeItem.itemDefinition.itemID);
 		}
 		menuManager.menuRewardPopup.ShowPurchasedItem(item.storeItem.itemDefinition);
-		if (flag)
+		if (showAsBundle)
 		{
 			item.storeItem.itemDefinition._catalogItem.Bundle.BundledItems.Remove(item.storeItem.itemDefinition.itemID);
 		}
@@ -427,19 +423,19 @@ public class MenuShop : Menu, GameEngineShopItemInterface
 		// because instantiating the dialog comes first.
 		if (IsOpen && !(GameEngineMenuManager.menuManager.CurrentMenu != GameEngineMenuManager.menuManager.menuItems))
 		{
-			Dialog component = UnityEngine.Object.Instantiate(prefabDialog.gameObject).GetComponent<Dialog>();
-			component.labelHeader.text = "免费提供";
-			component.labelButtonLeft.text = "获得它";
-			component.labelTitle.text = "当你完成一项免费服务时，可能需要15分钟才能收到你的奖励。一旦你的奖励准备好了，你就会得到通知";
+			Dialog dialog = UnityEngine.Object.Instantiate(prefabDialog.gameObject).GetComponent<Dialog>();
+			dialog.labelHeader.text = "免费提供";
+			dialog.labelButtonLeft.text = "获得它";
+			dialog.labelTitle.text = "当你完成一项免费服务时，可能需要15分钟才能收到你的奖励。一旦你的奖励准备好了，你就会得到通知";
 			// Single-button dialog: the right button is hidden and closing counts as the left
 			// button.
-			component.panelButtonRight.gameObject.SetActive(false);
-			component.onRightButton = null;
-			component.initialSelectedGameObject = component.panelButtonLeft;
-			component.onCloseIsLeft= true;
+			dialog.panelButtonRight.gameObject.SetActive(false);
+			dialog.onRightButton = null;
+			dialog.initialSelectedGameObject = dialog.panelButtonLeft;
+			dialog.onCloseIsLeft= true;
 			if (GameEngineMenuManager.menuManager.CurrentMenu == GameEngineMenuManager.menuManager.menuItems && GameEngineMenuManager.menuManager.menuItems.IsOpen)
 			{
-				GameEngineMenuManager.menuManager.PushMenu(component);
+				GameEngineMenuManager.menuManager.PushMenu(dialog);
 			}
 		}
 	}
