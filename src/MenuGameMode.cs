@@ -44,8 +44,7 @@ public class MenuGameMode : Menu
         isOpened = false;
         base.OnMenuClose();
         // Each button gets its own close hook when the menu closes.
-        MenuButton[] array = menuButtons;
-        foreach (MenuButton menuButton in array)
+        foreach (MenuButton menuButton in menuButtons)
         {
             menuButton.OnClose();
         }
@@ -53,8 +52,7 @@ public class MenuGameMode : Menu
 
     public void UpdateButtons()
     {
-        MenuButton[] array = menuButtons;
-        foreach (MenuButton menuButton in array)
+        foreach (MenuButton menuButton in menuButtons)
         {
             menuButton.OnUpdate();
         }
@@ -74,32 +72,31 @@ public class MenuGameMode : Menu
         {
             if (UnityEngine.Random.Range(0, 100) < 95)
             {
-                List<MenuButton> list = new List<MenuButton>();
-                MenuButton[] array = menuButtons;
-                foreach (MenuButton menuButton in array)
+                List<MenuButton> weightedButtons = new List<MenuButton>();
+                foreach (MenuButton menuButton in menuButtons)
                 {
-                    bool flag = true;
+                    bool pickable = true;
                     if (menuButton.isEnabled)
                     {
                         // The free coins button is never picked by autoplay.
                         if (menuButton.GetType() == typeof(MenuButtonFreeCoins))
                         {
-                            flag = false;
+                            pickable = false;
                         }
-                        if (flag)
+                        if (pickable)
                         {
                             // A button is added once per weight point, so with weights 30 and 10
                             // the chance is 30/40 and 10/40.
                             for (int j = 0; j < menuButton.autoPlayWeight; j++)
                             {
-                                list.Add(menuButton);
+                                weightedButtons.Add(menuButton);
                             }
                         }
                     }
                 }
                 // If no enabled button has weight, the list is empty and the index lookup throws.
-                int index = UnityEngine.Random.Range(0, list.Count);
-                list[index].OnClicked();
+                int index = UnityEngine.Random.Range(0, weightedButtons.Count);
+                weightedButtons[index].OnClicked();
             }
             else
             {
@@ -112,14 +109,14 @@ public class MenuGameMode : Menu
     {
         Debug.Log("lordetec--MenuGameMode--OnBackClicked");
         GameEngineSingleton<GameEngineAudio>.Instance.Click(false);
-        menuManager.ShowMenu((GameEngineMenu)menuMain);
+        menuManager.ShowMenu(menuMain);
     }
 
     public void OnHomeClicked()
     {
         Debug.Log("lordetec--MenuGameMode--OnHomeClicked");
         GameEngineSingleton<GameEngineAudio>.Instance.Click(false);
-        menuManager.ShowMenu((GameEngineMenu)menuMain);
+        menuManager.ShowMenu(menuMain);
     }
 
     public void OnOptionsClicked()
