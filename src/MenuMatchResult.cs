@@ -567,27 +567,27 @@ public class MenuMatchResult : Menu
 
 	private void SetPosessionStatsInPercent()
 	{
-		int num = GameEngineSingleton<GameProfile>.Instance.matchResults.ballPossession[1];
-		int num2 = GameEngineSingleton<GameProfile>.Instance.matchResults.ballPossession[2];
+		int leftPossession = GameEngineSingleton<GameProfile>.Instance.matchResults.ballPossession[1];
+		int rightPossession = GameEngineSingleton<GameProfile>.Instance.matchResults.ballPossession[2];
 		// Each side's share is rounded down, and the remainder goes to the larger side so the two
 		// add up to 100. For example, 1 and 2 give 33 and 66, then 33 and 67. If both are 0, both
 		// shares are 0 and the remainder of 100 goes to the right side.
-		int num3 = (num == 0) ? 0 : ((int)(100f / (float)(num + num2) * (float)num));
-		int num4 = (num2 == 0) ? 0 : ((int)(100f / (float)(num + num2) * (float)num2));
-		int num5 = 100 - (num3 + num4);
-		if (num5 > 0)
+		int leftPercent = (leftPossession == 0) ? 0 : ((int)(100f / (float)(leftPossession + rightPossession) * (float)leftPossession));
+		int rightPercent = (rightPossession == 0) ? 0 : ((int)(100f / (float)(leftPossession + rightPossession) * (float)rightPossession));
+		int remainder = 100 - (leftPercent + rightPercent);
+		if (remainder > 0)
 		{
-			if (num3 > num4)
+			if (leftPercent > rightPercent)
 			{
-				num3 += num5;
+				leftPercent += remainder;
 			}
 			else
 			{
-				num4 += num5;
+				rightPercent += remainder;
 			}
 		}
-		resultStatPossession.labelLeft.text = string.Empty + num3 + " %";
-		resultStatPossession.labelRight.text = string.Empty + num4 + " %";
+		resultStatPossession.labelLeft.text = string.Empty + leftPercent + " %";
+		resultStatPossession.labelRight.text = string.Empty + rightPercent + " %";
 	}
 
 	public void OnTeamManagerClicked()
