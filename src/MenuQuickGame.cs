@@ -191,21 +191,21 @@ public class MenuQuickGame : Menu, IGameEngineSnapScrollViewSelection
 
 	public void SelectLeague(PanelTeamLeagueSelect league, PanelTeamLeagueSelectLeagueNode leagueNode)
 	{
-		string text;
+		string teamStorageKey;
 		if (league == this.panelTeamLeagueSelectLeagueHome)
 		{
 			this.selectedLeagueHome = leagueNode;
 			// The remembered team is stored per side and per division, so switching leagues
 			// restores the last team picked in that league, not one from another league.
-			text = "QuickGame_HomeDivision" + this.selectedLeagueHome.divisionDefinition.seasonID + "_Team";
+			teamStorageKey = "QuickGame_HomeDivision" + this.selectedLeagueHome.divisionDefinition.seasonID + "_Team";
 		}
 		else
 		{
 			this.selectedLeagueAway = leagueNode;
-			text = "QuickGame_AwayDivision" + this.selectedLeagueAway.divisionDefinition.seasonID + "_Team";
+			teamStorageKey = "QuickGame_AwayDivision" + this.selectedLeagueAway.divisionDefinition.seasonID + "_Team";
 		}
 		league.panelLeagueSelect.SelectLeague(leagueNode);
-		var teamDefinition = GameEngineSingleton<TeamManager>.Instance.GetTeamByUniqueId(GameEngineSingleton<GameEngineStorage>.Instance.plist.getString(text, null));
+		var teamDefinition = GameEngineSingleton<TeamManager>.Instance.GetTeamByUniqueId(GameEngineSingleton<GameEngineStorage>.Instance.plist.getString(teamStorageKey, null));
 		// Teams are rebuilt before looking up the stored team, so the lookup finds a node from the
 		// new list; a stored team from another division yields no node and falls back.
 		league.panelTeamSelect.SetTeams(leagueNode.divisionDefinition.TeamsSortedName, this);
@@ -405,29 +405,27 @@ public class MenuQuickGame : Menu, IGameEngineSnapScrollViewSelection
 	{
 		if (snapScrollView == this.panelTeamLeagueSelectLeagueHome.panelLeagueSelect.scrollView)
 		{
-			int num = 0;
-			foreach (object obj in this.panelTeamLeagueSelectLeagueHome.panelLeagueSelect.scrollView.content)
+			int index = 0;
+			foreach (Transform child in this.panelTeamLeagueSelectLeagueHome.panelLeagueSelect.scrollView.content)
 			{
-				Transform transform = (Transform)obj;
-				if (transform.GetComponent<PanelTeamLeagueSelectLeagueNode>().divisionDefinition == this.selectedLeagueHome.divisionDefinition)
+				if (child.GetComponent<PanelTeamLeagueSelectLeagueNode>().divisionDefinition == this.selectedLeagueHome.divisionDefinition)
 				{
-					return num;
+					return index;
 				}
-				num++;
+				index++;
 			}
 			return -1;
 		}
 		if (snapScrollView == this.panelTeamLeagueSelectLeagueAway.panelLeagueSelect.scrollView)
 		{
-			int num2 = 0;
-			foreach (object obj2 in this.panelTeamLeagueSelectLeagueAway.panelLeagueSelect.scrollView.content)
+			int index = 0;
+			foreach (Transform child in this.panelTeamLeagueSelectLeagueAway.panelLeagueSelect.scrollView.content)
 			{
-				Transform transform2 = (Transform)obj2;
-				if (transform2.GetComponent<PanelTeamLeagueSelectLeagueNode>().divisionDefinition == this.selectedLeagueAway.divisionDefinition)
+				if (child.GetComponent<PanelTeamLeagueSelectLeagueNode>().divisionDefinition == this.selectedLeagueAway.divisionDefinition)
 				{
-					return num2;
+					return index;
 				}
-				num2++;
+				index++;
 			}
 			return -1;
 		}
