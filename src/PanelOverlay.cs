@@ -41,7 +41,7 @@ public class PanelOverlay : MonoBehaviour
     else
       this.labelTextSub.gameObject.SetActive(false);
     this.CancelInvoke("Close");
-    if ((double) autoHide != -1.0)
+    if (autoHide != -1f)
       this.Invoke("Close", autoHide);
     // Cancels a pending Hide from an earlier Close, otherwise the overlay could vanish right after
     // reopening.
