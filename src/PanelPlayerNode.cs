@@ -26,7 +26,7 @@ public class PanelPlayerNode : MonoBehaviour
   {
     team.SetTeamLogo(this.imageTeamLogo.GetComponent<GameEngineSpriteResource>());
     this.labelTeamName.text = team.nameTeam;
-    if ((UnityEngine.Object) this.panelTeamStats != (UnityEngine.Object) null)
+    if (this.panelTeamStats != null)
     {
       this.panelTeamStats.gameObject.SetActive(true);
       this.panelTeamStats.SetTeamDefinition(team, playerDefinition);
@@ -48,7 +48,7 @@ public class PanelPlayerNode : MonoBehaviour
     this.rankStatus.SetRank(rank);
     this.imagePlayer.sprite = profileImage;
     Sprite flagForCountryCode = GameEngineSingleton<GameProfile>.Instance.countryFlags.GetFlagForCountryCode(countryCode);
-    if ((UnityEngine.Object) flagForCountryCode == (UnityEngine.Object) null)
+    if (flagForCountryCode == null)
     {
       this.imageCountry.gameObject.SetActive(false);
     }
@@ -92,7 +92,7 @@ public class PanelPlayerNode : MonoBehaviour
     if (!this.lookingForOpponent)
       return;
     this.timeBeforeNextSearchPic -= Time.deltaTime;
-    if ((double) this.timeBeforeNextSearchPic > 0.0)
+    if (this.timeBeforeNextSearchPic > 0f)
       return;
     this.ShowRandomUserPic();
   }
