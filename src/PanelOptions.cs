@@ -161,26 +161,26 @@ public class PanelOptions : MonoBehaviour
       {
         // Picks the energy item with the most seconds left; items at 0 or below never win because
         // the search starts at 0.
-        this.maxExpireItem = (GameEngineItemDefinition) null;
-        int num1 = 0;
+        this.maxExpireItem = null;
+        int maxSeconds = 0;
         foreach (GameEngineItemDefinition inappDefinition in GameEngineSingleton<GameProfile>.Instance.inappDefinitions)
         {
-          if (inappDefinition.itemCategory == "Energy" && inappDefinition.ExpiresInSeconds() > num1)
+          if (inappDefinition.itemCategory == "Energy" && inappDefinition.ExpiresInSeconds() > maxSeconds)
           {
-            num1 = inappDefinition.ExpiresInSeconds();
+            maxSeconds = inappDefinition.ExpiresInSeconds();
             this.maxExpireItem = inappDefinition;
           }
         }
-        this.imageEnergy1.gameObject.SetActive((UnityEngine.Object) this.maxExpireItem == (UnityEngine.Object) null);
-        this.imageEnergy2.gameObject.SetActive((UnityEngine.Object) this.maxExpireItem == (UnityEngine.Object) null);
-        this.imageEnergy3.gameObject.SetActive((UnityEngine.Object) this.maxExpireItem == (UnityEngine.Object) null);
-        this.imageEnergy4.gameObject.SetActive((UnityEngine.Object) this.maxExpireItem == (UnityEngine.Object) null);
-        this.imageEnergy5.gameObject.SetActive((UnityEngine.Object) this.maxExpireItem == (UnityEngine.Object) null);
-        this.buttonEnergyReload.gameObject.SetActive((UnityEngine.Object) this.maxExpireItem == (UnityEngine.Object) null);
-        this.labelEnergyUntil.gameObject.SetActive((UnityEngine.Object) this.maxExpireItem != (UnityEngine.Object) null);
+        this.imageEnergy1.gameObject.SetActive(this.maxExpireItem == null);
+        this.imageEnergy2.gameObject.SetActive(this.maxExpireItem == null);
+        this.imageEnergy3.gameObject.SetActive(this.maxExpireItem == null);
+        this.imageEnergy4.gameObject.SetActive(this.maxExpireItem == null);
+        this.imageEnergy5.gameObject.SetActive(this.maxExpireItem == null);
+        this.buttonEnergyReload.gameObject.SetActive(this.maxExpireItem == null);
+        this.labelEnergyUntil.gameObject.SetActive(this.maxExpireItem != null);
         // While an item runs, the label refreshes every 0.5 s. Cancelling first prevents stacking
         // a second repeating invoke on repeated calls.
-        if ((UnityEngine.Object) this.maxExpireItem != (UnityEngine.Object) null)
+        if (this.maxExpireItem != null)
         {
           this.UpdateExpireTime();
           this.CancelInvoke("UpdateExpireTime");
@@ -197,12 +197,12 @@ public class PanelOptions : MonoBehaviour
           this.imageEnergy5.color = energy >= 5 ? this.colorActiveSettingsButton : this.colorInactiveSettingsButton;
           // ShowEnergyItems limits how many pips are shown, so energy capacity below 5 hides the
           // extra pips.
-          int num2 = GameEngineSingleton<GameProfile>.Instance.ShowEnergyItems();
-          this.imageEnergy1.gameObject.SetActive(num2 >= 1);
-          this.imageEnergy2.gameObject.SetActive(num2 >= 2);
-          this.imageEnergy3.gameObject.SetActive(num2 >= 3);
-          this.imageEnergy4.gameObject.SetActive(num2 >= 4);
-          this.imageEnergy5.gameObject.SetActive(num2 >= 5);
+          int visiblePips = GameEngineSingleton<GameProfile>.Instance.ShowEnergyItems();
+          this.imageEnergy1.gameObject.SetActive(visiblePips >= 1);
+          this.imageEnergy2.gameObject.SetActive(visiblePips >= 2);
+          this.imageEnergy3.gameObject.SetActive(visiblePips >= 3);
+          this.imageEnergy4.gameObject.SetActive(visiblePips >= 4);
+          this.imageEnergy5.gameObject.SetActive(visiblePips >= 5);
         }
       }
     }
@@ -214,7 +214,7 @@ public class PanelOptions : MonoBehaviour
   /// </summary>
   public void UpdateExpireTime()
   {
-    if ((UnityEngine.Object) this.maxExpireItem == (UnityEngine.Object) null)
+    if (this.maxExpireItem == null)
       return;
     int seconds = this.maxExpireItem.ExpiresInSeconds();
     if (seconds <= 0)
@@ -230,19 +230,16 @@ public class PanelOptions : MonoBehaviour
       // hh:mm:ss is shown.
       if (timeSpan.Days > 1)
       {
-        Text labelEnergyUntil = this.labelEnergyUntil;
         string str = labelEnergyUntil.text + "倒计时 " + timeSpan.Days.ToString() + " 天, " + timeSpan.Hours.ToString("00") + ":" + timeSpan.Minutes.ToString("00") + ":" + timeSpan.Seconds.ToString("00");
         labelEnergyUntil.text = str;
       }
       else if (timeSpan.Days == 1)
       {
-        Text labelEnergyUntil = this.labelEnergyUntil;
         string str = labelEnergyUntil.text + "倒计时 1 天, " + timeSpan.Hours.ToString("00") + ":" + timeSpan.Minutes.ToString("00") + ":" + timeSpan.Seconds.ToString("00");
         labelEnergyUntil.text = str;
       }
       else
       {
-        Text labelEnergyUntil = this.labelEnergyUntil;
         string str = labelEnergyUntil.text + "倒计时 " + timeSpan.Hours.ToString("00") + ":" + timeSpan.Minutes.ToString("00") + ":" + timeSpan.Seconds.ToString("00");
         labelEnergyUntil.text = str;
       }
