@@ -23,7 +23,7 @@ public class PanelPriceInfo : MonoBehaviour
 
   public void Awake()
   {
-    if (!((UnityEngine.Object) this.coinMover != (UnityEngine.Object) null))
+    if (!(this.coinMover != null))
       return;
     this.coinMover.Reset();
   }
@@ -51,7 +51,7 @@ public class PanelPriceInfo : MonoBehaviour
   /// </summary>
   public void PayOut(MenuHeader menuHeader_, System.Action onPayoutFinished_ = null, float time = 2f, float initialDelay = 1f)
   {
-    Debug.Log((object) ("dev--PanelPriceInfo--支付：" + (object) this.price));
+    Debug.Log("dev--PanelPriceInfo--支付：" + this.price);
     this.menuHeader = menuHeader_;
     this.onPayoutFinished = onPayoutFinished_;
     if (this.price == 0)
@@ -64,7 +64,7 @@ public class PanelPriceInfo : MonoBehaviour
     else
     {
       this.coinMover.Spawn(this.labelPrice.transform, this.menuHeader.labelCoins.transform);
-      this.priceLeft = (float) this.price;
+      this.priceLeft = this.price;
       this.initialPrice = this.priceLeft;
       this.initialCoins = GameEngineSingleton<PlayerAccount>.Instance.userProfile.coins;
       // The prize goes into the local wallet at once; the header counts up to it.
@@ -83,7 +83,7 @@ public class PanelPriceInfo : MonoBehaviour
   /// </summary>
   public void Pay(int price_, MenuHeader menuHeader_, System.Action onPayoutFinished_ = null, bool showCoins = true, bool reduceMoney_ = true, float time = 2f, float initialDelay = 1f)
   {
-    Debug.Log((object) ("dev--PanelPriceInfo--Pay支付：" + (object) this.price));
+    Debug.Log("dev--PanelPriceInfo--Pay支付：" + this.price);
     this.price = price_;
     this.menuHeader = menuHeader_;
     this.onPayoutFinished = onPayoutFinished_;
@@ -92,7 +92,7 @@ public class PanelPriceInfo : MonoBehaviour
       MyAdvertisementManager.AddMyCoins(-this.price);
       this.coinMover.Spawn(this.menuHeader.labelCoins.transform, this.labelPrice.transform);
     }
-    this.priceLeft = (float) this.price;
+    this.priceLeft = this.price;
     this.initialPrice = this.priceLeft;
     this.initialCoins = GameEngineSingleton<PlayerAccount>.Instance.userProfile.coins;
     this.decreasePrice = this.priceLeft / 3f;
@@ -107,7 +107,7 @@ public class PanelPriceInfo : MonoBehaviour
       return;
     // Example: price 300 drops 100 per second; after 1.5 s priceLeft is 150.
     this.priceLeft -= this.decreasePrice * Time.deltaTime;
-    if ((double) this.priceLeft < 0.0)
+    if (this.priceLeft < 0f)
       this.priceLeft = 0.0f;
     if (this.payout)
     {
@@ -121,7 +121,7 @@ public class PanelPriceInfo : MonoBehaviour
         this.menuHeader.SetCoinsLabel((int) ((double) this.initialCoins - ((double) this.price - (double) this.priceLeft)));
     }
     // Completion requires priceLeft to be clamped to exactly 0 above.
-    if ((double) this.priceLeft != 0.0)
+    if (this.priceLeft != 0f)
       return;
     this.payoutEnabled = false;
     this.coinMover.Stop();
