@@ -25,19 +25,19 @@ public class PanelResultsTopPlayer : MonoBehaviour
   {
     playerDefinition.teamDefinition.SetTeamLogo(this.imageTeamLogo.GetComponent<GameEngineSpriteResource>());
     this.labelPlayerName.text = playerDefinition.playerName;
-    this.labelPlayerNo.text = string.Empty + (object) playerDefinition.no;
+    this.labelPlayerNo.text = string.Empty + playerDefinition.no;
     this.imagePreview.sprite = characterDefinition.itemSprite;
     // Old attribute rows are cleared before rebuilding, so repeated calls do not pile up rows.
     GameEngineMisc.DestroyChildGameObjects(this.panelAttributes, true, true, true);
-    if ((Object) characterDefinition != (Object) null)
+    if (characterDefinition != null)
     {
       foreach (GameEngineItemAttribute attribute in characterDefinition.attributes)
       {
         if (attribute.display)
         {
-          GameEngineShopItemPanelAttribute component = Object.Instantiate<GameObject>(this.panelAttributePrefab.gameObject, this.panelAttributes.transform).GetComponent<GameEngineShopItemPanelAttribute>();
-          component.SetAttribute(attribute, characterDefinition);
-          component.UpdateValue();
+          GameEngineShopItemPanelAttribute attributePanel = Object.Instantiate<GameObject>(this.panelAttributePrefab.gameObject, this.panelAttributes.transform).GetComponent<GameEngineShopItemPanelAttribute>();
+          attributePanel.SetAttribute(attribute, characterDefinition);
+          attributePanel.UpdateValue();
         }
       }
     }
