@@ -28,7 +28,7 @@ public class PanelSeasonInfoComplete : MonoBehaviour
   {
     for (int index = 0; index < parent.childCount; ++index)
     {
-      Debug.Log((object) ("每日父对象的名字是" + parent.name + "子对象的名字是" + parent.GetChild(index).name));
+      Debug.Log("每日父对象的名字是" + parent.name + "子对象的名字是" + parent.GetChild(index).name);
       this.OnShowChild(parent.GetChild(index));
     }
   }
@@ -37,6 +37,6 @@ public class PanelSeasonInfoComplete : MonoBehaviour
   {
     Text[] componentsInChildren = parent.transform.GetComponentsInChildren<Text>();
     for (int index = 0; index < componentsInChildren.Length; ++index)
-      Debug.Log((object) ("字体父对象的名字是：" + componentsInChildren[index].transform.parent.name + "字体的名字是：" + componentsInChildren[index].transform.name + "字体是" + componentsInChildren[index].text));
+      Debug.Log("字体父对象的名字是：" + componentsInChildren[index].transform.parent.name + "字体的名字是：" + componentsInChildren[index].transform.name + "字体是" + componentsInChildren[index].text);
   }
 }
