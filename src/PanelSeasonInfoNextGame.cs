@@ -24,8 +24,8 @@ public class PanelSeasonInfoNextGame : MonoBehaviour
     team2.SetTeamLogo(this.imageTeamLogoRight.GetComponent<GameEngineSpriteResource>());
     this.labelTeamNameLeft.text = team1.nameTeam;
     this.labelTeamNameRight.text = team2.nameTeam;
-    this.panelTeamStatsLeft.SetTeamDefinition(team1, (PlayerDefinition[]) null);
-    this.panelTeamStatsRight.SetTeamDefinition(team2, (PlayerDefinition[]) null);
+    this.panelTeamStatsLeft.SetTeamDefinition(team1, null);
+    this.panelTeamStatsRight.SetTeamDefinition(team2, null);
     if (GameEngineSingleton<SeasonManager>.Instance.isKOPhase(division, team1))
     {
       bool homeGame = true;
@@ -41,9 +41,9 @@ public class PanelSeasonInfoNextGame : MonoBehaviour
     }
     else
     {
-      this.labelNextGame.text = "回合 " + (object) GameEngineSingleton<SeasonManager>.Instance.storage.Division(division).Round + " / " + (object) division.rounds;
-      this.labelTeamStatsLeft.text = "排行 " + (object) GameEngineSingleton<SeasonManager>.Instance.storage.Division(division).Team(team1).R + " , " + (object) GameEngineSingleton<SeasonManager>.Instance.storage.Division(division).Team(team1).P + " 分";
-      this.labelTeamStatsRight.text = "排行 " + (object) GameEngineSingleton<SeasonManager>.Instance.storage.Division(division).Team(team2).R + " , " + (object) GameEngineSingleton<SeasonManager>.Instance.storage.Division(division).Team(team2).P + " 分";
+      this.labelNextGame.text = "回合 " + GameEngineSingleton<SeasonManager>.Instance.storage.Division(division).Round + " / " + division.rounds;
+      this.labelTeamStatsLeft.text = "排行 " + GameEngineSingleton<SeasonManager>.Instance.storage.Division(division).Team(team1).R + " , " + GameEngineSingleton<SeasonManager>.Instance.storage.Division(division).Team(team1).P + " 分";
+      this.labelTeamStatsRight.text = "排行 " + GameEngineSingleton<SeasonManager>.Instance.storage.Division(division).Team(team2).R + " , " + GameEngineSingleton<SeasonManager>.Instance.storage.Division(division).Team(team2).P + " 分";
       // When showTeamStats is off the texts are still set but the labels keep their current
       // visibility.
       if (!this.showTeamStats)
