@@ -560,7 +560,7 @@ public class MenuMain : Menu
     public void OnSettingsClicked()
     {
         GameEngineSingleton<GameEngineAudio>.Instance.Click();
-        menuManager.ShowMenu((GameEngineMenu)menuManager.menuOptions, (Action)null, (Action)null, (Action)null, (Action)null);
+        menuManager.ShowMenu(menuManager.menuOptions, null, null, null, null);
     }
 
     public void OnPlayClicked()
