@@ -170,10 +170,10 @@ public class MenuSeason : Menu
         {
             for (int i = 0; i < countPerRound[r]; i++)
             {
-                GameObject obj = GameObject.Find("PanelKnockoutNode_" + r.ToString() + "." + i.ToString());
-                if (obj != null)
+                GameObject nodeObject = GameObject.Find("PanelKnockoutNode_" + r.ToString() + "." + i.ToString());
+                if (nodeObject != null)
                 {
-                    PanelKnockoutNode n = obj.GetComponent<PanelKnockoutNode>();
+                    PanelKnockoutNode n = nodeObject.GetComponent<PanelKnockoutNode>();
 
                     // Reset for every node, so a team loaded for an earlier node never shows on a
                     // node that loads none. Outside the knockout phase both stay null and every
@@ -382,7 +382,7 @@ public class MenuSeason : Menu
     private void BuildSeasonInfo(bool selectFirst = true)
     {
         bool homeMatch = true;
-        bool list = false;
+        bool isFinal = false;
 
         // Every info page is hidden first. Only the pages that apply to the current state are
         // turned back on, and then the scroll view rebuilds its pages from the ones that are
@@ -395,7 +395,7 @@ public class MenuSeason : Menu
         // next-game panel and the per-game price are built, because both read selectedTeam2.
         GameEngineSingleton<GameProfile>.Instance.selectedTeam2 = GameEngineSingleton<SeasonManager>.Instance.getOpponent(selectedDivision,
             GameEngineSingleton<GameProfile>.Instance.selectedTeam1, 
-            ref homeMatch, ref list);
+            ref homeMatch, ref isFinal);
         GameEngineSingleton<GameProfile>.Instance.homeMatch = homeMatch;
 
         // A finished season shows the complete page instead of the next-game page, and hides the
