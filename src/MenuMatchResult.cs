@@ -404,56 +404,56 @@ public class MenuMatchResult : Menu
 	{
 		// Indices 0–10 are team 1 and 11–21 are team 2; playerResult must hold at least 22
 		// entries.
-		PlayerResult playerResult = FindTopPlayer(0, 11);
-		PlayerResult playerResult2 = FindTopPlayer(11, 11);
-		PanelResultsTopPlayer panelResultsTopPlayer = null;
-		PanelResultsTopPlayer panelResultsTopPlayer2 = null;
+		PlayerResult topPlayerTeam1 = FindTopPlayer(0, 11);
+		PlayerResult topPlayerTeam2 = FindTopPlayer(11, 11);
+		PanelResultsTopPlayer panelTopPlayerTeam1 = null;
+		PanelResultsTopPlayer panelTopPlayerTeam2 = null;
 		// A panel is shown only for a best player who scored above 0. The score text is singular
 		// for exactly 1.
-		if (playerResult.score > 0)
+		if (topPlayerTeam1.score > 0)
 		{
-			panelResultsTopPlayer = UnityEngine.Object.Instantiate(prefabTopPlayer.gameObject).GetComponent<PanelResultsTopPlayer>();
-			panelResultsTopPlayer.SetPlayer(GameEngineSingleton<GameProfile>.Instance.selectedTeam1, playerResult.playerDefinition, playerResult.characterDefinition);
-			panelResultsTopPlayer.gameObject.SetActive(true);
-			panelResultsTopPlayer.transform.localScale = new Vector3(1f, 1f, 1f);
-			panelResultsTopPlayer.buttonUpgrade.gameObject.SetActive(true);
-			panelResultsTopPlayer.buttonNew.gameObject.SetActive(false);
-			panelResultsTopPlayer.buttonPlayers.onClick.AddListener(OnTeamManagerClicked);
-			panelResultsTopPlayer.labelTitle.text = string.Empty + playerResult.score + ((playerResult.score != 1) ? " 总分数" : " 分数");
+			panelTopPlayerTeam1 = UnityEngine.Object.Instantiate(prefabTopPlayer.gameObject).GetComponent<PanelResultsTopPlayer>();
+			panelTopPlayerTeam1.SetPlayer(GameEngineSingleton<GameProfile>.Instance.selectedTeam1, topPlayerTeam1.playerDefinition, topPlayerTeam1.characterDefinition);
+			panelTopPlayerTeam1.gameObject.SetActive(true);
+			panelTopPlayerTeam1.transform.localScale = new Vector3(1f, 1f, 1f);
+			panelTopPlayerTeam1.buttonUpgrade.gameObject.SetActive(true);
+			panelTopPlayerTeam1.buttonNew.gameObject.SetActive(false);
+			panelTopPlayerTeam1.buttonPlayers.onClick.AddListener(OnTeamManagerClicked);
+			panelTopPlayerTeam1.labelTitle.text = string.Empty + topPlayerTeam1.score + ((topPlayerTeam1.score != 1) ? " 总分数" : " 分数");
 		}
-		if (playerResult2.score > 0)
+		if (topPlayerTeam2.score > 0)
 		{
-			panelResultsTopPlayer2 = UnityEngine.Object.Instantiate(prefabTopPlayer.gameObject).GetComponent<PanelResultsTopPlayer>();
-			panelResultsTopPlayer2.SetPlayer(GameEngineSingleton<GameProfile>.Instance.selectedTeam2, playerResult2.playerDefinition, playerResult2.characterDefinition);
-			panelResultsTopPlayer2.gameObject.SetActive(true);
-			panelResultsTopPlayer2.transform.localScale = new Vector3(1f, 1f, 1f);
-			panelResultsTopPlayer2.buttonNew.gameObject.SetActive(true);
-			panelResultsTopPlayer2.buttonUpgrade.gameObject.SetActive(false);
-			panelResultsTopPlayer2.buttonPlayers.onClick.AddListener(OnTeamManagerClicked);
-			panelResultsTopPlayer2.labelTitle.text = string.Empty + playerResult2.score + ((playerResult2.score != 1) ? " 总分数" : " 分数");
+			panelTopPlayerTeam2 = UnityEngine.Object.Instantiate(prefabTopPlayer.gameObject).GetComponent<PanelResultsTopPlayer>();
+			panelTopPlayerTeam2.SetPlayer(GameEngineSingleton<GameProfile>.Instance.selectedTeam2, topPlayerTeam2.playerDefinition, topPlayerTeam2.characterDefinition);
+			panelTopPlayerTeam2.gameObject.SetActive(true);
+			panelTopPlayerTeam2.transform.localScale = new Vector3(1f, 1f, 1f);
+			panelTopPlayerTeam2.buttonNew.gameObject.SetActive(true);
+			panelTopPlayerTeam2.buttonUpgrade.gameObject.SetActive(false);
+			panelTopPlayerTeam2.buttonPlayers.onClick.AddListener(OnTeamManagerClicked);
+			panelTopPlayerTeam2.labelTitle.text = string.Empty + topPlayerTeam2.score + ((topPlayerTeam2.score != 1) ? " 总分数" : " 分数");
 		}
 		// The winning side's panel is parented first, so it comes first in the scroll view. On a
 		// draw, team 2 comes first.
 		if (GameEngineSingleton<GameProfile>.Instance.matchResults.score[1] > GameEngineSingleton<GameProfile>.Instance.matchResults.score[2])
 		{
-			if (panelResultsTopPlayer != null)
+			if (panelTopPlayerTeam1 != null)
 			{
-				panelResultsTopPlayer.transform.SetParent(panelContent, false);
+				panelTopPlayerTeam1.transform.SetParent(panelContent, false);
 			}
-			if (panelResultsTopPlayer2 != null)
+			if (panelTopPlayerTeam2 != null)
 			{
-				panelResultsTopPlayer2.transform.SetParent(panelContent, false);
+				panelTopPlayerTeam2.transform.SetParent(panelContent, false);
 			}
 		}
 		else
 		{
-			if (panelResultsTopPlayer2 != null)
+			if (panelTopPlayerTeam2 != null)
 			{
-				panelResultsTopPlayer2.transform.SetParent(panelContent, false);
+				panelTopPlayerTeam2.transform.SetParent(panelContent, false);
 			}
-			if (panelResultsTopPlayer != null)
+			if (panelTopPlayerTeam1 != null)
 			{
-				panelResultsTopPlayer.transform.SetParent(panelContent, false);
+				panelTopPlayerTeam1.transform.SetParent(panelContent, false);
 			}
 		}
 		// Starts the auto-scroll timer even if no page change has happened yet.
