@@ -90,8 +90,7 @@ public class MenuShop : Menu, GameEngineShopItemInterface
 				}
 				if (shopCategoryNode.itemsForAvailableSign != null)
 				{
-					List<GameEngineItemDefinition> itemsForAvailableSign = shopCategoryNode.itemsForAvailableSign;
-					foreach (GameEngineItemDefinition gameEngineItemDefinition in itemsForAvailableSign)
+					foreach (GameEngineItemDefinition gameEngineItemDefinition in shopCategoryNode.itemsForAvailableSign)
 					{
 						if (gameEngineItemDefinition.availableInSeconds == 0)
 						{
