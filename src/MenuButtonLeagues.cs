@@ -32,9 +32,9 @@ public class MenuButtonLeagues : MenuButton
     {
         base.OnUpdate();
 
-        foreach (Transform parent in scrollView.content)
+        foreach (Transform child in scrollView.content)
         {
-            GameModeLeagueNode node = parent.GetComponent<GameModeLeagueNode>();
+            GameModeLeagueNode node = child.GetComponent<GameModeLeagueNode>();
             if (node != null)
             {
                 node.OnUpdate();
