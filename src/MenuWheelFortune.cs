@@ -754,11 +754,8 @@ public class PanelLeaderboard : MonoBehaviour
     // The winner, the player with the top scrore
     public string topPlayerName = null;
 
-    // The latest result shown for the player's own entry
+    // The latest result shown for the player's own entry; null until its click handler is added
     private GameEnginePlayerAccountLeaderboardResults playerEntryResult = null;
-
-    // True once the click handler of the player's own entry is added
-    private bool playerEntryClickAdded = false;
 
 
     // -----------------------------------------------------------------
@@ -810,16 +807,15 @@ public class PanelLeaderboard : MonoBehaviour
 
             playerEntry.UpdateProfile(result.playerEntry);
             // The click handler is added once to the player entry and reads the latest result.
-            playerEntryResult                                                           = result;
-            if (!playerEntryClickAdded)
+            if (playerEntryResult == null)
             {
-                playerEntryClickAdded                                                   = true;
                 playerEntry.onClicked                                                   += delegate ()
                     {
                         menuProfilePopup.playerID = playerEntryResult.playerEntry.playerID;
                         GameEngineMenuManager.menuManager.PushMenu(menuProfilePopup);
                     };
             }
+            playerEntryResult                                                           = result;
         }
            
 
