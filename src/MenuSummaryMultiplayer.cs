@@ -51,9 +51,6 @@ public class MenuSummaryMultiplayer : Menu
 		StartCoroutine( LoadMenu() );
 	}
 
-	/// <summary>
-	/// This only restores timeScale and drops callbacks; it loads no scene itself.
-	/// </summary>
 	IEnumerator LoadMenu()
 	{
 		yield return null;
@@ -62,5 +59,6 @@ public class MenuSummaryMultiplayer : Menu
 		
 		Global.global.hud.UnregisterCallbacks();
 		Global.global.game.RemoveDelegates();
+		SceneManager.LoadScene( "Menu" );
 	}
 }

@@ -1216,12 +1216,10 @@ public class MenuTeamEditor : Menu, GameEngineShopItemInterface, IGameEngineSnap
 
         ShopItemCharacter item = panelChangePlayers.shopPanel.snapScrollView.selectedTransform.GetComponent<ShopItemCharacter>();
         PlayerDefinition playerDefinition = selectedTeam.teamDefinition.players[playerIndex];
-        // These fields are written to the old character definition before it is replaced in the
-        // next step.
+        playerDefinition.characterDefinition = (CharacterDefinition)item.storeItem.itemDefinition;
         playerDefinition.characterDefinition.itemName = item.storeItem.itemDefinition.itemName;
         playerDefinition.characterDefinition.itemInfo = item.storeItem.itemDefinition.itemInfo;
 
-        playerDefinition.characterDefinition = (CharacterDefinition)item.storeItem.itemDefinition;
         Debug.Log("sasa以上新添加报错--队伍编辑--OnChangePlayerClicked：" + item.storeItem.itemDefinition.itemID + "玩家ID:" + playerDefinition.characterDefinition.itemID);
 
         for (int i = 0 ; i < 11 ; i++)

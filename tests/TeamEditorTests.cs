@@ -46,6 +46,19 @@ public class TeamEditorTests : StartFixture
 	}
 
 	[Fact]
+	public void ACharacterDeployedOverAnotherLeavesTheReplacedCharacterItsOwnNameAndInfo()
+	{
+		Wallet(5000, 0);
+		string[] strikerSlot = { "tap PlayerNodeSmall#playerNodes9.OnClicked", "wait 1" };
+		string[] buyAndDeploy = { "tap MenuTeamEditor.OnChangePlayerNodeClicked", "wait 1", "tap MenuTeamEditor.OnChangePlayerClicked", "wait 1" };
+
+		string output = Session(Steps(LoggedIn, OpenEditor, strikerSlot, buyAndDeploy, new[] { "tap GameEngineSnapScrollView#snapScrollView.ScrollNext" }, buyAndDeploy,
+			new[] { "tap MenuTeamEditor.OnBackClicked", "wait 2" }, OpenEditor, strikerSlot, new[] { "screen" }));
+		Assert.Contains("labelName: 闪电前锋", output);
+		Assert.Contains("labelInfo: 速度飞快", output);
+	}
+
+	[Fact]
 	public void LogoKitsBallAndLeagueConfigurationAreDownloadedFromTypedUrlsShownAndReset()
 	{
 		string web = Path.Combine(dataDir, "web");
