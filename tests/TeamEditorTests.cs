@@ -8,6 +8,8 @@ public class TeamEditorTests : StartFixture
 {
 	/// <summary>The team editor as the game-mode menu opens it.</summary>
 	static readonly string[] OpenEditor = { "tap MenuMain.OnPlayClicked", "wait 2", "tap MenuButtonTeamEditor.OnClicked", "wait 2" };
+	/// <summary>The striker's slot selected in the editor.</summary>
+	static readonly string[] StrikerSlot = { "tap PlayerNodeSmall#playerNodes9.OnClicked", "wait 1" };
 
 	static string[] Steps(params string[][] parts)
 	{
@@ -23,9 +25,8 @@ public class TeamEditorTests : StartFixture
 	public void ACharacterIsBoughtWithCoinsDeployedKeptAfterARestartAndTooFewCoinsOpenTheUnpaidPacks()
 	{
 		Wallet(2000, 0);
-		string[] strikerSlot = { "tap PlayerNodeSmall#playerNodes9.OnClicked", "wait 1" };
 
-		string first = Session(Steps(LoggedIn, OpenEditor, strikerSlot, new[] {
+		string first = Session(Steps(LoggedIn, OpenEditor, StrikerSlot, new[] {
 			"tap MenuTeamEditor.OnChangePlayerNodeClicked", "wait 1", "screen",
 			"tap MenuTeamEditor.OnChangePlayerClicked", "wait 1",
 			"tap GameEngineSnapScrollView#snapScrollView.ScrollNext", "tap MenuTeamEditor.OnChangePlayerNodeClicked", "wait 1",
@@ -39,7 +40,7 @@ public class TeamEditorTests : StartFixture
 		Assert.Contains("itemJust/buttonPurchase/price/labelValue: $3.99", outOfCoins);
 		Assert.Contains("labelCoins: 500", outOfCoins);
 
-		string again = Session(Steps(new[] { "wait 5" }, OpenEditor, strikerSlot, new[] { "screen" }));
+		string again = Session(Steps(new[] { "wait 5" }, OpenEditor, StrikerSlot, new[] { "screen" }));
 		Assert.Contains("labelName: 闪电前锋", again);
 		Assert.DoesNotContain("labelValue: 1,500", again);
 		Assert.Contains("CharacterStrike01", File.ReadAllText(DataFile("storage.plist")));
@@ -49,11 +50,10 @@ public class TeamEditorTests : StartFixture
 	public void ACharacterDeployedOverAnotherLeavesTheReplacedCharacterItsOwnNameAndInfo()
 	{
 		Wallet(5000, 0);
-		string[] strikerSlot = { "tap PlayerNodeSmall#playerNodes9.OnClicked", "wait 1" };
 		string[] buyAndDeploy = { "tap MenuTeamEditor.OnChangePlayerNodeClicked", "wait 1", "tap MenuTeamEditor.OnChangePlayerClicked", "wait 1" };
 
-		string output = Session(Steps(LoggedIn, OpenEditor, strikerSlot, buyAndDeploy, new[] { "tap GameEngineSnapScrollView#snapScrollView.ScrollNext" }, buyAndDeploy,
-			new[] { "tap MenuTeamEditor.OnBackClicked", "wait 2" }, OpenEditor, strikerSlot, new[] { "screen" }));
+		string output = Session(Steps(LoggedIn, OpenEditor, StrikerSlot, buyAndDeploy, new[] { "tap GameEngineSnapScrollView#snapScrollView.ScrollNext" }, buyAndDeploy,
+			new[] { "tap MenuTeamEditor.OnBackClicked", "wait 2" }, OpenEditor, StrikerSlot, new[] { "screen" }));
 		Assert.Contains("labelName: 闪电前锋", output);
 		Assert.Contains("labelInfo: 速度飞快", output);
 	}
